@@ -179,7 +179,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         // One line per component, shared with the invoice-time pricing.
         List<PriceSubsidyInvoiceLine> lComponents = ConnectedUser.PriceSubsidies.InvoiceLinesForPosLine(lLine.Id, lLine.Description, lOwnerId);
         foreach (PriceSubsidyInvoiceLine lComponent in lComponents)
-          AddLine(lDraft, lComponent.UnitPriceExVat, lComponent.Description, lComponent.Vat, (decimal)lComponent.Quantity);
+          AddLine(lDraft, lComponent.UnitPriceExVat, lComponent.Description, lComponent.Vat, lComponent.Quantity);
 
         // If Amount1 is zero, the whole total is taken as the line amount at 0% VAT.
         decimal lNetAmount = lLine.Amount1 != 0 ? lLine.Amount1 : lLine.TotalAmount;
@@ -224,7 +224,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         List<PriceSubsidyInvoiceLine> lComponents = ConnectedUser.PriceSubsidies.InvoiceLinesForReservation(lReservation, lOwnerId);
         foreach (PriceSubsidyInvoiceLine lComponent in lComponents)
-          AddLine(lDraft, lComponent.UnitPriceExVat, lComponent.Description, lComponent.Vat, (decimal)lComponent.Quantity);
+          AddLine(lDraft, lComponent.UnitPriceExVat, lComponent.Description, lComponent.Vat, lComponent.Quantity);
 
         AddLine(lDraft, AmountExVat(lReservation.CostPrice.Value, lVat) / lQuantity, lText, lVat, lQuantity, lComponents.Count == 0, true);
       }
