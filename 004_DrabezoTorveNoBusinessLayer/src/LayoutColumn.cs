@@ -71,7 +71,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// </summary>
         public bool Delete()
         {
-            ((System.Data.DataRow)_row).Delete();
+            _row.Delete();
             return true;
         }
 
