@@ -346,7 +346,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             if (MemberLoader != null)
                 return MemberLoader.CheckWasSubscriptionEverAssigned(aSubId, aMemberId);
 
-            if ((int)AdapterPay.WasCostAvailable(aMemberId, aSubId) > 0)
+            if (AdapterPay.WasCostAvailable(aMemberId, aSubId) > 0)
                 return true;
             return false;
         }
@@ -764,7 +764,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     // quantity is converted to decimal, so an amount of 2.50 with quantity 3 adds
                     // 7.50; no items give 0.
-                    result += tableItem.amount * (decimal)tableItem.quantity;
+                    result += tableItem.amount * tableItem.quantity;
                 }
 
                 return result;
