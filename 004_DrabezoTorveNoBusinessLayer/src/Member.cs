@@ -345,7 +345,7 @@ IF COL_LENGTH('Member.STMEMBERLOG', 'badge') IS NOT NULL
 				this.MemberLoader = new MemberLoader(this.ConnectedUser, aDetails, aMemberId);
 				if (!this.MemberLoader.Exists)
 					throw new BLException(ReturnCodes.MemberNotFound);
-				_row = ((DLMember)(this.MemberLoader.Dataset())).STMEMBER[0];
+				_row = this.MemberLoader.Dataset().STMEMBER[0];
 			}
 			else
 			{
