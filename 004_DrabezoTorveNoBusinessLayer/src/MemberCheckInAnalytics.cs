@@ -143,7 +143,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 // Members with no check-in are derived as total minus members with rows. Example:
                 // 200 active and 150 with visits gives a "0" bucket of 50.
-                int lTotal = (int)mta.CountActiveMembers(mOwnerId);
+                int lTotal = mta.CountActiveMembers(mOwnerId);
                 var lDistribution = new List<object>();
 
                 if (lLocal != null)
