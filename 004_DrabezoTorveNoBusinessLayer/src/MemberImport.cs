@@ -399,7 +399,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 			using (Member member = new Member(ConnectedUser, aId, false, 0)) {
 				// With aOnlyWhenNoSubscription, a member who has any subscription gets none from
 				// the file.
-				if (aOnlyWhenNoSubscription && ((DataTable)member.Subscriptions.GetData).Rows.Count != 0) return;
+				if (aOnlyWhenNoSubscription && member.Subscriptions.GetData.Rows.Count != 0) return;
 				foreach (Subscription subscription in ConnectedUser.Subscriptions) {
 					// Only the first matching type is used; the break below stops further matches.
 					if (SameDescription(subscription, subText)) {
