@@ -98,7 +98,7 @@ public class MemberLoader : BusinessObject, IDisposable
             // Each count is a keyed row in GETMEMBERCOUNTS; a missing key gives 0.
             if (DLMember1.GETMEMBERCOUNTS.FindByid("membertests") != null)
             {
-                return (int)DLMember1.GETMEMBERCOUNTS.FindByid("membertests").value;
+                return DLMember1.GETMEMBERCOUNTS.FindByid("membertests").value;
             }
 
             return 0;
@@ -111,7 +111,7 @@ public class MemberLoader : BusinessObject, IDisposable
         {
             if (DLMember1.GETMEMBERCOUNTS.FindByid("memberset") != null)
             {
-                return (int)DLMember1.GETMEMBERCOUNTS.FindByid("memberset").value;
+                return DLMember1.GETMEMBERCOUNTS.FindByid("memberset").value;
             }
 
             return 0;
@@ -124,7 +124,7 @@ public class MemberLoader : BusinessObject, IDisposable
         {
             if (DLMember1.GETMEMBERCOUNTS.FindByid("sentitems") != null)
             {
-                return (int)DLMember1.GETMEMBERCOUNTS.FindByid("sentitems").value;
+                return DLMember1.GETMEMBERCOUNTS.FindByid("sentitems").value;
             }
 
             return 0;
@@ -136,7 +136,7 @@ public class MemberLoader : BusinessObject, IDisposable
         get
         {
             return (DLMember1.GETMEMBERCOUNTS.FindByid("memberpayamountzero") != null) 
-                ? (int)DLMember1.GETMEMBERCOUNTS.FindByid("memberpayamountzero").value 
+                ? DLMember1.GETMEMBERCOUNTS.FindByid("memberpayamountzero").value 
                 : 0;
         }
     }
@@ -159,7 +159,7 @@ public class MemberLoader : BusinessObject, IDisposable
         {
             if (DLMember1.GETMEMBERCOUNTS.FindByid("memberchilds") != null)
             {
-                return (int)DLMember1.GETMEMBERCOUNTS.FindByid("memberchilds").value;
+                return DLMember1.GETMEMBERCOUNTS.FindByid("memberchilds").value;
             }
 
             return 0;
