@@ -68,7 +68,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 // Counts every active member, so members absent from the analytics rows form the
                 // zero bucket.
-                int allActiveMembers = (int)adapter.CountActiveMembers(mOwnerId);
+                int allActiveMembers = adapter.CountActiveMembers(mOwnerId);
                 List<MemberReservationsAnalytic> memberAttedances;
                 lock (Lock)
                 {
