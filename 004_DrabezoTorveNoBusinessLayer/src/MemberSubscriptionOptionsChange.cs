@@ -39,7 +39,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             // Sorting on "perc" puts rows with a null perc (fixed amounts) first, so the
             // percentages that follow compound on the price plus the amounts already added.
             // Example: price 100, amount 10, then perc 5 gives 10 + (110 / 100 * 5) = 15.5.
-            foreach (DLMember.STMEMBERPAYOPTIONRow row in ((DataTable)_options).Select("", "perc"))
+            foreach (DLMember.STMEMBERPAYOPTIONRow row in _options.Select("", "perc"))
             {
                 var lVat = OptionVat(row.option_id);
                 // The first row with a nonzero amount fixes the VAT of group 1. Later rows with
@@ -246,7 +246,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             decimal lVat2 = default;
             decimal lConfigAmount1 = default;
             decimal lConfigAmount2 = default;
-            var lRows = ((DataTable)_options).Select("", "perc").Cast<DLMember.STMEMBERPAYOPTIONRow>().Where(r => r.RowState != DataRowState.Deleted).ToList();
+            var lRows = _options.Select("", "perc").Cast<DLMember.STMEMBERPAYOPTIONRow>().Where(r => r.RowState != DataRowState.Deleted).ToList();
             foreach (var row in lRows)
             {
                 var lVat = OptionVat(row.option_id);
