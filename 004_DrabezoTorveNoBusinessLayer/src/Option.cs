@@ -125,7 +125,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             using (STSUBOPTIONTableAdapter ta = TableAdapters.SubOptionTableAdapter)
             {
-                int count = (int)ta.CountByOptionId(Id);
+                int count = ta.CountByOptionId(Id);
                 return count > 0;
             }
         }
