@@ -74,7 +74,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             using (STSUBOPTIONTableAdapter ta = TableAdapters.SubOptionTableAdapter)
             {
-                int count = (int)ta.CountByOptionId(aOptionId);
+                int count = ta.CountByOptionId(aOptionId);
                 // An option in use by a subscription is kept and false is returned, as in
                 // Option.Delete.
                 if (count > 0)
