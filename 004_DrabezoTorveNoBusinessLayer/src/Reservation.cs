@@ -609,7 +609,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     MemberSubscription lSubscription = new MemberSubscription(ConnectedUser, lRow, Member);
                     int lQuantity;
-                    switch ((TurnCardType)lSubscription.Subscription.TurncardType)
+                    switch (lSubscription.Subscription.TurncardType)
                     {
                         case TurnCardType.Visits:
                         case TurnCardType.Scans:
