@@ -22,7 +22,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
       public Boolean get_Visible(Int32 aEmployeeId)
       {
          // An employee who is not linked to this calendar reads as not visible.
-         return ((STCALENDAREMPLOYEERow)mSet.FindBysale_cal_idemp_id(mCALENDARId, aEmployeeId))?.visible ?? false;
+         return mSet.FindBysale_cal_idemp_id(mCALENDARId, aEmployeeId)?.visible ?? false;
 
       }
 
@@ -78,7 +78,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
       /// </summary>
       public void set_Visible(Int32 aEmployeeId, Boolean value)
       {
-         STCALENDAREMPLOYEERow r = (STCALENDAREMPLOYEERow)mSet.FindBysale_cal_idemp_id(mCALENDARId, aEmployeeId);
+         STCALENDAREMPLOYEERow r = mSet.FindBysale_cal_idemp_id(mCALENDARId, aEmployeeId);
          if (r == null)
             return;
 
