@@ -33,7 +33,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             {
                 // GetChanges returns null when no row was added, changed or deleted, so both null
                 // checks are needed.
-                var lChanges = ((DataTable)_data).GetChanges();
+                var lChanges = _data.GetChanges();
                 return lChanges != null && lChanges.Rows != null && lChanges.Rows.Count > 0;
             }
         }
