@@ -174,7 +174,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             get { return (_row.male == 1); }
             set
             {
-                if (value) { _row.male = (int)1; } else { _row.male = (int)0; }
+                if (value) { _row.male = 1; } else { _row.male = 0; }
             }
         }
 
@@ -1407,7 +1407,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
                     // Cuts out the placeholder plus its four wrapper characters "@[" and "]@".
                     // Example: for "@[SALEID]@" the holder is 6 long, so 10 characters are
                     // removed.
-                    aText = aText.Substring(0, (int)lHolderFrom) + lHolderTo + aText.Substring(lHolderFrom + aHolder.Length + 4);
+                    aText = aText.Substring(0, lHolderFrom) + lHolderTo + aText.Substring(lHolderFrom + aHolder.Length + 4);
                 }
                 else
                 {
