@@ -50,7 +50,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
         /// </summary>
         public SaleStep FindById(int aid)
         {
-            var lRow = ((DLSales.STSALESTEPDataTable)mData).FindBysalestep_id(aid);
+            var lRow = mData.FindBysalestep_id(aid);
             return lRow == null ? null : new SaleStep(ConnectedUser, lRow);
 
         }
