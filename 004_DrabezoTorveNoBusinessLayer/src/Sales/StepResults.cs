@@ -174,7 +174,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             // The new id must be above both the highest stored id and every id in the table,
             // deleted ones included; with 40 stored and 42 local it gets 43.
             int? lastIdValue = GetLastId();
-            int lastId = (lastIdValue.HasValue) ? (int) lastIdValue.Value : 0;
+            int lastId = (lastIdValue.HasValue) ? lastIdValue.Value : 0;
             foreach (STSTEPRESULTRow row in mData)
             {
                 int rowId = (row.RowState == System.Data.DataRowState.Deleted)
