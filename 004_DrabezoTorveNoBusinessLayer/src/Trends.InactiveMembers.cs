@@ -51,7 +51,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     fromDate = fromDate.AddDays(1);
                 }
                 // The total counts joiners only. Leavers are not included.
-                lsum = (decimal)lDataSub.Sum(x => x);
+                lsum = lDataSub.Sum(x => x);
             }
             else if (afilter == ChartDateFilterEnum.thismonth || afilter == ChartDateFilterEnum.previousmonth)
             {
@@ -78,7 +78,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // counted in two buckets.
                     lStartDate = lEndDate.AddDays(1);
                 }
-                lsum = (decimal)lDataSub.Sum(x => x);
+                lsum = lDataSub.Sum(x => x);
             }
             else if (afilter == ChartDateFilterEnum.last1year || afilter == ChartDateFilterEnum.last2year)
             {
@@ -118,7 +118,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     lEndDate = lStartDate.AddMonths(1).AddDays(-1);
                 }
 
-                lsum = (decimal)lDataSub.Sum(x => x);
+                lsum = lDataSub.Sum(x => x);
             }
             Data.Data = CommonHelper.AddNewPropertyInObject(Data.Data, "joiner", Translate("lbljoiner"));
             Data.Data = CommonHelper.AddNewPropertyInObject(Data.Data, "leaver", Translate("lblleaver"));
