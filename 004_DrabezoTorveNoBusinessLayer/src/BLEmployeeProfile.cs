@@ -155,7 +155,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             foreach (STEMPABSENCERow lRow in lData.Rows)
             {
                 // Only status 0 is counted as pending; any other value is skipped.
-                if (lRow.absence_status == 0)
+                if (lRow.absence_status == (int)EmployeeAbsence.AbsenceStatusType.Pending)
                     lCount++;
             }
             return lCount;
