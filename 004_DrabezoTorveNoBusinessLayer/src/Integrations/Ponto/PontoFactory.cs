@@ -134,12 +134,12 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto
                 // cached list is cleared again, so it reloads including the new entry.
                 if (pontoInterface == null)
                 {
-                    var tokenassd = await this.IbanityService.PontoConnect.TokenService.GetToken(model.refresh_token);
+                    var newToken = await this.IbanityService.PontoConnect.TokenService.GetToken(model.refresh_token);
 
-                    this.PontoOrganisations.Add(model.org_name, model.org_id, tokenassd.AccessToken, tokenassd.RefreshToken, tokenassd.ValidUntil.DateTime);
-                    this.InsertLoggingInformation("Added new organisation " + model.org_name + " with refreshtoken: " + ClubUtilities.MaskSecret(tokenassd.RefreshToken, 2), "GetPontoToken");
+                    this.PontoOrganisations.Add(model.org_name, model.org_id, newToken.AccessToken, newToken.RefreshToken, newToken.ValidUntil.DateTime);
+                    this.InsertLoggingInformation("Added new organisation " + model.org_name + " with refreshtoken: " + ClubUtilities.MaskSecret(newToken.RefreshToken, 2), "GetPontoToken");
                     this._organisations = null;
-                    return tokenassd;
+                    return newToken;
                 }
                 else
                 {
