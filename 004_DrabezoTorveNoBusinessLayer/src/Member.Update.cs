@@ -466,8 +466,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                     LanguageId = aLanguageId;
                 }
 
-                string olsoldProp = GetOriginalProperty("status_id");
-                int status = string.IsNullOrEmpty(olsoldProp) ? 0 : Convert.ToInt32(olsoldProp);
+                string sOldStatusId = GetOriginalProperty("status_id");
+                int status = string.IsNullOrEmpty(sOldStatusId) ? 0 : Convert.ToInt32(sOldStatusId);
                 int statusid = aStatusId ?? 0;
                 if (status != statusid)
                 {
