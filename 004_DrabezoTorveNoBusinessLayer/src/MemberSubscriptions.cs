@@ -496,11 +496,11 @@ namespace Drabezo.TorveNo.BusinessLayer
                                     lPaySequenceAForProRataExtra = Convert.ToInt32(pay.InsertPayReturnId(mMember.MemberId, aSubId, lAmount, 0, aEndDate.Value.AddDays(1), aEndDate.Value.AddDays(1).AddMonths(1).AddDays(-1), string.Empty, Now, aReference, lAutoExtendPayId,
                                         Now, lMaximumVisits, lMaximumVisits, aCreatedBy, lAmount + lAmountOptions - lDiscountAmountSummary, aAutoExtend, (int)lSubscription.SubscriptionType, aAutoEndDate, aOwnerId, lAmountOptions, totalAmountNoOptions, lDiscountAmountSummaryDecimal, aActionDiscountId, null, null, null));
                                 }
-                                MemberSubscription lMsepro = new MemberSubscription(ConnectedUser, lPaySequenceAForProRataExtra, mMember);
-                                if (aMarkAsDeleted) { lMsepro.MarkForRemoval(true, lNow); }
+                                MemberSubscription lProRataExtra = new MemberSubscription(ConnectedUser, lPaySequenceAForProRataExtra, mMember);
+                                if (aMarkAsDeleted) { lProRataExtra.MarkForRemoval(true, lNow); }
                                 foreach (MemberOptionChoose lOption in aMemberOptions.MemberOptionsChoose)
                                 {
-                                    lMsepro.AddOption(lOption.Amount, lOption.OptionId, aCreatedBy, false);
+                                    lProRataExtra.AddOption(lOption.Amount, lOption.OptionId, aCreatedBy, false);
                                 }
                             }
                         }
@@ -551,11 +551,11 @@ namespace Drabezo.TorveNo.BusinessLayer
                                     lPaySequenceAForProRataExtra = Convert.ToInt32(pay.InsertPayReturnId(mMember.MemberId, aSubId, lAmount, 0, aEndDate.Value.AddDays(1), aEndDate.Value.AddDays(1).AddMonths(1).AddDays(-1), string.Empty, Now, aReference, lAutoExtendPayId,
                                         Now, aMaxVisits, aMaxVisitsLeft, aCreatedBy, lAmount + aMemberOptions.TotalAmount, lAutoExtendNextPeriod, (int)lSubscription.SubscriptionType, lAutoEndDateNextPeriod, aOwnerId, aMemberOptions.TotalAmount, aMemberOptions.TotalAmount, aActionDiscount, aActionDiscountId, null, null, null));
                                 }
-                                MemberSubscription lMsepro = new MemberSubscription(ConnectedUser, lPaySequenceAForProRataExtra, mMember);
-                                if (aMarkAsDeleted) { lMsepro.MarkForRemoval(true, lNow); }
+                                MemberSubscription lProRataExtra = new MemberSubscription(ConnectedUser, lPaySequenceAForProRataExtra, mMember);
+                                if (aMarkAsDeleted) { lProRataExtra.MarkForRemoval(true, lNow); }
                                 foreach (MemberOptionChoose lOption in aMemberOptions.MemberOptionsChoose)
                                 {
-                                    lMsepro.AddOption(lOption.Amount, lOption.OptionId, aCreatedBy, false);
+                                    lProRataExtra.AddOption(lOption.Amount, lOption.OptionId, aCreatedBy, false);
                                 }
                             }
                         }
