@@ -2647,7 +2647,7 @@ WHERE member_id = @member", lConnection))
                     lDocument.Add(lLineSeparator2);
 
 
-                    string    lUniorQuerrText = GetQrText(1);
+                    string    lQrText = GetQrText(1);
                     Paragraph lCompleteText = new Paragraph($"{Translate("BTNRESERVATION")}: #{1}" + Environment.NewLine + Description + Environment.NewLine + StartTime.ToString("dd/MM/yyyy HH:mm"), lBoldFont);
                     PdfPTable lTable = new PdfPTable(2);
                     PdfPCell lLeftCell = new PdfPCell { PaddingLeft = 0, PaddingTop = 25, PaddingBottom = 0, PaddingRight = 0};
@@ -2657,7 +2657,7 @@ WHERE member_id = @member", lConnection))
                     lTable.AddCell(lLeftCell);
 
                     PdfPCell lRightCell = new PdfPCell { PaddingLeft = 5, PaddingTop = 5, PaddingBottom = 5, PaddingRight = 5 };
-                    Image lImageQR = Image.GetInstance(ClubUtilities.GetQrImageRaw(lUniorQuerrText));
+                    Image lImageQR = Image.GetInstance(ClubUtilities.GetQrImageRaw(lQrText));
                     lImageQR.ScaleToFit(125f, 125f);
                     lImageQR.SpacingAfter  = 60f;
                     lImageQR.SpacingBefore = 5f;
