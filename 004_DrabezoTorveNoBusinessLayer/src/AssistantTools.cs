@@ -945,13 +945,13 @@ namespace Drabezo.TorveNo.BusinessLayer
             var lPeriod = (lFrom.HasValue || lTo.HasValue)
                 ? "between " + (lFrom.HasValue ? lFrom.Value.ToString("yyyy-MM-dd") : "the start") + " and " + (lTo.HasValue ? lTo.Value.ToString("yyyy-MM-dd") : "today")
                 : "all-time";
-            var lCloubs = lAllClubs ? "all clubs this employee has access to" : "THIS club only";
+            var lClubScope = lAllClubs ? "all clubs this employee has access to" : "THIS club only";
             var lSb = new StringBuilder();
 
             if (lResult.Rows.Count == 0)
             {
                 lSb.Append("No paid sale line matches \"").Append(lName).Append("\" (").Append(lMatch ? "exact" : "contains")
-                    .Append(", ").Append(lPeriod).Append(", ").Append(lCloubs).Append(").");
+                    .Append(", ").Append(lPeriod).Append(", ").Append(lClubScope).Append(").");
                 if (lResult.Suggestions.Count > 0)
                 {
                     lSb.Append(" Similar article names that DO exist:\n");
@@ -972,7 +972,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             // example "€ 1.250,00", whatever the server culture.
             var lCulture = CultureInfo.GetCultureInfo("nl-BE");
             lSb.Append("Article \"").Append(lName).Append("\" (")
-                .Append(lMatch ? "exact name" : "name contains").Append(", ").Append(lPeriod).Append(", ").Append(lCloubs).Append("): ")
+                .Append(lMatch ? "exact name" : "name contains").Append(", ").Append(lPeriod).Append(", ").Append(lClubScope).Append("): ")
                 .Append(lResult.TotalQuantity).Append(" piece(s) sold on ").Append(lResult.TotalLines)
                 .Append(" sale line(s), ").Append(lResult.TotalRevenue.ToString("C", lCulture));
             if (lResult.FirstSale.HasValue)
