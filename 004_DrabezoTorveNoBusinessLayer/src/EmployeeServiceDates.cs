@@ -226,7 +226,7 @@ WHERE active = 0 AND employed_since IS NOT NULL AND employed_since > @after AND 
         {
             // One failing employee is logged and does not stop the rest of the batch.
             try { aAction(); }
-            catch (Exception mydummy) { InsertLoggingError(mydummy, false, "Guarded", "Service dates of employee " + aEmpId); }
+            catch (Exception lException) { InsertLoggingError(lException, false, "Guarded", "Service dates of employee " + aEmpId); }
         }
 
         /// <summary>
