@@ -262,9 +262,9 @@ WHERE web_order_id = @web_order_id AND CHARINDEX(@memo, ISNULL(note, '')) = 0", 
                 {
                     string lValue = this.GetParameterValue("money_in_out_cash_pay_id", 0);
 
-                    var lcasValue = int.Parse(lValue);
+                    var lCashPayId = int.Parse(lValue);
 
-                    if (this.ConnectedUser.PayMethods.Contains(lcasValue))
+                    if (this.ConnectedUser.PayMethods.Contains(lCashPayId))
                         lpayID = this.GetParameterValue("money_in_out_cash_pay_id", 0);
                 }
 
