@@ -391,8 +391,8 @@ namespace Drabezo.TorveNo.BusinessLayer
             string where = "((LTRIM(RTRIM(firstname)) + ' ' + LTRIM(RTRIM(name))) COLLATE Latin1_General_CI_AI LIKE '%" + q + "%' COLLATE Latin1_General_CI_AI"
                 + " OR (LTRIM(RTRIM(name)) + ' ' + LTRIM(RTRIM(firstname))) COLLATE Latin1_General_CI_AI LIKE '%" + q + "%' COLLATE Latin1_General_CI_AI"
                 + " OR email_address LIKE '%" + q + "%'" + SearchQueryUtil.PhoneFilterSql(aQuery, "telephone_nbr", "mobile_nbr");
-            if (int.TryParse(aQuery.Trim(), out int empanrId))
-                where += " OR emp_id = " + empanrId;
+            if (int.TryParse(aQuery.Trim(), out int queryEmpId))
+                where += " OR emp_id = " + queryEmpId;
             where += ")";
             using (var search = new DLEmployeeSearch(this.ConnectedUser.ConnectionString))
             {
