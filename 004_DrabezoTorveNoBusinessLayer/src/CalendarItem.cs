@@ -1132,7 +1132,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             if (lResult.ReturnCode == ReturnCodes.ReservationNotFound)
                 lResult.Message = Translate("msgNoReservationFoundFor", ConnectedUser.CultureId, Description, "", "", "");
             // The mail count is only added on success.
-            if (lResult.ReturnCode == 0 && GetParameterValue("cancel_send_mail", CalendarGroup.OwnerId) != "0" && lMailsSent > 0) {
+            if (lResult.ReturnCode == ReturnCodes.Success && GetParameterValue("cancel_send_mail", CalendarGroup.OwnerId) != "0" && lMailsSent > 0) {
                 lResult.Message += Environment.NewLine + "(" + Translate("msgMailsSent", ConnectedUser.CultureId, lMailsSent.ToString(), "", "", "") + ")";
             }
             using (SqlConnection lConn = ConnectedUser.GetConnection())
@@ -1692,7 +1692,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                 listing.Member.FilterByCalendarItem(this);
                                 ReturnModel returnModel = listing.Add(Id, 1, LogType.Manual, Translate("lblWaitList"), false, null, false, "", null, false, false, "", null, false, false, true, false, "", false, null, false, null, null, false, false, false, false);
                                 string title = lMember.Translate("lblWaitList") + " " + Description;
-                                if (returnModel.ReturnCode == 0) {
+                                if (returnModel.ReturnCode == ReturnCodes.Success) {
                                     Reservation reservation = (Reservation)returnModel.BusinessObjectCreated;
                                     // The waiting-list place is removed only after the reservation
                                     // succeeded.
