@@ -101,7 +101,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                 {
                     ReturnModel lResult = aMember.Send2EgymV2(InterfaceName);
 
-                    if (lResult.ReturnCode == 0)
+                    if (lResult.ReturnCode == ReturnCodes.Success)
                     {
                         AddServiceLog("New Member Exported: " + aMember.FullName);
                     }
