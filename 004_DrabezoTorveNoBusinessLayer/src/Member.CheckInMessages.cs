@@ -500,7 +500,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                                         if (msgSubscription.ShowStop)
                                                         {
                                                                 msgSubscription.ShowStopMessage = _Membersub.ShowStopMessage.Message;
-                                                                msgSubscription.ShowStopError = _Membersub.ShowStopMessage.ReturnCode != 0;
+                                                                msgSubscription.ShowStopError = _Membersub.ShowStopMessage.ReturnCode != ReturnCodes.Success;
                                                         }
                                                         // Options stays unset when the subscription has no
                                                         // options, rather than being an empty list.
@@ -578,7 +578,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                                         if (msgSubscription.ShowStop)
                                                         {
                                                                 msgSubscription.ShowStopMessage = _Membersub.ShowStopMessage.Message;
-                                                                msgSubscription.ShowStopError = _Membersub.ShowStopMessage.ReturnCode != 0;
+                                                                msgSubscription.ShowStopError = _Membersub.ShowStopMessage.ReturnCode != ReturnCodes.Success;
                                                         }
 
                                                         if (_Membersub.Options.Count > 0)
@@ -698,7 +698,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                                                                 if (msgSubscription.ShowStop)
                                                                                 {
                                                                                         msgSubscription.ShowStopMessage = _Membersub.ShowStopMessage.Message;
-                                                                                        msgSubscription.ShowStopError = _Membersub.ShowStopMessage.ReturnCode != 0;
+                                                                                        msgSubscription.ShowStopError = _Membersub.ShowStopMessage.ReturnCode != ReturnCodes.Success;
                                                                                 }
 
                                                                                 if (_Membersub.Options.Count > 0)
