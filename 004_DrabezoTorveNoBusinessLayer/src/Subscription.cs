@@ -36,11 +36,11 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public bool HasContractPeriod { get { return !mRow.Iscontract_quantityNull(); } }
 
-        public bool SuspendAskExtend { get { return mRow.suspend_type == 1; } }
+        public bool SuspendAskExtend { get { return mRow.suspend_type == (int)SuspendProcessType.AskExtend; } }
 
-        public bool SuspendAskProRata { get { return mRow.suspend_type == 2; } }
+        public bool SuspendAskProRata { get { return mRow.suspend_type == (int)SuspendProcessType.AskProRata; } }
 
-        public bool SuspendAddFreeLine { get { return mRow.suspend_type == 3; } }
+        public bool SuspendAddFreeLine { get { return mRow.suspend_type == (int)SuspendProcessType.AddFreeLine; } }
 
         public bool HasPeriodCredits(int aOwnerId)
         {
