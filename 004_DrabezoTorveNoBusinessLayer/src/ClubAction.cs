@@ -574,9 +574,9 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
         }
 
-        public bool HasActivityRestriction => ActivityId.Length > 0 || BookingTargets.Any(r => r.item_type == 1);
+        public bool HasActivityRestriction => ActivityId.Length > 0 || BookingTargets.Any(r => r.item_type == (int)ActionTargetType.Activity);
 
-        public bool HasArticleRestriction => BookingTargets.Any(r => r.item_type == 0);
+        public bool HasArticleRestriction => BookingTargets.Any(r => r.item_type == (int)ActionTargetType.Article);
 
         public bool MatchesBookedActivity(string aSetId)
         {
@@ -595,7 +595,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             // Otherwise the link runs through STACTIONITEM (type 1 = program).
             var lProgramId = ConnectedUser.Activities.FindBySetId(aSetId)?.Id ?? 0;
             // A program id of 0 means the activity was not found, so nothing matches.
-            return lProgramId > 0 && BookingTargets.Any(r => r.item_type == 1
+            return lProgramId > 0 && BookingTargets.Any(r => r.item_type == (int)ActionTargetType.Activity
                 && r.item_id == lProgramId);
         }
 
@@ -604,7 +604,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             // An action restricted to activities only never matches an article.
             if (!HasActivityRestriction && !HasArticleRestriction)
                 return true;
-            return BookingTargets.Any(r => r.item_type == 0
+            return BookingTargets.Any(r => r.item_type == (int)ActionTargetType.Article
                 && r.item_id == aItemId);
         }
 
