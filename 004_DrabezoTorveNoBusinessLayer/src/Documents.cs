@@ -188,7 +188,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // Only type 1 documents with a non-empty folder count, either general (owner 0) or
                 // for the given owner; the result is sorted by folder with duplicates dropped.
                 if ((!lRow.IsfolderNull()) && (lRow.folder.Length > 0)
-                    && (lRow.document_type == 1)
+                    && (lRow.document_type == (int)DocumentType.Document)
                     && ((lRow.owner_id == 0) || (lRow.owner_id == aOwnerId)))
                 {
                     if (!lRes.Contains(lRow.folder))
