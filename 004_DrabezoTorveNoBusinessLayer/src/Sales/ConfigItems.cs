@@ -193,7 +193,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
         {
             STCONFIGRow lRow = mConfigs.FindByconfig_id(aId);
             // Only rows of type 1 can be renamed here; other types return null.
-            if (lRow == null || lRow.config_type != 1) return null;
+            if (lRow == null || lRow.config_type != (int)ConfigItemType.Source) return null;
             string lDescription = NormalizeForMatch(aDescription);
             if (lDescription.Length == 0) return null;
             if (lDescription.Length > 50) lDescription = lDescription.Substring(0, 50);
@@ -214,7 +214,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
         {
             STCONFIGRow lRow = mConfigs.FindByconfig_id(aId);
             // Only rows of type 1 are deleted here, and the delete is saved at once.
-            if (lRow == null || lRow.config_type != 1) return false;
+            if (lRow == null || lRow.config_type != (int)ConfigItemType.Source) return false;
             lock (Lock)
             {
                 Items.RemoveAll(x => x.Id == aId);
