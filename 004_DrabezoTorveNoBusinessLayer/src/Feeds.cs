@@ -112,9 +112,9 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// </summary>
         public int ParentFeedsCount
         {
-            // Counts top-level community posts only. Type 2 is compared as a raw number, and
-            // replies are excluded because they have a parent_feed_id.
-            get { return _feeds.Where(x => x.feed_type == 2 && x.Isparent_feed_idNull()).Count(); }
+            // Counts top-level community posts only. Replies are excluded because they have a
+            // parent_feed_id.
+            get { return _feeds.Where(x => x.feed_type == (int)Feed.FeedType.Community && x.Isparent_feed_idNull()).Count(); }
         }
 
         /// <summary>
