@@ -1737,9 +1737,9 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                                 // step.
                                 var lStartStepId = 1;
                                 var lStartResultId = 5;
-                                if (int.TryParse(GetParameterValue("mail_prospects_start_step_id", 0), out int lLAteUintNo))
+                                if (int.TryParse(GetParameterValue("mail_prospects_start_step_id", 0), out int lParsedId))
                                     lStartStepId = Convert.ToInt32(GetParameterValue("mail_prospects_start_step_id", 0));
-                                if(int.TryParse(GetParameterValue("mail_prospects_start_result_id", 0), out lLAteUintNo))
+                                if(int.TryParse(GetParameterValue("mail_prospects_start_result_id", 0), out lParsedId))
                                     lStartResultId = Convert.ToInt32(GetParameterValue("mail_prospects_start_result_id", 0));
                                 
                                 if(lStartStepId > 0)
