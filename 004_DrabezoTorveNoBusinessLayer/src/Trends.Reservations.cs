@@ -101,13 +101,13 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             dynamic charts = new ExpandoObject();
             // Content is null unless both totals are positive. The header still shows both totals.
-            var showRenataliteData = AllReservationCount.Sum() > 0 && AllNoReservationCount.Sum() > 0;
+            var showContent = AllReservationCount.Sum() > 0 && AllNoReservationCount.Sum() > 0;
             charts.Data = CommonHelper.SerializeObject(new
             {
                 Currency = GetCurrencySymbol(ConnectedUser.Currency),
                 Header = Translate("lblReservations") + ": " + AllReservationCount.Sum() + "  No Show: " + AllNoReservationCount.Sum(),
                 Labels = CommonHelper.SerializeObject(AllMonths.ToArray(), false),
-                Content = showRenataliteData ? new
+                Content = showContent ? new
                 {
                     ReservationCount = AllReservationCount.ToArray(),
                     NoReservationCount = AllNoReservationCount.ToArray(),
