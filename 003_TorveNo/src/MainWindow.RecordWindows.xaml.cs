@@ -301,7 +301,7 @@ namespace TorveNo
 
             FingerPrintReader reader = FingerPrintReader.Instance;
             reader.SignInEmployee = SignInEmployee;
-            reader.CheckInMember = ckc;
+            reader.CheckInMember = CheckInByFinger;
 
             reader.CheckOutMember = id => { ShowCheckIn(false); _checkIn?.CheckOutFromFinger(id); };
             reader.OpenMember = id => OpenMemberWindow(id, null, false);

@@ -253,7 +253,7 @@ namespace TorveNo
         }
 
         /// <summary>A member's fingerprint: checks the member in (or out) at the check-in desk.</summary>
-        private bool ckc(int aMemberId, out bool aCheckedOut)
+        private bool CheckInByFinger(int aMemberId, out bool aCheckedOut)
         {
             ShowCheckIn(false);
             aCheckedOut = false;
