@@ -117,7 +117,7 @@ namespace TorveNo
 			// With a 1 s interval and a start of 5, the text reads 5 down to 1 and the window
 			// closes on the fifth tick, about 5 s after load.
 			int left = 5;
-			countdown.Text = countdown_(left);
+			countdown.Text = CountdownText(left);
 
 			// Auto-close after a few seconds when the user walked away.
 			var timer = new DispatcherTimer() { Interval = TimeSpan.FromSeconds(1) };
@@ -132,7 +132,7 @@ namespace TorveNo
 					try { w.DialogResult = true; } catch { }
 				}
 				else
-					countdown.Text = countdown_(left);
+					countdown.Text = CountdownText(left);
 			};
 			// Starts the timer only once the window is shown. The full five seconds count from
 			// display, not from construction.
@@ -160,7 +160,7 @@ namespace TorveNo
 			}
 		}
 
-		private static string countdown_(int aLeft)
+		private static string CountdownText(int aLeft)
 		{
 			// The plural form is chosen from the count first, then {0} is replaced with the
 			// number, e.g. 1 gives the singular text with "1".
