@@ -448,7 +448,7 @@ namespace TorveNo
 			// The order is taken from the DefaultView, sorted on tab_seq, so it is what the grid
 			// shows. Moving the dragged row to the hovered index and renumbering gives one row
 			// shift per mouse-move.
-			var lRows = ((DataTable)_groupTable).DefaultView.Cast<DataRowView>().Select(v => v.Row).ToList();
+			var lRows = _groupTable.DefaultView.Cast<DataRowView>().Select(v => v.Row).ToList();
 			int lFrom = lRows.IndexOf(_dragGroup.Row);
 			int lTo = lRows.IndexOf(lRow.Row);
 			if (lFrom < 0 || lTo < 0)
@@ -512,7 +512,7 @@ namespace TorveNo
 			{
 				return;
 			}
-			var lRow = ((DataTable)_groupTable).DefaultView.Cast<DataRowView>().FirstOrDefault(delegate (DataRowView r) { return r.Row["group_id"] is int n && n == _groupId; });
+			var lRow = _groupTable.DefaultView.Cast<DataRowView>().FirstOrDefault(delegate (DataRowView r) { return r.Row["group_id"] is int n && n == _groupId; });
 			if (lRow != null)
 			{
 				_groupGrid.SelectedItem = lRow;
