@@ -814,7 +814,7 @@ namespace TorveNo
             {
                 // Current links are keyed by sub_id. A later duplicate row replaces an earlier
                 // one, and deleted rows are skipped.
-                foreach (DataRow lRow in ((DataTable)_group.CalendarGroupSubscriptions.GetData()).Rows)
+                foreach (DataRow lRow in _group.CalendarGroupSubscriptions.GetData().Rows)
                     if (lRow.RowState != DataRowState.Deleted)
                         lCurrentSubs[IntOf(lRow["sub_id"])] = lRow;
             }
@@ -823,7 +823,7 @@ namespace TorveNo
             bool lMonths = false;
             try
             {
-                foreach (DataRow lRow in ((DataTable)_user.Subscriptions.GetData(false)).Rows)
+                foreach (DataRow lRow in _user.Subscriptions.GetData(false).Rows)
                 {
                     if (lRow.RowState == DataRowState.Deleted)
                         continue;
@@ -867,14 +867,14 @@ namespace TorveNo
             var lCurrentOptions = new Dictionary<int, DataRow>();
             try
             {
-                foreach (DataRow lRow in ((DataTable)_group.CalendarGroupOptions.GetData()).Rows)
+                foreach (DataRow lRow in _group.CalendarGroupOptions.GetData().Rows)
                     if (lRow.RowState != DataRowState.Deleted)
                         lCurrentOptions[IntOf(lRow["option_id"])] = lRow;
             }
             catch (Exception ex) { DebugLog.Warn("kalender: toegang opties: " + ex.Message, "Planner"); }
             try
             {
-                foreach (DataRow lRow in ((DataTable)_user.Options.GetData(false)).Rows)
+                foreach (DataRow lRow in _user.Options.GetData(false).Rows)
                 {
                     if (lRow.RowState == DataRowState.Deleted)
                         continue;
