@@ -111,7 +111,7 @@ namespace TorveNo
 			var wOnly = FilterOnFilter.MemberSet(wUser);
 			// The query is capped at 250000 rows; the member-filter set is applied after the rows
 			// are converted.
-			return () => SearchFilterOnFilter.Keep(((DataTable)SearchQueries.CheckIns(wUser, wClub, wFilters, 250000)).Rows.Cast<DataRow>().Select(ToRow), wOnly, r => r.MemberId).ToList();
+			return () => SearchFilterOnFilter.Keep(SearchQueries.CheckIns(wUser, wClub, wFilters, 250000).Rows.Cast<DataRow>().Select(ToRow), wOnly, r => r.MemberId).ToList();
 		}
 
 		private bool _hasPictures;
