@@ -819,7 +819,7 @@ namespace TorveNo
                     _subtitle.Text = _orders.ScreenSubtitle() ?? string.Empty;
                 }
                 catch { }
-                _view = ((DataTable)_orders.GetData).DefaultView;
+                _view = _orders.GetData.DefaultView;
                 // Removing the handler before adding it means a view that is handed out again
                 // never gets the handler twice, so UpdateCounts does not run twice per change.
                 _view.ListChanged -= View_ListChanged;
