@@ -84,7 +84,7 @@ namespace TorveNo
                 // the same step comes back under two results.
                 int lKey = 0;
                 foreach (int lResult in lResults)    // de query neemt één resultaat tegelijk
-                    foreach (DataRow r in ((DataTable)lUser.SaleSaleFactory.GetDataStepsByQuery(lFrom, lTo, lClub, lResult)).Rows)
+                    foreach (DataRow r in lUser.SaleSaleFactory.GetDataStepsByQuery(lFrom, lTo, lClub, lResult).Rows)
                         lList.Add(ToRow(r, ++lKey));
                 return lList;
             };
