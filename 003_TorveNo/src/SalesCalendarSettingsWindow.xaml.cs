@@ -373,7 +373,7 @@ namespace TorveNo
 			// alle personeelsleden van de club of zonder club
 			try
 			{
-				foreach (DLEmployee.STEMPRow lRow in ((System.Data.DataTable)_user.Employees.GetData(false)).Rows)
+				foreach (DLEmployee.STEMPRow lRow in _user.Employees.GetData(false).Rows)
 				{
 					// Deleted rows and rows without a positive id are skipped; an employee with
 					// home owner 0 belongs to no club and is shown for every club.
