@@ -72,7 +72,7 @@ namespace TorveNo
             }
             else
             {
-                _view = ((DataTable)_items.GetData()).DefaultView;
+                _view = _items.GetData().DefaultView;
                 _grid.ItemsSource = _view;
             }
             SetButtons();
