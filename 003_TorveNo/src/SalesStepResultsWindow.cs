@@ -45,7 +45,7 @@ namespace TorveNo
       }
       Title = SalesConfigGrid.TitleOf( _results, T.Or( "lblresults", "Resultaten" ) );
       Content = Build();
-      _view = ( (DataTable) _results.GetData( false ) ).DefaultView;
+      _view = _results.GetData( false ).DefaultView;
       _grid.ItemsSource = _view;
       SetButtons();
       PreviewKeyDown += ( s, e ) => { if( e.Key == System.Windows.Input.Key.Escape ) { e.Handled = true; Close(); } };
@@ -81,7 +81,7 @@ namespace TorveNo
       DataView? steps = null;
       // When the steps cannot be loaded, the next-step column is still added, just without
       // choices.
-      try { steps = (DataView) ( (DataTable) _user.Steps.GetData() ).DefaultView; }
+      try { steps = _user.Steps.GetData().DefaultView; }
       catch( Exception e ) { DebugLog.Warn( "stapresultaten: stappen: " + e.Message, "Sales" ); }
       _grid.Columns.Add( new DataGridComboBoxColumn { Header = T.Or( "lblstepnext", "Volgende Stap" ),
         ItemsSource = steps, SelectedValuePath = "step_id", DisplayMemberPath = "description",
@@ -89,7 +89,7 @@ namespace TorveNo
         ElementStyle = font, EditingElementStyle = font } );
       DataView? types = null;
       // When the types cannot be loaded, the type column is still added, just without choices.
-      try { types = (DataView) ( (DataTable) _user.SaleResultTypes.GetData( false ) ).DefaultView; }
+      try { types = _user.SaleResultTypes.GetData( false ).DefaultView; }
       catch( Exception e ) { DebugLog.Warn( "stapresultaten: types: " + e.Message, "Sales" ); }
       _grid.Columns.Add( new DataGridComboBoxColumn { Header = T.Or( "lbltype", "Type" ),
         ItemsSource = types, SelectedValuePath = "result_type", DisplayMemberPath = "description",
