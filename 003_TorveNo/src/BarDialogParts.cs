@@ -55,8 +55,8 @@ namespace TorveNo
             // Tag holds the selected state, so hover only recolours unselected cards and a
             // selected card keeps its accent fill. Tag is read when the event fires, so setting it
             // after wiring the handlers is fine.
-            b.MouseEnter += delegate { if (!(bool)(b.Tag is bool on && on)) b.Background = Res("SurfaceHover"); };
-            b.MouseLeave += delegate { if (!(bool)(b.Tag is bool on && on)) b.Background = Res("Surface"); };
+            b.MouseEnter += delegate { if (!(b.Tag is bool on && on)) b.Background = Res("SurfaceHover"); };
+            b.MouseLeave += delegate { if (!(b.Tag is bool on && on)) b.Background = Res("Surface"); };
             b.Tag = aOn;
             return b;
         }
