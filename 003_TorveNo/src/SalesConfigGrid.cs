@@ -321,7 +321,7 @@ namespace TorveNo
                 row.BeginEdit();
                 // A DBNull or non-bool value counts as false, so the first click on an empty field
                 // sets it to true.
-                row[field] = !((bool)(row[field] is bool b ? b : false));
+                row[field] = !(row[field] is bool b ? b : false);
                 row.EndEdit();
                 // The items are refreshed so that row triggers, such as GreyWhenOff, redraw with
                 // the new value.
