@@ -118,7 +118,7 @@ namespace TorveNo
         {
             // The search is repeated only when the detail window reports a change and no row holds
             // unsaved edits, so a refresh never discards pending changes.
-            if (BillDetailWindow.Open(Window.GetWindow(this), (ConnectedUser)(Application.Current as App)?.ConnectedUser, aBillId)
+            if (BillDetailWindow.Open(Window.GetWindow(this), (Application.Current as App)?.ConnectedUser, aBillId)
                 && !_vm.Rows.Any(x => x.Changed))
             {
                 screen.SearchNow();
