@@ -323,7 +323,7 @@ namespace TorveNo
                     {
                         Id = row.cal_id,
                         Description = row.Iscal_descriptionNull() ? string.Empty : row.cal_description,
-                        Room = (_user.Rooms.FindById(row.room_id) as Room)?.Description ?? string.Empty,
+                        Room = _user.Rooms.FindById(row.room_id)?.Description ?? string.Empty,
                         Begin = row.start_date,
                         End = row.stop_date,
                         BeginText = Hour(row.start_date, day),
