@@ -150,7 +150,7 @@ namespace TorveNo
       for (DependencyObject lWalk = e.OriginalSource as DependencyObject;
         lWalk != null && lWalk != this;
         lWalk = lWalk is Visual || lWalk is System.Windows.Media.Media3D.Visual3D
-          ? (DependencyObject)VisualTreeHelper.GetParent(lWalk)
+          ? VisualTreeHelper.GetParent(lWalk)
           : LogicalTreeHelper.GetParent(lWalk))
       {
         // The tab header is found as a RadioButton whose DataContext is the tab.
