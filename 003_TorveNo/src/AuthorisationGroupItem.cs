@@ -66,7 +66,7 @@ namespace TorveNo
 
         public string Name
         {
-            get { return ((BaseEntity) Group).Description ?? string.Empty; }
+            get { return Group.Description ?? string.Empty; }
             set
             {
                 // Null and empty are treated as the same name. Setting one over the other raises
@@ -74,7 +74,7 @@ namespace TorveNo
                 if (Name == (value ?? string.Empty))
                     return;
 
-                ((BaseEntity) Group).Description = value ?? string.Empty;
+                Group.Description = value ?? string.Empty;
                 Changed(nameof(Name));
                 Changed(nameof(DisplayName));
             }
