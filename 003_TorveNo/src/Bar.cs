@@ -747,7 +747,7 @@ namespace TorveNo
             {
                 // A picture that cannot be read or converted leaves Image null, and the method
                 // still shows by its name.
-                System.Drawing.Image img = ((BaseImageEntity)aPay).Image;
+                System.Drawing.Image img = aPay.Image;
                 if (img != null)
                 {
                     using (MemoryStream stream = new MemoryStream())
