@@ -621,9 +621,9 @@ namespace TorveNo
                 foreach (int lId in _ids)
                 {
                     Member lMember = new Invoice(_user, lId).Member;
-                    if (lMember != null && !lMembers.ContainsKey(((BaseImageEntity)lMember).Id))
+                    if (lMember != null && !lMembers.ContainsKey(lMember.Id))
                     {
-                        lMembers.Add(((BaseImageEntity)lMember).Id, lMember);
+                        lMembers.Add(lMember.Id, lMember);
                     }
                 }
                 if (lMembers.Count == 0)
