@@ -148,7 +148,7 @@ namespace TorveNo
         private bool CountsAsPayment(int aPayMethodId)
         {
             if (aPayMethodId == 0) return true;
-            try { return ((BaseEntities<PayMethod>)_user.PayMethods).FindById(aPayMethodId)?.IsRevenue ?? false; }
+            try { return _user.PayMethods.FindById(aPayMethodId)?.IsRevenue ?? false; }
             catch { return false; }
         }
 
