@@ -174,7 +174,7 @@ namespace TorveNo
             {
                 try
                 {
-                    Fill(Rooms, ((BaseEntities<Room>)aUser.Rooms).GetData(false), "room_id", "room_name");
+                    Fill(Rooms, aUser.Rooms.GetData(false), "room_id", "room_name");
                 }
                 catch (Exception myE)
                 {
