@@ -247,7 +247,7 @@ namespace TorveNo
 						ev.Graphics.DrawImage(lImage, ev.MarginBounds.Right + lLogoOffsetX - lImage.Width, ev.MarginBounds.Y - lLogoOffsetY);
 					}
 				}
-				else if (_user?.CurrentClub?.HasImage == true && ((BaseImageEntity)_user.CurrentClub).Image is Image lImage)
+				else if (_user?.CurrentClub?.HasImage == true && _user.CurrentClub.Image is Image lImage)
 				{
 					// niet breder dan 50
 					int lW = lImage.Width, lH = lImage.Height;
@@ -304,7 +304,7 @@ namespace TorveNo
 							Image lPicture = null;
 							// A failing photo only gets logged; the card is still drawn without a
 							// picture.
-							try { lPicture = ((BaseImageEntity)lMember).Image; }
+							try { lPicture = lMember.Image; }
 							catch (Exception ex) { DebugLog.Warn("lidkaart: foto lid " + lMember.MemberId + ": " + ex.Message, "Members"); }
 							MemberCardInfo lInfo = new MemberCardInfo
 							{
