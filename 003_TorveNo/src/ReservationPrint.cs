@@ -365,7 +365,7 @@ namespace TorveNo
                 }
                 else if (_user?.CurrentClub?.HasImage == true)
                 {
-                    lImage = ((BaseImageEntity)_user.CurrentClub).Image;
+                    lImage = _user.CurrentClub.Image;
                 }
                 if (lImage == null || lImage.Width <= 0 || lImage.Height <= 0)
                 {
