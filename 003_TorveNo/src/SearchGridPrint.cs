@@ -709,7 +709,7 @@ namespace TorveNo
             ev.Graphics.DrawImage(lLogo, ev.MarginBounds.Right + lLogoOffsetX - lLogo.Width, ev.MarginBounds.Y - lLogoOffsetY);
           }
         }
-        else if (_user?.CurrentClub?.HasImage == true && ((BaseImageEntity)_user.CurrentClub).Image is { } lClubLogo)
+        else if (_user?.CurrentClub?.HasImage == true && _user.CurrentClub.Image is { } lClubLogo)
         {
           int lWidth = lClubLogo.Width;
           int lHeight = lClubLogo.Height;
