@@ -137,7 +137,7 @@ namespace TorveNo
 
       try
       {
-        foreach (DataRow lRow in ((BaseEntities<PayMethod>)_user.PayMethods).GetData(true).Rows)
+        foreach (DataRow lRow in _user.PayMethods.GetData(true).Rows)
         {
           // A non-int pay_id (for example DBNull) becomes 0.
           int lId = lRow["pay_id"] is int ? (int)lRow["pay_id"] : 0;
