@@ -307,7 +307,7 @@ namespace TorveNo
         {
             try
             {
-                foreach (DataRow row in ((BaseEntities<PayMethod>)_user.PayMethods).GetData(false).Rows)
+                foreach (DataRow row in _user.PayMethods.GetData(false).Rows)
                 {
                     if (row.RowState == DataRowState.Deleted) continue;
                     return Convert.ToInt32(row["pay_id"]);
