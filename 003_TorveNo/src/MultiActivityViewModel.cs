@@ -961,7 +961,7 @@ namespace TorveNo
                 try
                 {
                     // Een leeg element vooraan, tenzij er al een bargroep met id 0 bestaat.
-                    List<PosGroup> lGroups = ((System.Collections.IEnumerable)_user.PosGroups).Cast<PosGroup>().ToList();
+                    List<PosGroup> lGroups = _user.PosGroups.Cast<PosGroup>().ToList();
                     // A blank entry is added only if no bar group already uses id 0, so id 0 never
                     // appears twice.
                     if (!lGroups.Any(p => p.Id == 0)) PosGroups.Add(new MultiActivityOption { Id = 0, Text = " " });
