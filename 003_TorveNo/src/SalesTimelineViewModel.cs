@@ -32,7 +32,7 @@ namespace TorveNo
             try
             {
                 Employee myEmp = User.CurrentEmployee;
-                foreach (Club club in ((System.Collections.IEnumerable)User.Clubs).Cast<Club>().OrderBy(c => c.Description, StringComparer.CurrentCultureIgnoreCase))
+                foreach (Club club in User.Clubs.Cast<Club>().OrderBy(c => c.Description, StringComparer.CurrentCultureIgnoreCase))
                 {
                     // Ids of zero or below are skipped, so the club list holds real clubs only.
                     if (club.Id <= 0) continue;
@@ -40,7 +40,7 @@ namespace TorveNo
                     if (myEmp != null && !myEmp.HasClubAccess(club.Id)) continue;
                     ClubItems.Add(new MultiSelectItem { Id = club.Id, Text = club.Description });
                 }
-                foreach (Employee emp in ((System.Collections.IEnumerable)User.Employees).Cast<Employee>()
+                foreach (Employee emp in User.Employees.Cast<Employee>()
                                                                                          .Where(e => e.Id > 0)
                                                                                          .OrderBy(e => e.FullName, StringComparer.CurrentCultureIgnoreCase))
                     EmployeeItems.Add(new MultiSelectItem { Id = emp.Id, Text = emp.FullName, Inactive = !emp.Active });
