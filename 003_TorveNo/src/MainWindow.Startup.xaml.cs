@@ -236,7 +236,7 @@ namespace TorveNo
 				var settings = (System.Windows.Application.Current as App)?.ClientSettings;
 				// Accepting sets the next upgrade prompt interval to 365 days; refusing is logged
 				// and adds 30 days to the interval.
-				if (MessageDialog.Ask((Window)this, T.Get("msgUpgrade")))
+				if (MessageDialog.Ask(this, T.Get("msgUpgrade")))
 				{
 					DebugLog.Info("UpgradeTorveNoClients", "Upgrade");
 					DebugLog.Info(AppUpdate.Run(_connectedUser, ConnectedUser.ClientEdition.TorveNo), "Upgrade");

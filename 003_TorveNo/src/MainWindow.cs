@@ -508,7 +508,7 @@ namespace TorveNo
                         new ShopMasterWindow(this, _connectedUser).ShowDialog();
                         break;
                     case "MNUMONTHLYCLOSING": // Maandafsluiting POS
-                        new MonthlyClosingWindow((Window)this, _connectedUser).ShowDialog();
+                        new MonthlyClosingWindow(this, _connectedUser).ShowDialog();
                         break;
                     case "LBLCOUPONS": // Couponstypes beheren
                         new CouponWindow(this, _connectedUser).ShowDialog();
