@@ -351,7 +351,7 @@ namespace TorveNo
             DataGridCell lCell = lSource == null ? null : FindParent<DataGridCell>(lSource);
             // Double-clicks on template columns (buttons and checkboxes) and on the quantity
             // column are ignored, so editing there does not open the member.
-            if (lCell == null || lCell.Column is DataGridTemplateColumn || lCell.Column == (DataGridColumn)colWaitQuantity) return;
+            if (lCell == null || lCell.Column is DataGridTemplateColumn || lCell.Column == colWaitQuantity) return;
             OpenWaitRow(lCell.DataContext as ActivityWaitRow);
         }
 
@@ -557,7 +557,7 @@ namespace TorveNo
         {
             // Starting an edit by mouse on the name column is refused, so a click selects the row;
             // F2 and the pencil button still start editing.
-            if (e.Column == (DataGridColumn)_nameColumn && e.EditingEventArgs is MouseButtonEventArgs)
+            if (e.Column == _nameColumn && e.EditingEventArgs is MouseButtonEventArgs)
                 e.Cancel = true; // naam niet met een muisklik bewerken, alleen via het potloodje of F2
         }
     }
