@@ -748,7 +748,7 @@ namespace TorveNo
             // Walks up from the grip until it reaches a tile host that is a direct child of the
             // page, so neither the overlay nor a nested template element gets mistaken for the
             // host.
-            while (current is not null && !(current is FrameworkElement element && element.Tag is BarTileVm && VisualTreeHelper.GetParent(element) == (DependencyObject)page))
+            while (current is not null && !(current is FrameworkElement element && element.Tag is BarTileVm && VisualTreeHelper.GetParent(element) == page))
                 current = VisualTreeHelper.GetParent(current);
             return current as FrameworkElement;
         }
