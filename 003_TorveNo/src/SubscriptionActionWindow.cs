@@ -783,7 +783,7 @@ namespace TorveNo
       var lRows = _table.DefaultView.Cast<DataRowView>().ToList();
       // The row that was shown stays selected if it still passes the filter; otherwise the first
       // row is taken, and with no rows the detail is hidden.
-      DataRowView lSelected = lRows.FirstOrDefault(r => r.Row == (DataRow)lKeep) ?? lRows.FirstOrDefault();
+      DataRowView lSelected = lRows.FirstOrDefault(r => r.Row == lKeep) ?? lRows.FirstOrDefault();
       _list.SelectedItem = lSelected;
       if (lSelected == null) {
         ShowDetail(null);
