@@ -446,8 +446,7 @@ namespace TorveNo
                 string[] lParts = lName.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 // Uses the first letters of the first two words, or only the first letter for a
                 // single word. Example: "an de vries" gives "AD".
-                string lInitials = (lParts.Length >= 2 ? lParts[0].Substring(0, 1) + lParts[1].Substring(0, 1) : lName.Substring(0, 1)).ToUpperInvariant();
-                return lInitials;
+                return (lParts.Length >= 2 ? lParts[0].Substring(0, 1) + lParts[1].Substring(0, 1) : lName.Substring(0, 1)).ToUpperInvariant();
             }
         }
 
@@ -2795,8 +2794,7 @@ namespace TorveNo
                     return lGroup.LayoutId;
 
                 // Geen pagina's meer: de lay-out van een verwijderde pagina of van de kassa.
-                int idRemoved = _removedGroups.FirstOrDefault()?.Item1.LayoutId ?? SafeLayoutId();
-                return idRemoved;
+                return _removedGroups.FirstOrDefault()?.Item1.LayoutId ?? SafeLayoutId();
             }
         }
 
