@@ -420,8 +420,8 @@ namespace TorveNo
 			}
 		}
 
-		public bool PopupQuestionEnabled => !IsLead && _popupType != 0;
-		public bool PopupValuesEnabled => !IsLead && _popupType == 1;
+		public bool PopupQuestionEnabled => !IsLead && _popupType != (int)Drabezo.TorveNo.BusinessLayer.PopupType.None;
+		public bool PopupValuesEnabled => !IsLead && _popupType == (int)Drabezo.TorveNo.BusinessLayer.PopupType.ListOfValues;
 
 		public int PopupValueCount
 		{
