@@ -480,9 +480,9 @@ namespace TorveNo
         private string _note = string.Empty;
         public bool ShowNote { get => _showNote; set => Field(ref _showNote, value); }   // zichtbaar op abonnementenscherm
         private bool _showNote;
-        public bool IsSubscriptionType => _subTypeId == 1;
-        public bool IsTurnCard => _subTypeId == 2;
-        public bool IsCost => _subTypeId == 3;
+        public bool IsSubscriptionType => _subTypeId == (int)SubType.Subscription;
+        public bool IsTurnCard => _subTypeId == (int)SubType.VisitsLimited;
+        public bool IsCost => _subTypeId == (int)SubType.Cost;
         public bool ShowVisits => !IsCost;   // kost: geen max. bezoeken
         public bool ShowVisitsLimit => IsSubscriptionType;
         public bool ShowTurnCardType => IsTurnCard;
@@ -490,7 +490,7 @@ namespace TorveNo
         public bool MaxVisitsEnabled => _limitVisits && !IsCost;
         public bool LimitedEnabled => IsSubscriptionType && _limitVisits;
         public bool MandatoriesEnabled => !IsCost;    // geen verplichte kosten bij een kost
-        public string NumberVisitsCaption => IsTurnCard && _turnCardType == 3 ? T.Or("lblcredits", "Credits") : T.Or("lblNumberVisits", "Aantal bezoeken");
+        public string NumberVisitsCaption => IsTurnCard && _turnCardType == (int)Drabezo.TorveNo.BusinessLayer.TurnCardType.Credits ? T.Or("lblcredits", "Credits") : T.Or("lblNumberVisits", "Aantal bezoeken");
         #endregion
 
         #region Eigenschappen — type
@@ -1368,7 +1368,7 @@ namespace TorveNo
             {
                 // A turn card is added with a visit count of 0 rather than null when visits are
                 // not limited.
-                if (subType == 2 && visits == null) visits = 0;        // beurtenkaart zonder gelimiteerd bezoekmaximum
+                if (subType == (int)SubType.VisitsLimited && visits == null) visits = 0;        // beurtenkaart zonder gelimiteerd bezoekmaximum
                 _record = _user.SubscriptionFactory.Add(_description, IntOf(_periodQuantity, 0, 1000), unit, _active, price1, _proRata, visits, subType,
                     vat1, limitedQty, visitsUnit, mCost1, mCost2, mCost3, _note, payId, _openGate, revenueId, payPeriod, turnCardType, _markRevenue, suspendType,
                     minStop, maxStop, fixedStart, fixedEnd, _max1CheckIn ? 1 : 0, _showNote, _webVisible, groupId, _webTitle, _webNote, webCost, price2, vat2, 1,
