@@ -366,8 +366,8 @@ namespace TorveNo
         public static bool IsClash(Exception aException)
         {
             BLException lError = aException as BLException;
-            // A refusal is recognised by its error code only, the same 761 that Save catches.
-            return lError != null && (int)lError.ErrorCode == 761;
+            // A refusal is recognised by its error code only, the same EmployeeAlreadyPlanned that Save catches.
+            return lError != null && lError.ErrorCode == ReturnCodes.EmployeeAlreadyPlanned;
         }
 
         public static CoachClashMode Ask(Window aOwner, ConnectedUser aUser, string aMessage, bool aCanSkip, string aText = null)
@@ -428,7 +428,7 @@ namespace TorveNo
                 aSave();
                 return true;
             }
-            catch (BLException lError) when ((int)lError.ErrorCode == 761)
+            catch (BLException lError) when (lError.ErrorCode == ReturnCodes.EmployeeAlreadyPlanned)
             {
                 CoachClashMode lMode = Ask(aOwner, aUser, lError);
                 if (lMode == CoachClashMode.Refuse)
@@ -457,7 +457,7 @@ namespace TorveNo
                 await aSave();
                 return true;
             }
-            catch (BLException lError) when ((int)lError.ErrorCode == 761)
+            catch (BLException lError) when (lError.ErrorCode == ReturnCodes.EmployeeAlreadyPlanned)
             {
                 CoachClashMode lMode = Ask(aOwner, aUser, lError);
                 if (lMode == CoachClashMode.Refuse)
