@@ -325,7 +325,7 @@ namespace TorveNo.Helpers
                 bool lAccessViaApi = Param("torveno_checkin_via_api") == "1"
                     && string.Equals(lUser.GetBaseUrl(), lUser.GetBaseUrlCore(0, false), StringComparison.OrdinalIgnoreCase);
 
-                ReturnModel lAccess = lAccessViaApi ? new ReturnModel { ReturnCode = 0 } : lClub.HasAccess(T.LanguageId);
+                ReturnModel lAccess = lAccessViaApi ? new ReturnModel { ReturnCode = ReturnCodes.Success } : lClub.HasAccess(T.LanguageId);
 
                 if ((int)lAccess.ReturnCode == 730)
                 {
@@ -333,7 +333,7 @@ namespace TorveNo.Helpers
                     return;
                 }
 
-                if (lAccess.ReturnCode != 0)
+                if (lAccess.ReturnCode != ReturnCodes.Success)
                 {
                     ShowRefusal(lAccess.Message, CheckInResultType.Blocked);
                     return;
@@ -378,7 +378,7 @@ namespace TorveNo.Helpers
                 if (lAccessViaApi)
                 {
                     lAccess = lClub.HasAccess(T.LanguageId);
-                    if (lAccess.ReturnCode != 0)
+                    if (lAccess.ReturnCode != ReturnCodes.Success)
                     {
                         ShowRefusal(lAccess.Message, (int)lAccess.ReturnCode == 730
                             ? CheckInResultType.MultiClubNotAllowed : CheckInResultType.Blocked);
