@@ -2349,7 +2349,7 @@ namespace TorveNo
             try
             {
                 ReturnModel lReturn = _user.MoneyFactory.AddMoney(aIn ? lResult.Amount : -lResult.Amount, Emp, Club, PosPointId, lResult.Note ?? string.Empty);
-                if (lReturn != null && lReturn.ReturnCode != 0)
+                if (lReturn != null && lReturn.ReturnCode != ReturnCodes.Success)
                 {
                     Warn?.Invoke(lReturn.Message);
                     return;
