@@ -1342,8 +1342,8 @@ namespace TorveNo
 
             // vat1 is typed nullable but always gets a value: text that does not parse falls back
             // to 0.
-            decimal? vat1 = TryNumber(_vat1, out decimal _v1) ? (decimal?)_v1 : 0;
-            decimal vat2 = TryNumber(_vat2, out decimal _v2) ? _v2 : 0;
+            decimal? vat1 = TryNumber(_vat1, out decimal vat1Value) ? (decimal?)vat1Value : 0;
+            decimal vat2 = TryNumber(_vat2, out decimal vat2Value) ? vat2Value : 0;
             TryNumber(_price1, out decimal price1); TryNumber(_price2, out decimal price2);
             price1 = Clamp(price1); price2 = Clamp(price2);
             int mCost1 = _mandatory1 ?? 0, mCost2 = _mandatory2 ?? 0, mCost3 = _mandatory3 ?? 0;
