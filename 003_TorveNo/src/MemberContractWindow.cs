@@ -24,15 +24,15 @@ namespace TorveNo
         {
             // A sequence of zero or below never opens the window and counts as unchanged.
             if (aPaySequence <= 0) return false;
-            MemberContractWindow aWindow;
+            MemberContractWindow lWindow;
             // If loading the subscription or building the window throws, the error is logged and
             // shown and the caller gets false, as if nothing changed.
-            try { aWindow = new MemberContractWindow(aOwner, aUser, new MemberSubscription(aUser, aPaySequence, aMember)); }
+            try { lWindow = new MemberContractWindow(aOwner, aUser, new MemberSubscription(aUser, aPaySequence, aMember)); }
             catch (Exception ex) { DebugLog.Warn("contract: openen: " + ex.Message, "Member"); MessageDialog.Warn(aOwner, ex.Message); return false; }
-            aWindow.ShowDialog();
+            lWindow.ShowDialog();
             // Changed is only set by a successful add, replace or delete; signing actions close
             // the window without setting it.
-            return aWindow.Changed;
+            return lWindow.Changed;
         }
 
         private readonly ConnectedUser _user;
@@ -57,9 +57,9 @@ namespace TorveNo
             catch { _baseUrl = string.Empty; }
             Owner = aOwner;
             if (aOwner == null) WindowStartupLocation = WindowStartupLocation.CenterScreen;
-            string aMemberName = string.Empty;
-            try { aMemberName = _sub.Member?.FullName ?? string.Empty; } catch { }
-            Title = MemberHeader.WindowTitle(T.Or("lblcontract", "Contract"), aMemberName);
+            string lMemberName = string.Empty;
+            try { lMemberName = _sub.Member?.FullName ?? string.Empty; } catch { }
+            Title = MemberHeader.WindowTitle(T.Or("lblcontract", "Contract"), lMemberName);
             Width = 780;
             SizeToContent = SizeToContent.Height;
             ResizeMode = ResizeMode.NoResize;
@@ -87,112 +87,112 @@ namespace TorveNo
         private void Build()
         {
             CommandBar = DocDialogUi.Bar(DocDialogUi.Plain(T.Or("btnClose", "Sluiten"), Close));
-            StackPanel aRoot = new StackPanel();
+            StackPanel lRoot = new StackPanel();
             _header = DocDialogUi.Header(string.Empty, 0);
-            aRoot.Children.Add(_header);
+            lRoot.Children.Add(_header);
 
             // het contract zelf: bestaat het nog niet, dan is het een bestand toevoegen
-            Grid aFile = new Grid();
-            aFile.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            aFile.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            aFile.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            Grid lFile = new Grid();
+            lFile.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            lFile.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            lFile.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
             _fileIcon = DocDialogUi.Icon(PackIconLucideKind.FileText, 28);
             _fileIcon.Margin = new Thickness(0, 0, 14, 0);
-            aFile.Children.Add(_fileIcon);
-            StackPanel aName = new StackPanel { VerticalAlignment = VerticalAlignment.Center };
+            lFile.Children.Add(_fileIcon);
+            StackPanel lName = new StackPanel { VerticalAlignment = VerticalAlignment.Center };
             _fileTitle = DocDialogUi.Title(string.Empty, 13.5);
             _fileSub = DocDialogUi.Muted(string.Empty, 12.5);
             _fileSub.Margin = new Thickness(0, 2, 0, 0);
-            aName.Children.Add(_fileTitle);
-            aName.Children.Add(_fileSub);
-            Grid.SetColumn(aName, 1);
-            aFile.Children.Add(aName);
+            lName.Children.Add(_fileTitle);
+            lName.Children.Add(_fileSub);
+            Grid.SetColumn(lName, 1);
+            lFile.Children.Add(lName);
             _open = DocDialogUi.Plain(T.Or("lblopen", "Openen"), OpenContract);
             _replace = DocDialogUi.Plain(T.Or("lblReplaceCaption", "Vervangen"), ReplaceContract);
             _add = DocDialogUi.Plain(T.Or("btnAdd", "Toevoegen"), AddContract, PackIconLucideKind.FilePlus);
             _add.ToolTip = T.Or("lblContractPdfHelp", "Een gescand contract (pdf, max. 1 MB)");
             _remove = DocDialogUi.Danger(T.Or("btnRemove", "Verwijderen"), RemoveContract);
             _remove.Margin = new Thickness(0);
-            StackPanel aActions = DocDialogUi.Bar(_open, _replace, _add, _remove);
-            aActions.VerticalAlignment = VerticalAlignment.Center;
-            aActions.Margin = new Thickness(12, 0, 0, 0);
-            Grid.SetColumn(aActions, 2);
-            aFile.Children.Add(aActions);
-            aRoot.Children.Add(DocDialogUi.Tile(aFile, new Thickness(16, 14, 16, 14)));
+            StackPanel lActions = DocDialogUi.Bar(_open, _replace, _add, _remove);
+            lActions.VerticalAlignment = VerticalAlignment.Center;
+            lActions.Margin = new Thickness(12, 0, 0, 0);
+            Grid.SetColumn(lActions, 2);
+            lFile.Children.Add(lActions);
+            lRoot.Children.Add(DocDialogUi.Tile(lFile, new Thickness(16, 14, 16, 14)));
 
-            TextBlock aSignTitle = DocDialogUi.Title(T.Or("lblLetSign", "Laten tekenen"), 13);
-            aSignTitle.Margin = new Thickness(0, 20, 0, 10);
-            aRoot.Children.Add(aSignTitle);
-            Grid aGrid = new Grid();
-            aGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            aGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(12) });
-            aGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            TextBlock lSignTitle = DocDialogUi.Title(T.Or("lblLetSign", "Laten tekenen"), 13);
+            lSignTitle.Margin = new Thickness(0, 20, 0, 10);
+            lRoot.Children.Add(lSignTitle);
+            Grid lGrid = new Grid();
+            lGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            lGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(12) });
+            lGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
 
             // op een tablet aan de balie: link + paswoord
-            StackPanel aTablet = new StackPanel();
-            aTablet.Children.Add(TileHead(PackIconLucideKind.Tablet, T.Or("lblSignAtDesk", "Op de tablet aan de balie")));
-            aTablet.Children.Add(Spaced(DocDialogUi.Muted(T.Or("lblSignAtDeskHelp", "Open de link op de tablet en geef het paswoord."), 12.5), 4));
+            StackPanel lTablet = new StackPanel();
+            lTablet.Children.Add(TileHead(PackIconLucideKind.Tablet, T.Or("lblSignAtDesk", "Op de tablet aan de balie")));
+            lTablet.Children.Add(Spaced(DocDialogUi.Muted(T.Or("lblSignAtDeskHelp", "Open de link op de tablet en geef het paswoord."), 12.5), 4));
             // het adres is een klik-webadres, geen vrij stuk tekst
-            Border aLinkBox = new Border
+            Border lLinkBox = new Border
             {
                 BorderThickness = new Thickness(1), CornerRadius = new CornerRadius(4),
                 Padding = new Thickness(8, 6, 8, 6), Margin = new Thickness(0, 10, 0, 0)
             };
-            aLinkBox.SetResourceReference(Border.BorderBrushProperty, "CardGridBorder");
-            aLinkBox.SetResourceReference(Border.BackgroundProperty, "CardGridHeader");
-            Hyperlink aLink = new Hyperlink { TextDecorations = null };
-            aLink.SetResourceReference(TextElement.ForegroundProperty, "CardGridLink");
+            lLinkBox.SetResourceReference(Border.BorderBrushProperty, "CardGridBorder");
+            lLinkBox.SetResourceReference(Border.BackgroundProperty, "CardGridHeader");
+            Hyperlink lLink = new Hyperlink { TextDecorations = null };
+            lLink.SetResourceReference(TextElement.ForegroundProperty, "CardGridLink");
             _tabletText = new Run();
-            aLink.Inlines.Add(_tabletText);
+            lLink.Inlines.Add(_tabletText);
             // The click reads the Run text at that moment, so it always follows the url last set
             // by Fill.
-            aLink.Click += (s, e) => OpenUrl(_tabletText.Text);
-            TextBlock aLinkText = new TextBlock { FontSize = 12, TextTrimming = TextTrimming.CharacterEllipsis };
-            aLinkText.Inlines.Add(aLink);
-            aLinkBox.Child = aLinkText;
-            aTablet.Children.Add(aLinkBox);
-            DockPanel aPass = new DockPanel { Margin = new Thickness(0, 10, 0, 0), LastChildFill = false };
+            lLink.Click += (s, e) => OpenUrl(_tabletText.Text);
+            TextBlock lLinkText = new TextBlock { FontSize = 12, TextTrimming = TextTrimming.CharacterEllipsis };
+            lLinkText.Inlines.Add(lLink);
+            lLinkBox.Child = lLinkText;
+            lTablet.Children.Add(lLinkBox);
+            DockPanel lPass = new DockPanel { Margin = new Thickness(0, 10, 0, 0), LastChildFill = false };
             // te openen in de browser
             _browser = DocDialogUi.Plain(T.Or("lblOpenUrlCaption", "Openen in browser"), () => OpenUrl(GetUrl()), PackIconLucideKind.ExternalLink);
             _browser.Margin = new Thickness(0);
             DockPanel.SetDock(_browser, Dock.Right);
-            aPass.Children.Add(_browser);
-            TextBlock aPassLabel = DocDialogUi.Muted(T.Or("lblpassword", "Paswoord"), 12.5);
-            aPassLabel.VerticalAlignment = VerticalAlignment.Center;
-            aPass.Children.Add(aPassLabel);
+            lPass.Children.Add(_browser);
+            TextBlock lPassLabel = DocDialogUi.Muted(T.Or("lblpassword", "Paswoord"), 12.5);
+            lPassLabel.VerticalAlignment = VerticalAlignment.Center;
+            lPass.Children.Add(lPassLabel);
             _password = new TextBlock { FontSize = 18, FontWeight = FontWeights.Bold, Margin = new Thickness(8, 0, 0, 0), VerticalAlignment = VerticalAlignment.Center };
             _password.SetResourceReference(TextBlock.ForegroundProperty, "CardGridText");
-            aPass.Children.Add(_password);
-            aTablet.Children.Add(aPass);
-            aGrid.Children.Add(DocDialogUi.Tile(aTablet, new Thickness(16, 14, 16, 14)));
+            lPass.Children.Add(_password);
+            lTablet.Children.Add(lPass);
+            lGrid.Children.Add(DocDialogUi.Tile(lTablet, new Thickness(16, 14, 16, 14)));
 
             // op afstand: stuur het lid de link
-            StackPanel aRemote = new StackPanel();
-            aRemote.Children.Add(TileHead(PackIconLucideKind.Send, T.Or("lblSignRemote", "Op afstand")));
-            aRemote.Children.Add(Spaced(DocDialogUi.Muted(T.Or("lblSignRemoteHelp", "Stuur het lid de link om zelf te tekenen."), 12.5), 4));
+            StackPanel lRemote = new StackPanel();
+            lRemote.Children.Add(TileHead(PackIconLucideKind.Send, T.Or("lblSignRemote", "Op afstand")));
+            lRemote.Children.Add(Spaced(DocDialogUi.Muted(T.Or("lblSignRemoteHelp", "Stuur het lid de link om zelf te tekenen."), 12.5), 4));
             _cloudSign = DocDialogUi.Plain(T.Or("lblCloudSignCaption", "Cloud Sign"), CloudSign);
             _sms = DocDialogUi.Plain(T.Or("btnSMS", "SMS"), SendSms);
             _email = DocDialogUi.Plain(T.Or("lblEmailCaption", "E-mail"), SendEmail);
-            StackPanel aSend = DocDialogUi.Bar(_cloudSign, _sms, _email);
-            aSend.Margin = new Thickness(0, 12, 0, 0);
-            aRemote.Children.Add(aSend);
-            Border aRemoteTile = DocDialogUi.Tile(aRemote, new Thickness(16, 14, 16, 14));
-            Grid.SetColumn(aRemoteTile, 2);
-            aGrid.Children.Add(aRemoteTile);
+            StackPanel lSend = DocDialogUi.Bar(_cloudSign, _sms, _email);
+            lSend.Margin = new Thickness(0, 12, 0, 0);
+            lRemote.Children.Add(lSend);
+            Border lRemoteTile = DocDialogUi.Tile(lRemote, new Thickness(16, 14, 16, 14));
+            Grid.SetColumn(lRemoteTile, 2);
+            lGrid.Children.Add(lRemoteTile);
 
-            aRoot.Children.Add(aGrid);
-            aRoot.Children.Add(DocDialogUi.Help(T.Or("lblSignActionsClose", "Cloud Sign, SMS en E-mail sluiten dit venster.")));
-            Content = aRoot;
+            lRoot.Children.Add(lGrid);
+            lRoot.Children.Add(DocDialogUi.Help(T.Or("lblSignActionsClose", "Cloud Sign, SMS en E-mail sluiten dit venster.")));
+            Content = lRoot;
         }
 
         private static UIElement TileHead(PackIconLucideKind aKind, string aText)
         {
-            StackPanel aPanel = new StackPanel { Orientation = Orientation.Horizontal };
-            PackIconLucide aIcon = DocDialogUi.Icon(aKind, 16);
-            aIcon.Margin = new Thickness(0, 0, 8, 0);
-            aPanel.Children.Add(aIcon);
-            aPanel.Children.Add(DocDialogUi.Title(aText, 13.5));
-            return aPanel;
+            StackPanel lPanel = new StackPanel { Orientation = Orientation.Horizontal };
+            PackIconLucide lIcon = DocDialogUi.Icon(aKind, 16);
+            lIcon.Margin = new Thickness(0, 0, 8, 0);
+            lPanel.Children.Add(lIcon);
+            lPanel.Children.Add(DocDialogUi.Title(aText, 13.5));
+            return lPanel;
         }
 
         private static FrameworkElement Spaced(FrameworkElement aElement, double aTop)
@@ -209,19 +209,19 @@ namespace TorveNo
 
         private void Fill()
         {
-            string aPassword = Param("web_functions_password");
+            string lPassword = Param("web_functions_password");
             // An empty password is shown as "-" so the bold field never looks blank.
-            if (aPassword.Length == 0) aPassword = "-";
-            string aUrl = Param("web_contractbaseurl").Length > 0
+            if (lPassword.Length == 0) lPassword = "-";
+            string lUrl = Param("web_contractbaseurl").Length > 0
                 ? Param("web_contractbaseurl").TrimEnd('/') + "/registration/contract"
                 : _baseUrl.TrimEnd('/') + "/registration/contract";
-            int aClubs = 0;
-            try { aClubs = _user.Clubs.ActiveCount; } catch { }
+            int lClubs = 0;
+            try { lClubs = _user.Clubs.ActiveCount; } catch { }
             // The club id is added only when the user has more than one active club, e.g.
             // "…/registration/contract?ClubId=3"; with one club the url is left bare.
-            if (aClubs > 1) aUrl = aUrl + "?ClubId=" + ClubId.ToString();
-            _tabletText.Text = aUrl;
-            _password.Text = aPassword;
+            if (lClubs > 1) lUrl = lUrl + "?ClubId=" + ClubId.ToString();
+            _tabletText.Text = lUrl;
+            _password.Text = lPassword;
 
             SetButtons();
         }
@@ -230,39 +230,39 @@ namespace TorveNo
         /// bestand dat nog ontbreekt; de knoppen openen, vervangen en tekenen.</summary>
         private void SetButtons()
         {
-            MemberContract aContract = Contract();
-            bool aHasContract = aContract != null;
-            DateTime aBegin, aEnd;
-            if (aContract != null)
+            MemberContract lContract = Contract();
+            bool lHasContract = lContract != null;
+            DateTime lBegin, lEnd;
+            if (lContract != null)
             {
-                aBegin = aContract.StartDate;
-                aEnd = aContract.EndDate;
+                lBegin = lContract.StartDate;
+                lEnd = lContract.EndDate;
             }
             else
             {
                 // de periode komt uit de inschrijvingssoort
-                aBegin = _sub.BeginDate;
-                aEnd = aBegin;
+                lBegin = _sub.BeginDate;
+                lEnd = lBegin;
                 try
                 {
-                    if (_sub.Subscription?.HasContractPeriod == true) aEnd = _sub.Subscription.CalculateContractEndDate(aBegin);
-                    else if (_sub.EndDate != null) aEnd = _sub.EndDate.Value;
+                    if (_sub.Subscription?.HasContractPeriod == true) lEnd = _sub.Subscription.CalculateContractEndDate(lBegin);
+                    else if (_sub.EndDate != null) lEnd = _sub.EndDate.Value;
                 }
                 catch (Exception ex) { DebugLog.Warn("contract: einddatum: " + ex.Message, "Member"); }
             }
-            string aName = string.Empty, aType = string.Empty;
-            int aMemberId = 0;
-            try { aName = _sub.Member?.FullName ?? string.Empty; aMemberId = _sub.MemberId; } catch { }
-            try { aType = _sub.Subscription?.Description ?? string.Empty; } catch { }
+            string lName = string.Empty, lType = string.Empty;
+            int lMemberId = 0;
+            try { lName = _sub.Member?.FullName ?? string.Empty; lMemberId = _sub.MemberId; } catch { }
+            try { lType = _sub.Subscription?.Description ?? string.Empty; } catch { }
             // Signing is offered only while no contract exists and some url can be built; a stored
             // contract always disables cloud, SMS and e-mail.
-            bool aCanSign = !aHasContract && (_baseUrl.Length > 0 || Param("web_contractbaseurl").Length > 0);
+            bool lCanSign = !lHasContract && (_baseUrl.Length > 0 || Param("web_contractbaseurl").Length > 0);
             // Contract fields are read only when a contract exists; otherwise nulls and 0 are
             // passed, so Present never touches a null contract.
-            Present(aName, aMemberId, aType, aBegin, aEnd, aHasContract,
-                aHasContract ? new DateTime?(aContract.CreatedOn) : null,
-                aHasContract ? aContract.CreatedBy : null,
-                aHasContract ? aContract.Id : 0, aCanSign);
+            Present(lName, lMemberId, lType, lBegin, lEnd, lHasContract,
+                lHasContract ? new DateTime?(lContract.CreatedOn) : null,
+                lHasContract ? lContract.CreatedBy : null,
+                lHasContract ? lContract.Id : 0, lCanSign);
         }
 
         private void Present(string aName, int aMemberId, string aType, DateTime aBegin, DateTime aEnd,
@@ -270,19 +270,19 @@ namespace TorveNo
         {
             _header.FullName = aName;
             _header.MemberId = aMemberId;
-            List<string> aParts = new List<string>();
+            List<string> lParts = new List<string>();
             // The member number is left out when it is zero, e.g. when reading the member failed.
-            if (aMemberId > 0) aParts.Add(T.Or("lblMemberNrShort", "Lid nr.") + " " + aMemberId.ToString());
-            if (!string.IsNullOrWhiteSpace(aType)) aParts.Add(aType);
-            aParts.Add(aBegin.ToShortDateString() + " – " + aEnd.ToShortDateString());
-            _header.SubText = string.Join(" · ", aParts);
+            if (aMemberId > 0) lParts.Add(T.Or("lblMemberNrShort", "Lid nr.") + " " + aMemberId.ToString());
+            if (!string.IsNullOrWhiteSpace(aType)) lParts.Add(aType);
+            lParts.Add(aBegin.ToShortDateString() + " – " + aEnd.ToShortDateString());
+            _header.SubText = string.Join(" · ", lParts);
 
             if (aHasContract)
             {
                 _fileIcon.Kind = PackIconLucideKind.FileCheck;
                 _fileTitle.Text = T.Or("lblSignedContract", "Getekend contract");
-                string aBy = string.IsNullOrWhiteSpace(aCreatedBy) ? string.Empty : " · " + aCreatedBy;
-                _fileSub.Text = (aCreatedOn.HasValue ? aCreatedOn.Value.ToShortDateString() : string.Empty) + aBy;
+                string lBy = string.IsNullOrWhiteSpace(aCreatedBy) ? string.Empty : " · " + aCreatedBy;
+                _fileSub.Text = (aCreatedOn.HasValue ? aCreatedOn.Value.ToShortDateString() : string.Empty) + lBy;
                 _fileSub.ToolTip = T.Or("lblcontract", "Contract") + " " + aContractId.ToString();
             }
             else
@@ -307,23 +307,23 @@ namespace TorveNo
 
         private void OpenContract()
         {
-            MemberContract aContract = Contract();
-            if (aContract?.Content == null) return;
+            MemberContract lContract = Contract();
+            if (lContract?.Content == null) return;
             // A random 8-character suffix keeps the file name unique, so opening the same contract
             // twice never collides with a file that is still open in a viewer.
-            string aPath = Path.Combine(Path.GetTempPath(), "contract_" + aContract.Id.ToString() + "_" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".pdf");
+            string lPath = Path.Combine(Path.GetTempPath(), "contract_" + lContract.Id.ToString() + "_" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".pdf");
             try
             {
-                File.WriteAllBytes(aPath, aContract.Content);
-                ProcessStartInfo aInfo = new ProcessStartInfo(aPath) { UseShellExecute = true };
+                File.WriteAllBytes(lPath, lContract.Content);
+                ProcessStartInfo lInfo = new ProcessStartInfo(lPath) { UseShellExecute = true };
                 // The using disposes the Process handle straight away; the viewer keeps running on
                 // its own.
-                using (Process.Start(aInfo)) { }
+                using (Process.Start(lInfo)) { }
             }
             catch (Exception ex)
             {
-                DebugLog.Warn("contract: openen " + aPath + ": " + ex.Message, "Member");
-                MessageDialog.Warn(this, "Unable to open " + aPath);
+                DebugLog.Warn("contract: openen " + lPath + ": " + ex.Message, "Member");
+                MessageDialog.Warn(this, "Unable to open " + lPath);
             }
         }
 
@@ -337,14 +337,14 @@ namespace TorveNo
 
         private void AddContract()
         {
-            OpenFileDialog aDialog = new OpenFileDialog { Filter = "*.pdf|*.pdf", Multiselect = false };
-            if (aDialog.ShowDialog(this) != true) return;
+            OpenFileDialog lDialog = new OpenFileDialog { Filter = "*.pdf|*.pdf", Multiselect = false };
+            if (lDialog.ShowDialog(this) != true) return;
             try
             {
-                FileInfo aFileInfo = new FileInfo(aDialog.FileName);
+                FileInfo lFileInfo = new FileInfo(lDialog.FileName);
                 // The limit is 1,024,000 bytes, a little under 1 MiB (1,048,576), which matches
                 // the "max. 1 MB" shown to staff.
-                if (aFileInfo.Length > 1024000)
+                if (lFileInfo.Length > 1024000)
                 {
                     MessageDialog.Warn(this, "File is to large (> 1MB)!");
                     return;
@@ -352,9 +352,9 @@ namespace TorveNo
                 // The end date always comes from the subscription type here, not from the
                 // subscription's own end date as in SetButtons. This throws if Subscription is
                 // null, and the catch below reports it.
-                DateTime aEnd = _sub.Subscription.CalculateContractEndDate(_sub.BeginDate);
-                _sub.InsertContract(_sub.BeginDate, aEnd, Emp?.FullName ?? string.Empty,
-                    File.ReadAllBytes(aDialog.FileName), aFileInfo.Name);
+                DateTime lEnd = _sub.Subscription.CalculateContractEndDate(_sub.BeginDate);
+                _sub.InsertContract(_sub.BeginDate, lEnd, Emp?.FullName ?? string.Empty,
+                    File.ReadAllBytes(lDialog.FileName), lFileInfo.Name);
                 Changed = true;
             }
             catch (Exception ex) { DebugLog.Warn("contract: toevoegen: " + ex, "Member"); MessageDialog.Warn(this, ex.Message); }
@@ -397,10 +397,10 @@ namespace TorveNo
         {
             try
             {
-                string aMessage;
+                string lMessage;
                 // The returned message is a translation key, so it is passed through T.Get. On
                 // failure the window stays open so staff can try another method.
-                if (!_sub.SendContractSignSms(Emp?.Id ?? 0, out aMessage)) { MessageDialog.Warn(this, T.Get(aMessage)); return; }
+                if (!_sub.SendContractSignSms(Emp?.Id ?? 0, out lMessage)) { MessageDialog.Warn(this, T.Get(lMessage)); return; }
             }
             catch (Exception ex) { DebugLog.Warn("contract: sms: " + ex.Message, "Member"); MessageDialog.Warn(this, ex.Message); }
             // The window closes after an exception too, since only the explicit false result
@@ -412,8 +412,8 @@ namespace TorveNo
         {
             try
             {
-                string aMessage;
-                if (!_sub.SendContractSignMail(Emp?.Id ?? 0, out aMessage)) { MessageDialog.Warn(this, T.Get(aMessage)); return; }
+                string lMessage;
+                if (!_sub.SendContractSignMail(Emp?.Id ?? 0, out lMessage)) { MessageDialog.Warn(this, T.Get(lMessage)); return; }
             }
             catch (Exception ex) { DebugLog.Warn("contract: e-mail: " + ex.Message, "Member"); MessageDialog.Warn(this, ex.Message); }
             Close();
@@ -433,8 +433,8 @@ namespace TorveNo
             if (string.IsNullOrWhiteSpace(aUrl)) return;
             try
             {
-                ProcessStartInfo aInfo = new ProcessStartInfo(aUrl) { UseShellExecute = true };
-                using (Process.Start(aInfo)) { }
+                ProcessStartInfo lInfo = new ProcessStartInfo(aUrl) { UseShellExecute = true };
+                using (Process.Start(lInfo)) { }
             }
             catch (Exception ex) { DebugLog.Warn("contract: url " + aUrl + ": " + ex.Message, "Member"); MessageDialog.Warn(this, ex.Message); }
         }
