@@ -113,7 +113,7 @@ namespace TorveNo
             // "nothing pinned", which is not empty and parses to no numbers, so that choice
             // survives and the first three are not pinned again.
             List<int> lPinned = lStored.Length == 0
-                ? InfoFields.Take(3).Select(f => f.Number).ToList()
+                ? InfoFields.Take(DefaultPinned).Select(f => f.Number).ToList()
                 : lStored.Split(',')
                     .Select(s => int.TryParse(s.Trim(), out int lNr) ? lNr : 0)
                     .Where(n => n > 0).ToList();

@@ -514,7 +514,7 @@ namespace TorveNo {
         /// Up to 5 fields are always open, which also switches off the toggle, the tools and hiding
         /// of empty fields.
         /// </summary>
-        public bool InfoFieldsAlwaysOpen => InfoFields.Count <= 5;
+        public bool InfoFieldsAlwaysOpen => InfoFields.Count <= AlwaysOpenMax;
         public bool ShowInfoToggle => HasInfoFields && !InfoFieldsAlwaysOpen;
         public bool ShowInfoTools => !InfoFieldsAlwaysOpen;
 
