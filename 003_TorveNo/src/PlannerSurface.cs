@@ -2545,7 +2545,7 @@ namespace TorveNo
                 dc.DrawImage(lIcon, new Rect(lInner.Right - lIconsW, lInner.Y, 16, 16));
             }
             // "NO_AP_TEXT" as RightText hides the header and shows BottomText as the main line.
-            bool lNoHeader = b.RightText == "NO_AP_TEXT";
+            bool lNoHeader = b.RightText == PlannerBlock.NoApText;
             string lText = lNoHeader ? b.BottomText : b.Text;
             if (ShowBlockTime && !b.AllDay && View != PlannerView.Month && View != PlannerView.Scheduler && lInner.Height > 15)
             {
@@ -2743,10 +2743,10 @@ namespace TorveNo
             if (b == _hoverBlock)
                 dc.DrawRoundedRectangle(HoverBrush, null, r, 3, 3);
             string lText = (b.AllDay ? string.Empty : b.Start.ToString("HH:mm") + " ")
-                + (b.RightText == "NO_AP_TEXT" ? FirstLine(b.BottomText) : b.Text);
+                + (b.RightText == PlannerBlock.NoApText ? FirstLine(b.BottomText) : b.Text);
             double lIconsW = b.Icons.Count * 14;
             double lRightW = 0;
-            if (!b.AllDay && b.Start.Date == b.End.AddTicks(-1).Date && b.RightText != "NO_AP_TEXT" && !string.IsNullOrEmpty(b.RightText))
+            if (!b.AllDay && b.Start.Date == b.End.AddTicks(-1).Date && b.RightText != PlannerBlock.NoApText && !string.IsNullOrEmpty(b.RightText))
             {
                 var lR = Text(b.RightText, 10.667, CardFore(p, b));
                 lR.MaxLineCount = 1;
