@@ -727,7 +727,7 @@ namespace TorveNo
 			if (aGroup.ShowMemberAboveDescription && !lMonthly)
 			{
 				// This marker is written into RightText in place of the occupancy count.
-				lRight = "NO_AP_TEXT";
+				lRight = PlannerBlock.NoApText;
 				if (lBottom.Length == 0 && aFeedItem.Note.Length > 0) lBottom = aFeedItem.Note;
 				else if (aFeedItem.Note.Length > 0 && lBottom.Trim() != aFeedItem.Note.Trim()) lBottom = lBottom.Trim() + "\r\n" + aFeedItem.Note;
 			}
