@@ -495,7 +495,7 @@ namespace TorveNo
         public ObservableCollection<LinkedAccount> LinkedAccounts { get; } = new ObservableCollection<LinkedAccount>();
         List<string> _zipCities = new List<string>();
         string _retScore = string.Empty;
-        string _currentTab = "info";
+        string _currentTab = TabInfo;
         readonly HashSet<string> _loadedTabs = new HashSet<string>();
 
         public ObservableCollection<MemberCreditRowVm> CreditRows { get; } = new ObservableCollection<MemberCreditRowVm>();
