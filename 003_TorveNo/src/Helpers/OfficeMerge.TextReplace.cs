@@ -10,21 +10,21 @@ namespace TorveNo.Helpers
         {
             string value = S(aValue);
             // Word's Find rejects replacement texts of 256 characters or more, so only shorter
-            // values are replaced in one pass. Replace: 2 replaces every match.
+            // values are replaced in one pass. Replace: WdReplaceAll replaces every match.
             if (value.Length < 256)
             {
-                aRange.Find.Execute(FindText: aFind, ReplaceWith: value, Replace: 2);
+                aRange.Find.Execute(FindText: aFind, ReplaceWith: value, Replace: WdReplaceAll);
                 return;
             }
             int chunks = (int)Math.Ceiling(value.Length / (double)ChunkSize);
             // Each piece ends with the marker for the next one, so the pieces chain into place.
             // Each piece plus its marker must stay under the same limit.
-            aRange.Find.Execute(FindText: aFind, ReplaceWith: "[#CPCHUNK1#]", Replace: 2);
+            aRange.Find.Execute(FindText: aFind, ReplaceWith: "[#CPCHUNK1#]", Replace: WdReplaceAll);
             for (int i = 1; i <= chunks; i++)
             {
                 string part = value.Substring((i - 1) * ChunkSize, Math.Min(ChunkSize, value.Length - (i - 1) * ChunkSize));
                 if (i < chunks) part += string.Format("[#CPCHUNK{0}#]", i + 1);
-                aRange.Find.Execute(FindText: string.Format("[#CPCHUNK{0}#]", i), ReplaceWith: part, Replace: 2);
+                aRange.Find.Execute(FindText: string.Format("[#CPCHUNK{0}#]", i), ReplaceWith: part, Replace: WdReplaceAll);
             }
         }
 
