@@ -1,174 +1,236 @@
-using Drabezo.TorveNo.BusinessLayer;
 using System;
-using System.Globalization;
+using System.Collections.ObjectModel;
+using System.Linq;
+using Drabezo.TorveNo.BusinessLayer;
 
 namespace Club_Desk
 {
-    /// <summary>Eén regel van de rekening bij het afrekenen.</summary>
-    public class CheckoutLineVm : ObservableObject
-    {
-        /// <summary>
-        /// Fixed Belgian Dutch culture, so the quantity and discount are formatted the same
-        /// whatever the machine's culture is.
-        /// </summary>
-        private static readonly CultureInfo Nl = CultureInfo.GetCultureInfo("nl-BE");
-
-        public string Name { get; set; }
-        /// <summary>Volgnummer van de regel (sequence_no).</summary>
-        public int SequenceNo { get; set; }
-        public int PaySequenceNo { get; set; }
-        /// <summary>De échte PosTableLine — nodig om een artikel te verwijderen òf het aantal te
-        /// wijzigen.</summary>
-        public PosTableLine TableLine { get; set; }
-        private decimal _unitPrice;
-        /// <summary>Eenheidsprijs (tab-prijs per stuk).</summary>
-        public decimal UnitPrice
-        {
-            get => _unitPrice;
-            set { if (Set(ref _unitPrice, value)) Recalc(); }
-        }
-        private int _qty = 1;
-        public int Qty
-        {
-            get => _qty;
-            set
-            {
-                // CanDec depends on the quantity, so it is raised along with QtyFmt.
-                if (Set(ref _qty, value)) { OnPropertyChanged("QtyFmt"); OnPropertyChanged("CanDec"); Recalc(); }
-            }
-        }
-
-        /// <summary>Voor de ±-knoppen: enkel een regel met volgnummer die nog niet betaald is (pay_sequence_no)
-        /// en geen coupon-, deel-, Unitouch-, activiteits- of betaalde reservatieregel is.</summary>
-        public bool CanStep => SequenceNo > 0 && PaySequenceNo <= 0
-                               && !TabEditWindow.IsCouponLine(TableLine) && !TabEditWindow.IsPartialLine(TableLine)
-                               && !TabEditWindow.IsUnitouchLine(TableLine) && !TabEditWindow.IsUnitouchCounterbookLine(TableLine)
-                               && !PosActivitiesLoader.IsActivityLine(TableLine)
-                               && !PosActivitiesLoader.IsPaidReservationLine(TableLine);
-        /// <summary>Min-knop: enkel boven aantal 1.</summary>
-        public bool CanDec => CanStep && Qty > 1;
-        private decimal _discountPercent;
-        /// <summary>Regelkorting in procenten (0 = geen).</summary>
-        public decimal DiscountPercent
-        {
-            get => _discountPercent;
-            set { if (Set(ref _discountPercent, value)) Recalc(); }
-        }
-
-        /// <summary>Bruto te betalen uit deze regel (eenheidsprijs × aantal).</summary>
-        public decimal Gross => UnitPrice * Qty;
-        /// <summary>Bedrag van de regelkorting zelf.</summary>
-        public decimal DiscountAmount => Math.Round(Gross * DiscountPercent / 100m, 2);
-        /// <summary>Wat dit lid daadwerkelijk betaalt.</summary>
-        public decimal LineTotal => Gross - DiscountAmount;
-
-        public bool HasDiscount => DiscountPercent > 0m;
-        public string QtyFmt => Qty.ToString(Nl);
-        public string UnitPriceFmt => Currency.Fmt(UnitPrice);
-        public string LineTotalFmt => Currency.Fmt(LineTotal);
-
-        /// <summary>Tekst van de kortingspil.</summary>
-        public string DiscountLabel => HasDiscount ? "−" + DiscountPercent.ToString("0.##", Nl) + "%" : "";
-
-        /// <summary>De bedragen van deze regel zijn gewijzigd.</summary>
-        public event Action Changed;
-
-        /// <summary>Duidt dat de bedragen aangepast moeten worden</summary>
-        private void Recalc()
-        {
-            OnPropertyChanged("UnitPriceFmt");
-            OnPropertyChanged("LineTotal");
-            OnPropertyChanged("LineTotalFmt");
-            OnPropertyChanged("HasDiscount");
-            OnPropertyChanged("DiscountLabel");
-            // Notifies the owner of the line that the bill totals must be recalculated.
-            Changed?.Invoke();
-        }
-    }
-
     /// <summary>
-    /// One payment option on the checkout screen, with its entered amount and an optional chosen
-    /// coupon with its balance.
+    /// Checkout view model: bill lines plus payment methods, with the paid amounts kept so that
+    /// Paid never exceeds what each method can cover.
     /// </summary>
-    public class PaymentMethodVm : ObservableObject
+    public class CheckoutViewModel : ObservableObject
     {
-        public string Name { get; set; }
-        public string Icon { get; set; }
-        /// <summary>Inkassomiddel-id.</summary>
-        public int PayId { get; set; }
-        /// <summary>Kredietbetaling.</summary>
-        public bool IsCredit { get; set; }
-        /// <summary>Betaling met een bon.</summary>
-        public bool IsCoupon { get; set; }
-        /// <summary>Inkassomiddel uit de EXTRA-reeks.</summary>
-        public bool IsExtra { get; set; }
-
-        /// <summary>Gekozen bon (id &gt; 0).</summary>
-        public int CouponId { get; private set; }
-        /// <summary>Omschrijving van de bon</summary>
-        public string CouponLabel { get; private set; }
-        /// <summary>Resterend saldo op de bon</summary>
-        public decimal CouponRemainder { get; private set; }
-        /// <summary>Geldig tot</summary>
-        public DateTime CouponValidTo { get; private set; }
-
-        /// <summary>
-        /// A coupon id of zero means no coupon is chosen; ClearCoupon sets it back to zero.
-        /// </summary>
-        public bool HasCoupon => CouponId > 0;
-
-        /// <summary>Kies een coupon voor dit bon-paneel</summary>
-        public void SetCoupon(int id, string label, decimal remainder, DateTime validTo)
+        private bool _splitPayment;
+        private decimal _lastTotal;
+        public string MemberName { get; }
+        public string Title => "Checkout · " + MemberName;
+        public bool SplitPayment
         {
-            DebugLog.Method("coupon " + id + " · " + label + " · saldo " + Currency.Fmt(remainder));
-            CouponId = id;
-            CouponLabel = label;
-            CouponRemainder = remainder;
-            CouponValidTo = validTo;
-            OnPropertyChanged(nameof(SubLabel));
-            OnPropertyChanged(nameof(HasSubLabel));
-            OnPropertyChanged(nameof(HasCoupon));
+            get => _splitPayment;
+            set => Set(ref _splitPayment, value);
         }
+        /// <summary>Saldo van het lid — dekking voor de Clubsaldo-betaalwijze.</summary>
+        public decimal MemberCredit { get; set; }
 
-        public void ClearCoupon()
+        public ObservableCollection<CheckoutLineVm> Lines { get; } = new ObservableCollection<CheckoutLineVm>();
+        public ObservableCollection<PaymentMethodVm> Methods { get; } = new ObservableCollection<PaymentMethodVm>();
+
+        /// <summary>false = de korting-knop op de rekening is verborgen voor dit personeel-niveau.</summary>
+        public bool DiscountEnabled { get; }
+
+        public CheckoutViewModel(string memberName, ConnectedUser cu = null)
         {
-            DebugLog.Method("coupon " + CouponId + " · " + CouponLabel);
-            CouponId = 0;
-            CouponLabel = null;
-            CouponRemainder = 0m;
-            CouponValidTo = DateTime.MinValue;
-            OnPropertyChanged(nameof(SubLabel));
-            OnPropertyChanged(nameof(HasSubLabel));
-            OnPropertyChanged(nameof(HasCoupon));
-        }
+            // A blank or whitespace name falls back to "Lid", so Title is never "Checkout · "
+            // alone.
+            MemberName = string.IsNullOrWhiteSpace(memberName) ? "Lid" : memberName;
+            // Without a connected user the discount is always available; with one, both the
+            // parameter and the staff right are required.
+            DiscountEnabled = cu == null ||
+                (cu.GetParameterValue("bar_enable_discount", 0) == "1" && EmployeeAccess.CanDiscount(cu));
 
-        /// <summary>
-        /// Empty when no coupon is chosen, so the panel shows no second line.
-        /// </summary>
-        public string SubLabel => HasCoupon ? "Bon " + CouponLabel + " · saldo " + Currency.Fmt(CouponRemainder) : "";
-        public bool HasSubLabel => HasCoupon;
-
-        private decimal _amount;
-        public decimal Amount
-        {
-            get => _amount;
-            set
+            if (cu != null)
             {
-                if (Set(ref _amount, value)) { OnPropertyChanged(nameof(AmountFmt)); OnPropertyChanged(nameof(HasAmount)); }
+                try
+                {
+                    foreach (var t in SellViewModel.BuildTenders(cu))
+                    {
+                        Methods.Add(new PaymentMethodVm
+                        {
+                            Name = t.Name,
+                            Icon = t.Glyph,
+                            PayId = t.PayId,
+                            IsCredit = t.IsCredit,
+                            IsCoupon = t.IsCoupon
+                        });
+                    }
+                }
+                catch { /* offline → de vaste lijst hieronder */ }
+            }
+            // Runs both when tender loading failed and when it returned nothing, so the checkout
+            // never opens without payment methods.
+            if (Methods.Count == 0)
+            {
+                Methods.Add(new PaymentMethodVm { Name = "Card", Icon = "\uE8A1" });
+                Methods.Add(new PaymentMethodVm { Name = "Cash", Icon = "\uEF63" });
+                Methods.Add(new PaymentMethodVm { Name = "Gift voucher", Icon = "\uE8F6", IsCoupon = true });
+                Methods.Add(new PaymentMethodVm { Name = "On account", Icon = "\uEF6E" });
+                Methods.Add(new PaymentMethodVm { Name = "Clubsaldo", Icon = "\uE850", IsCredit = true });
             }
         }
 
-        private bool _isSelected;
-        public bool IsSelected
+        public void AddLine(CheckoutLineVm line)
         {
-            get => _isSelected;
-            set => Set(ref _isSelected, value);
+            // Logs before the null check, hence the null-safe accesses.
+            DebugLog.Method($"line {line?.Name} seq {line?.SequenceNo ?? 0} · {Currency.Fmt(line?.LineTotal ?? 0)}");
+            if (line == null) return;
+            // Subscribe before adding so later edits to this line also move the split.
+            line.Changed += OnLinesChanged;
+            Lines.Add(line);
+            OnLinesChanged();
+        }
+
+        public void RemoveLine(CheckoutLineVm line)
+        {
+            DebugLog.Method($"line {line?.Name} seq {line?.SequenceNo ?? 0}");
+            if (line == null) return;
+            // Unsubscribe so a removed line no longer triggers recalculation.
+            line.Changed -= OnLinesChanged;
+            Lines.Remove(line);
+            OnLinesChanged();
+        }
+
+        /// <summary>Regel erbij/weg tijdens het afrekenen: de verandering gaat in
+        /// de splitsing naar de eerste pin/cash-betaalwijze (default gedrag).</summary>
+        private void OnLinesChanged()
+        {
+            // _lastTotal is the total at the last RecalcTotals; a line going from 10 to 12 gives
+            // delta 2.
+            var delta = Total - _lastTotal;
+            if (SplitPayment && delta != 0)
+            {
+                // Only a plain method that already carries an amount absorbs the change; coupon
+                // and credit stay untouched because they are capped.
+                var target = Methods.FirstOrDefault(x => !x.IsCoupon && !x.IsCredit && x.Amount > 0);
+                if (target != null)
+                {
+                    // Never below zero: a 5 cash share with delta -8 becomes 0, not -3.
+                    target.Amount = Math.Max(0, target.Amount + delta);
+                    target.IsSelected = target.Amount > 0;
+                }
+            }
+            // Must run last so _lastTotal takes the new total and the next delta starts from it.
+            RecalcTotals();
+        }
+
+        public void SelectMethod(PaymentMethodVm m)
+        {
+            // Logs before the null check, hence the null-safe accesses.
+            DebugLog.Method($"tender {m?.Name} · saldo {Currency.Fmt(Balance)}{(SplitPayment ? " · split" : "")}");
+            if (m == null) return;
+            if (!SplitPayment)
+            {
+                // Single payment: reset every method, keeping only the chosen one's coupon.
+                foreach (var x in Methods)
+                {
+                    x.Amount = 0;
+                    x.IsSelected = false;
+                    if (!ReferenceEquals(x, m)) x.ClearCoupon();
+                }
+                CollapseCouponTiles(m);
+                // Credit/cadeau dekken wat maximaal kan — niet door.
+                m.Amount = CapFor(m, Total);
+            }
+            else
+            {
+                // Split: add the open balance, capped by remaining credit or coupon value minus
+                // what the method already holds.
+                var fill = Math.Max(0, Balance);
+                if (m.IsCredit)
+                    fill = Math.Min(fill, Math.Max(0, MemberCredit - m.Amount));
+                if (m.IsCoupon)
+                    fill = Math.Min(fill, Math.Max(0, (m.HasCoupon ? m.CouponRemainder : 0) - m.Amount));
+                m.Amount += fill;
+                // Nothing left to fill and this method is empty: move the amount of the other
+                // plain methods onto it, e.g. card 20 switches to cash 20. Credit takes only what
+                // it covers and the rest stays: credit 5 and card 20 give credit 5 and card 15.
+                if (fill <= 0 && m.Amount == 0 && !m.IsCoupon)
+                {
+                    var rest = Methods.Where(x => !ReferenceEquals(x, m) && !x.IsCoupon && !x.IsCredit).Sum(x => x.Amount);
+                    if (rest > 0)
+                    {
+                        m.Amount = CapFor(m, rest);
+                        var take = m.Amount;
+                        foreach (var x in Methods.Where(x => !ReferenceEquals(x, m) && !x.IsCoupon && !x.IsCredit))
+                        {
+                            var part = Math.Min(x.Amount, take);
+                            x.Amount -= part;
+                            take -= part;
+                            x.IsSelected = x.Amount > 0;
+                        }
+                    }
+                }
+            }
+            // In single mode the chosen method stays selected even at 0, so RecalcTotals can
+            // refill it when lines arrive.
+            m.IsSelected = m.Amount > 0 || !SplitPayment;
+            RecalcTotals();
+        }
+
+        /// <summary>Betaalwijze leegmaken; een extra tegel verdwijnt daarbij.</summary>
+        public void ClearMethod(PaymentMethodVm m)
+        {
+            DebugLog.Method($"tender {m?.Name}");
+            if (m == null) return;
+            m.Amount = 0;
+            m.IsSelected = false;
+            m.ClearCoupon();
+            // Extra tiles exist only to carry a coupon; clearing one removes it.
+            if (m.IsExtra) Methods.Remove(m);
+            RecalcTotals();
+        }
+
+        private void CollapseCouponTiles(PaymentMethodVm keep)
+        {
+            // ToList because the collection is changed while iterating; extra tiles that still
+            // hold a coupon are kept.
+            foreach (var x in Methods.Where(x => x.IsExtra && !ReferenceEquals(x, keep) && !x.HasCoupon).ToList())
+                Methods.Remove(x);
         }
 
         /// <summary>
-        /// Negative amounts also count as an amount entered; only exactly zero does not.
+        /// Credit caps at MemberCredit (negative counts as 0); a coupon at its remainder, or 0
+        /// without one; other methods are uncapped.
         /// </summary>
-        public bool HasAmount => _amount != 0m;
-        public string AmountFmt => Currency.Fmt(_amount);
+        public decimal CapFor(PaymentMethodVm m, decimal want)
+        {
+            if (m.IsCredit) return Math.Min(want, Math.Max(0, MemberCredit));
+            if (m.IsCoupon) return Math.Min(want, m.HasCoupon ? m.CouponRemainder : 0);
+            return want;
+        }
+
+        public decimal Total => Lines.Sum(l => l.LineTotal);
+        public decimal Paid => Methods.Sum(m => m.Amount);
+        public decimal Balance => Total - Paid;
+
+        public string TotalFmt  => Currency.Fmt(Total);
+        public string PaidFmt   => Currency.Fmt(Paid);
+        public string BalanceFmt => Currency.Fmt(Balance);
+        public bool HasItems => Lines.Count > 0;
+
+        public void RecalcTotals()
+        {
+            if (!SplitPayment)
+            {
+                // Single mode: the selected method follows the total, e.g. credit 15 on a 20 bill
+                // pays 15 and switches to split for the other 5.
+                var sel = Methods.FirstOrDefault(x => x.IsSelected);
+                if (sel != null)
+                {
+                    var fill = CapFor(sel, Total);     // cap = max — nooit boven het saldo
+                    sel.Amount = fill;
+                    if (fill < Total) SplitPayment = true;   // split in plaats van overbetalen
+                }
+            }
+            // Total, Paid and Balance are computed, so every dependent property is raised by hand.
+            OnPropertyChanged(nameof(Total));
+            OnPropertyChanged(nameof(Paid));
+            OnPropertyChanged(nameof(Balance));
+            OnPropertyChanged(nameof(TotalFmt));
+            OnPropertyChanged(nameof(PaidFmt));
+            OnPropertyChanged(nameof(BalanceFmt));
+            OnPropertyChanged(nameof(HasItems));
+            _lastTotal = Total;
+        }
     }
 }
