@@ -9,7 +9,7 @@ namespace ClubCheckIn
 {
 	public partial class Main
 	{
-		// The controls of the main form that Main.3.Designer.cs does not declare; a setter
+		// The controls of the main form that Main.Buttons.Designer.cs does not declare; a setter
 		// hooks the control's handler to it, as the designer does.
 
 		internal virtual PictureBox MemberPicture

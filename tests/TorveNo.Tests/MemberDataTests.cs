@@ -215,7 +215,7 @@ namespace TorveNo.Tests
             mUser.Parameters.Update("3", "sub_active_mand_reservation");
             try
             {
-                // 014 Main.3: a confirmed booking at the check-in screen.
+                // 014 Main.Reservations: a confirmed booking at the check-in screen.
                 ReturnModel lBooked = new Member(mUser, lMember.Id, false).Reservations.Add(lCalId, 1, LogType.ClientDisplay, "Club Check-In", true);
                 Assert.Equal(ReturnCodes.OpenRemainderCannotMakeReservation, lBooked.ReturnCode);
             }
