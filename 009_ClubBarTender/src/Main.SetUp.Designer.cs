@@ -24,31 +24,31 @@ namespace ClubBarTender
 
                 Club?.InsertClientLogon(ClubBarTender.My.MyProject.Computer.Name, ClubBarTender.My.MyProject.Application.Info.AssemblyName, Application.ExecutablePath, "", -1);
                 await lForm.SetProgress(64d, "Insert Client Logon..");
-                double l = 0d;
-                if (IsNum(ClubBarTender.My.MyProject.Application.lEmployee, ref l))
+                double employeeIdValue = 0d;
+                if (IsNum(ClubBarTender.My.MyProject.Application.lEmployee, ref employeeIdValue))
                     ClubBarTender.My.MyProject.Application.mStartUpEmployeeId = Conversions.ToInteger(ClubBarTender.My.MyProject.Application.lEmployee);
-                var v = new UpgradeFactory(ConnectedUser);
-                v.RunSQLScript("GetPosAlter", false);
+                var upgradeFactory = new UpgradeFactory(ConnectedUser);
+                upgradeFactory.RunSQLScript("GetPosAlter", false);
                 AddDebugLog("Main_Load");
                 Hide();
                 ShowInTaskbar = true; // make sure task bar is on !
                 lblMember.Text = string.Empty;
                 TopToolstrip.Renderer = new MyFancyToolStripRenderer();
                 BottomToolstrip.Renderer = new MyFancyToolStripRenderer();
-                var s = Screen.AllScreens;
-                if (s.Length > 1)
+                var screens = Screen.AllScreens;
+                if (screens.Length > 1)
                 {
-                    int i = 0;
-                    foreach (var x in s)
+                    int screenIndex = 0;
+                    foreach (var screen in screens)
                     {
-                        if (i == ClientSettings.BartenderScreenId)
+                        if (screenIndex == ClientSettings.BartenderScreenId)
                         {
-                            var pt = x.Bounds.Location;
+                            var pt = screen.Bounds.Location;
                             Location = pt;
                             break;
                         }
 
-                        i = checked(i + 1);
+                        screenIndex = checked(screenIndex + 1);
                     }
                 }
 
@@ -111,14 +111,14 @@ namespace ClubBarTender
 
                 if (!ConnectedUser.PosPoints.Contains(ClientSettings.PosPointId))
                     ClientSettings.PosPointId = 1;
-                foreach (var x in ConnectedUser.PosPoints)
+                foreach (var posPoint in ConnectedUser.PosPoints)
                 {
-                    var ddItem = (ToolStripMenuItem)lblModule.DropDownItems.Add(x.Description);
-                    ddItem.ToolTipText = x.Description;
-                    ddItem.Name = x.Description;
-                    ddItem.Tag = x.Id;
+                    var ddItem = (ToolStripMenuItem)lblModule.DropDownItems.Add(posPoint.Description);
+                    ddItem.ToolTipText = posPoint.Description;
+                    ddItem.Name = posPoint.Description;
+                    ddItem.Tag = posPoint.Id;
                     ddItem.Font = lblModule.Font;
-                    if (ClientSettings.PosPointId == x.Id)
+                    if (ClientSettings.PosPointId == posPoint.Id)
                         ddItem.Checked = true;
                     ddItem.Click += btnChooseLocation_Click;
                 }
@@ -162,31 +162,31 @@ namespace ClubBarTender
                 btnPay4.Visible = false;
                 btnPay5.Visible = false;
                 btnPay6.Visible = false;
-                int i1 = 0;
+                int payButtonCount = 0;
                 if (Operators.CompareString(GetParameterValue("bar_multi_paytype"), "1", false) == 0)
                 {
                     btnPay1.Visible = true;
                     btnPay1.Click += BtnMultiPay_Click; // To Cashier
                     btnPay1.Image = global::ClubBarTender.My.Resources.Resources.Cashier;
                     btnPay1.Text = Translate("lbltocashier");
-                    i1 = checked(i1 + 1);
+                    payButtonCount = checked(payButtonCount + 1);
                     ToolStripSeparatorBtnPay1.Visible = true;
                 }
 
-                foreach (var x in ConnectedUser.PayMethods)
+                foreach (var payMethod in ConnectedUser.PayMethods)
                 {
-                    if (x.HasClubAccess(Club.Id) && x.UsedInBar)
+                    if (payMethod.HasClubAccess(Club.Id) && payMethod.UsedInBar)
                     {
-                        i1 = checked(i1 + 1);
-                        var btn = (ToolStripButton)BottomToolstrip.Items[string.Format("btnPay{0}", i1)];
-                        btn.Image = x.Image;
-                        btn.Text = x.Description;
+                        payButtonCount = checked(payButtonCount + 1);
+                        var btn = (ToolStripButton)BottomToolstrip.Items[string.Format("btnPay{0}", payButtonCount)];
+                        btn.Image = payMethod.Image;
+                        btn.Text = payMethod.Description;
                         btn.Visible = true;
-                        btn.Tag = x;
+                        btn.Tag = payMethod;
                         btn.Click += BtnPay_Click; // Paymethod button
-                        var sep = (ToolStripSeparator)BottomToolstrip.Items[string.Format("ToolStripSeparatorbtnPay{0}", i1)];
+                        var sep = (ToolStripSeparator)BottomToolstrip.Items[string.Format("ToolStripSeparatorbtnPay{0}", payButtonCount)];
                         sep.Visible = true;
-                        if (i1 == 6) // available in buttons
+                        if (payButtonCount == 6) // available in buttons
                         {
                             break;
                         }
@@ -215,11 +215,11 @@ namespace ClubBarTender
                 btnCashOperations.Enabled = false;
                 ConnectMiFare();
                 await lForm.SetProgress(74d, "Open serial port scanner..");
-                string cpb = ClientSettings.ComPortBar;
-                if (cpb.Contains("COM"))
+                string comPortSetting = ClientSettings.ComPortBar;
+                if (comPortSetting.Contains("COM"))
                 {
                     var cp = new ComPort();
-                    mComPort = cp.OpenComPort(cpb);
+                    mComPort = cp.OpenComPort(comPortSetting);
                     if (mComPort is object)
                     {
                         AddDebugLog("OpenComPort ComPortBar " + ClientSettings.ComPortBar);
@@ -233,17 +233,17 @@ namespace ClubBarTender
                 }
 
                 await lForm.SetProgress(78d, "Open serial port money drawer..");
-                cpb = ClientSettings.ComPortDrawerBar;
+                comPortSetting = ClientSettings.ComPortDrawerBar;
                 // open money drawer
-                if (cpb.Length > 0 & Operators.CompareString(cpb, "EPSON", false) != 0 & Operators.CompareString(cpb, "CITIZEN", false) != 0 & Operators.CompareString(cpb, "STAR", false) != 0)
+                if (comPortSetting.Length > 0 & Operators.CompareString(comPortSetting, "EPSON", false) != 0 & Operators.CompareString(comPortSetting, "CITIZEN", false) != 0 & Operators.CompareString(comPortSetting, "STAR", false) != 0)
                 {
                     AddDebugLog(string.Format("OpenComPort ComPortDrawerBar {0}", ClientSettings.ComPortDrawerBar));
-                    if (cpb.Contains("COM"))
+                    if (comPortSetting.Contains("COM"))
                     {
                         try
                         {
                             var cp = new ComPort();
-                            mComPortDrawer = cp.OpenComPort(cpb);
+                            mComPortDrawer = cp.OpenComPort(comPortSetting);
                             if (mComPortDrawer is object)
                                 mComPortDrawer.WriteTimeout = 500;
                         }
@@ -316,9 +316,9 @@ namespace ClubBarTender
                 {
                     try
                     {
-                        int i1parms = Conversions.ToInteger(GetParameterValue("version_min_bartender"));
-                        int i2 = Conversions.ToInteger(ClubBarTender.My.MyProject.Application.Info.Version.ToString().Replace(".", ""));
-                        if (i1parms > i2)
+                        int minimumVersion = Conversions.ToInteger(GetParameterValue("version_min_bartender"));
+                        int currentVersion = Conversions.ToInteger(ClubBarTender.My.MyProject.Application.Info.Version.ToString().Replace(".", ""));
+                        if (minimumVersion > currentVersion)
                         {
                             SetInformation("Club Upgrader started...");
                             AddDebugLog(ConnectedUser.UpgradeTorveNoClients(Application.StartupPath));
@@ -340,8 +340,8 @@ namespace ClubBarTender
                         // shared resource, check if on pc
                         if (Operators.CompareString(ClientSettings.BankTerminalMaster, "2", false) == 0 || Process.GetProcessesByName("TorveNo").Length == 0)
                         {
-                            double v1 = 0d;
-                            if (IsNum(ClientSettings.ComPortBanksys, ref v1))
+                            double tcpPortNumber = 0d;
+                            if (IsNum(ClientSettings.ComPortBanksys, ref tcpPortNumber))
                             {
                                 var serv = new CTEPDotNetLib.Service(Conversions.ToInteger(ClientSettings.ComPortBanksys), this);
                                 ClubBarTender.My.MyProject.Application.TerminalService = serv;
@@ -351,8 +351,8 @@ namespace ClubBarTender
                                 ClubBarTender.My.MyProject.Application.TerminalService = new CTEPDotNetLib.Service(ClientSettings.ComPortBanksys, this);
                             }
 
-                            double v2 = 0d;
-                            if (IsNum(ClientSettings.ComPortBanksys, ref v2))
+                            double tcpPortValue = 0d;
+                            if (IsNum(ClientSettings.ComPortBanksys, ref tcpPortValue))
                                 AddDebugLog("Searching for terminal on TCP/Ip port " + ClientSettings.ComPortBanksys);
                             else
                             {
@@ -376,13 +376,13 @@ namespace ClubBarTender
                 }
                 else
                 {
-                    int y;
-                    double x = 0d;
-                    bool n2 = IsNum(GetParameterValue("employee_default_bar"), ref x);
-                    y = checked((int)Math.Round(x));
-                    if (n2 && Conversions.ToDouble(GetParameterValue("employee_idle_time_bar")) == 0d)
+                    int defaultEmployeeId;
+                    double defaultEmployeeValue = 0d;
+                    bool isDefaultEmployeeNumeric = IsNum(GetParameterValue("employee_default_bar"), ref defaultEmployeeValue);
+                    defaultEmployeeId = checked((int)Math.Round(defaultEmployeeValue));
+                    if (isDefaultEmployeeNumeric && Conversions.ToDouble(GetParameterValue("employee_idle_time_bar")) == 0d)
                     {
-                        CheckInEmployee(Conversions.ToString(y));
+                        CheckInEmployee(Conversions.ToString(defaultEmployeeId));
                         btnLock.Enabled = true;
                         BarLayoutCtrl1.LeftToolstrip_ItemClicked(null, null);
                     }
