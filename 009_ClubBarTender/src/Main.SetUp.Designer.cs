@@ -138,7 +138,6 @@ namespace ClubBarTender
                 catch (Exception ex)
                 {
                     ProjectData.SetProjectError(ex);
-                    var e = ex;
                     _ = MessageBox.Show("No pos point found for bar client " + ClientSettings.PosPointId, "Bar Settings", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     Environment.Exit(0);
                     ProjectData.ClearProjectError();
@@ -250,9 +249,8 @@ namespace ClubBarTender
                         catch (Exception ex)
                         {
                             ProjectData.SetProjectError(ex);
-                            var e = ex;
-                            AddDebugLog("Error ComPortDrawerBar: " + e.Message);
-                            _ = MessageBox.Show("ComPortDrawerBar: " + e.Message, "Drawer", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            AddDebugLog("Error ComPortDrawerBar: " + ex.Message);
+                            _ = MessageBox.Show("ComPortDrawerBar: " + ex.Message, "Drawer", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             ProjectData.ClearProjectError();
                         }
                     }
@@ -327,8 +325,7 @@ namespace ClubBarTender
                     catch (Exception ex)
                     {
                         ProjectData.SetProjectError(ex);
-                        var e = ex;
-                        AddDebugLog(e);
+                        AddDebugLog(ex);
                         ProjectData.ClearProjectError();
                     }
                 }
