@@ -94,8 +94,7 @@ public partial class Main : BaseForm, IServiceListener
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
-                AddDebugLog(ex2);
+                AddDebugLog(ex);
                 ProjectData.ClearProjectError();
             }
             if (memberId >= 0)
@@ -155,8 +154,7 @@ public partial class Main : BaseForm, IServiceListener
         catch (Exception ex3)
         {
             ProjectData.SetProjectError(ex3);
-            Exception ex4 = ex3;
-            AddDebugLog(ex4);
+            AddDebugLog(ex3);
             try
             {
                 CheckInEmployee(aId, true);
@@ -204,8 +202,7 @@ public partial class Main : BaseForm, IServiceListener
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
-                AddDebugLog("CheckInEmploye" + ex2.Message, Color.Red);
+                AddDebugLog("CheckInEmploye" + ex.Message, Color.Red);
                 ProjectData.ClearProjectError();
             }
             if (employee == null)

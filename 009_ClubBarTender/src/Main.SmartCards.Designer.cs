@@ -142,8 +142,7 @@ public partial class Main : BaseForm, IServiceListener
         catch (Exception ex)
         {
             ProjectData.SetProjectError(ex);
-            var E = ex;
-            ShowStandardError(E, "");
+            ShowStandardError(ex, "");
             ProjectData.ClearProjectError();
         }
     }
@@ -194,7 +193,6 @@ public partial class Main : BaseForm, IServiceListener
                     catch (Exception ex)
                     {
                         ProjectData.SetProjectError(ex);
-                        var E = ex;
                         ProjectData.ClearProjectError();
                     }
 
@@ -208,7 +206,6 @@ public partial class Main : BaseForm, IServiceListener
                     catch (Exception ex)
                     {
                         ProjectData.SetProjectError(ex);
-                        var E = ex;
                         ProjectData.ClearProjectError();
                     }
 
@@ -229,8 +226,7 @@ public partial class Main : BaseForm, IServiceListener
         catch (Exception ex)
         {
             ProjectData.SetProjectError(ex);
-            var E = ex;
-            ShowStandardError(E, "Smartcard");
+            ShowStandardError(ex, "Smartcard");
             ProjectData.ClearProjectError();
         }
     }
@@ -246,8 +242,7 @@ public partial class Main : BaseForm, IServiceListener
         catch (Exception ex)
         {
             ProjectData.SetProjectError(ex);
-            var E = ex;
-            ShowStandardError(E, "Smartcard");
+            ShowStandardError(ex, "Smartcard");
             ProjectData.ClearProjectError();
         }
     }
@@ -296,7 +291,6 @@ public partial class Main : BaseForm, IServiceListener
                 catch (Exception ex)
                 {
                     ProjectData.SetProjectError(ex);
-                    var E = ex;
                     mSmartCard1 = null;
                     ProjectData.ClearProjectError();
                 }
@@ -325,7 +319,6 @@ public partial class Main : BaseForm, IServiceListener
                     catch (Exception ex)
                     {
                         ProjectData.SetProjectError(ex);
-                        var E = ex;
                         mSmartCard2 = null;
                         ProjectData.ClearProjectError();
                     }
@@ -340,7 +333,6 @@ public partial class Main : BaseForm, IServiceListener
         catch (Exception ex)
         {
             ProjectData.SetProjectError(ex);
-            var E = ex;
             mSmartCard1 = null;
             mSmartCard2 = null;
             ProjectData.ClearProjectError();

@@ -265,8 +265,7 @@ namespace ClubBarTender
           }
           catch (Exception ex)
           {
-            var mEx = ex;
-            AddDebugLog(mEx);
+            AddDebugLog(ex);
           }
         }
       }
@@ -482,8 +481,7 @@ namespace ClubBarTender
       }
       catch (InvalidPrinterException ex)
       {
-        var mEx = ex;
-        AddDebugLog(mEx);
+        AddDebugLog(ex);
         btnTicket.Image = My.Resources.Resources.Printer_red;
         var mForm = new MessageForm(string.Format("Printer \"{0}\" is not available — ticket not printed.", aPrinterName), true);
         mForm.ShowDialog();
@@ -492,8 +490,7 @@ namespace ClubBarTender
       }
       catch (Exception ex)
       {
-        var mEx = ex;
-        AddDebugLog(mEx);
+        AddDebugLog(ex);
         return false;
       }
     }
@@ -624,8 +621,7 @@ namespace ClubBarTender
                   }
                   catch (Exception ex)
                   {
-                    var mEx = ex;
-                    AddDebugLog(mEx);
+                    AddDebugLog(ex);
                   }
                 }
               }
@@ -649,8 +645,7 @@ namespace ClubBarTender
       }
       catch (Exception ex)
       {
-        var mEx = ex;
-        AddDebugLog(mEx);
+        AddDebugLog(ex);
       }
       AddDebugLog(string.Format("Printer {0} not found", aPrinterName));
 

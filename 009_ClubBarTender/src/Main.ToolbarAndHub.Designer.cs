@@ -91,8 +91,7 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var ex1 = ex;
-                ShowStandardError(ex1, "Banksys Terminal");
+                ShowStandardError(ex, "Banksys Terminal");
                 ProjectData.ClearProjectError();
                 return false;
             }
@@ -344,8 +343,7 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var sEx = ex;
-                AddDebugLog("Error ConfigSignalR: " + sEx.Message, default(Color));
+                AddDebugLog("Error ConfigSignalR: " + ex.Message, default(Color));
                 ProjectData.ClearProjectError();
             }
         }
@@ -372,8 +370,7 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var ex0 = ex;
-                ConnectedUser.SendClubError(ex0, "StartSignalR");
+                ConnectedUser.SendClubError(ex, "StartSignalR");
                 ProjectData.ClearProjectError();
             }
         }
@@ -423,8 +420,7 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var ex0 = ex;
-                ConnectedUser.SendClubError(ex0, "BarTender.UpdateProgressMessagingCheckIn", aText);
+                ConnectedUser.SendClubError(ex, "BarTender.UpdateProgressMessagingCheckIn", aText);
                 ProjectData.ClearProjectError();
             }
         }
