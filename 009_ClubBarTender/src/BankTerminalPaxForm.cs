@@ -64,8 +64,7 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var err = ex;
-                AddDebugLog(err);
+                AddDebugLog(ex);
                 ProjectData.ClearProjectError();
             }
 
@@ -76,8 +75,7 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var err = ex;
-                AddDebugLog(err);
+                AddDebugLog(ex);
                 ProjectData.ClearProjectError();
             }
 
@@ -88,8 +86,7 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var err = ex;
-                AddDebugLog(err);
+                AddDebugLog(ex);
                 ProjectData.ClearProjectError();
             }
 
@@ -154,12 +151,11 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var oerr = ex;
-                ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateTransaction(DateAndTime.Now, My.MyProject.Computer.Name, "", "", oerr.Message, -1, "", "Pax", mTransid);
-                AddDebugLog(oerr);
+                ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateTransaction(DateAndTime.Now, My.MyProject.Computer.Name, "", "", ex.Message, -1, "", "Pax", mTransid);
+                AddDebugLog(ex);
                 DisconnectClient();
                 if (mShowMessages)
-                    ShowStandardError(oerr, "", "");
+                    ShowStandardError(ex, "", "");
                 DialogResult = DialogResult.Cancel;
                 Close();
                 ProjectData.ClearProjectError();
@@ -264,9 +260,8 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var oerr = ex;
-                AddInfo("Error: " + oerr.Message);
-                AddDebugLog(oerr);
+                AddInfo("Error: " + ex.Message);
+                AddDebugLog(ex);
                 ProjectData.ClearProjectError();
             }
         }
