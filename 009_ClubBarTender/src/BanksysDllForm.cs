@@ -202,8 +202,7 @@ namespace ClubBarTender
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception exmx = ex;
-				AddDebugLog(exmx);
+				AddDebugLog(ex);
 				ProjectData.ClearProjectError();
 			}
 
@@ -256,8 +255,7 @@ namespace ClubBarTender
 				catch (Exception ex)
 				{
 					ProjectData.SetProjectError(ex);
-					Exception exmx = ex;
-					ShowStandardError(exmx);
+					ShowStandardError(ex);
 					ProjectData.ClearProjectError();
 				}
 
@@ -275,8 +273,7 @@ namespace ClubBarTender
 				catch (Exception ex)
 				{
 					ProjectData.SetProjectError(ex);
-					Exception exmx = ex;
-					ShowStandardError(exmx);
+					ShowStandardError(ex);
 					ProjectData.ClearProjectError();
 				}
 				DialogResult = DialogResult.OK;
