@@ -315,10 +315,9 @@ namespace ClubBarTender
             catch (BLException ex)
             {
                 ProjectData.SetProjectError(ex);
-                var objBLException = ex;
                 // this error can happen when the member no longer exist
                 // in such a case we return null and the member will be disappeared
-                AddDebugLog(objBLException);
+                AddDebugLog(ex);
                 ProjectData.ClearProjectError();
             }
 
