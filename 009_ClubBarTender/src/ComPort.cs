@@ -27,8 +27,7 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
-                var ex1 = ex;
-                System.Windows.Forms.MessageBox.Show(ex1.Message, (string)(ClubBarTender.My.MyProject.Application.Translate("lblComPort") + " <" + aComPort + ">"));
+                System.Windows.Forms.MessageBox.Show(ex.Message, (string)(ClubBarTender.My.MyProject.Application.Translate("lblComPort") + " <" + aComPort + ">"));
                 Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
             }
 
