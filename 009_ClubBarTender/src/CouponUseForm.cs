@@ -133,7 +133,6 @@ namespace ClubBarTender
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception mx = ex;
 				ToolStripHeader.Text = Translate("lblInvalidCoupon");
 				txtNote.ForeColor = Color.Red;
 				txtNote.Focus();
