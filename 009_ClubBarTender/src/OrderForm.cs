@@ -142,7 +142,6 @@ namespace ClubBarTender
 				// Errors from scrolling, for example an index outside the rows, are swallowed so a
 				// paging click never brings down the screen.
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
 				ProjectData.ClearProjectError();
 			}
 		}
@@ -181,7 +180,6 @@ namespace ClubBarTender
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
 				ProjectData.ClearProjectError();
 			}
 		}
