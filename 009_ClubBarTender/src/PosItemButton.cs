@@ -315,11 +315,10 @@ namespace ClubBarTender
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
 				// Layout failures are logged with the item description and swallowed, leaving the
 				// button partly set up.
 				MyProject.Application.AddDebugLog(PosItem.Description, Color.Empty);
-				MyProject.Application.AddDebugLog(ex2);
+				MyProject.Application.AddDebugLog(ex);
 				ProjectData.ClearProjectError();
 			}
 		}
