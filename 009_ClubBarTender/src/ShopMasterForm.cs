@@ -334,11 +334,10 @@ namespace ClubBarTender
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception exc = ex;
 				// Any request failure stops polling, so after an error the dialog waits for the
 				// cashier to cancel.
 				Timer1.Stop();
-				My.MyProject.Application.ShowStandardError(exc, "");
+				My.MyProject.Application.ShowStandardError(ex, "");
 				result = "";
 				ProjectData.ClearProjectError();
 			}
@@ -388,8 +387,7 @@ namespace ClubBarTender
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
-				AddDebugLog(ex2.Message, Color.Red);
+				AddDebugLog(ex.Message, Color.Red);
 				result = false;
 				ProjectData.ClearProjectError();
 			}
