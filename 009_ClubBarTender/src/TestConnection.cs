@@ -44,8 +44,7 @@ namespace ClubBarTender
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
-				MyProject.Application.AddDebugLog(ex2);
+				MyProject.Application.AddDebugLog(ex);
 				ConnectionLostForm connectionLostForm = new ConnectionLostForm();
 				connectionLostForm.ShowDialog();
 				connectionLostForm.Dispose();
