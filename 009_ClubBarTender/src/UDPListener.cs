@@ -28,9 +28,8 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
-                MessageBox.Show(ex2.Message, "Error *");
-                MyProject.Application.ConnectedUser.InsertLoggingError(ex2.Message, "StartListening");
+                MessageBox.Show(ex.Message, "Error *");
+                MyProject.Application.ConnectedUser.InsertLoggingError(ex.Message, "StartListening");
                 ProjectData.ClearProjectError();
                 result = null;
             }
