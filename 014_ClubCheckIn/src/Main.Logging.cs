@@ -129,8 +129,7 @@ public partial class Main : Form
 		catch (Exception ex)
 		{
 			ProjectData.SetProjectError(ex);
-			var ex2 = ex;
-			AddLogError(ex2.Message);
+			AddLogError(ex.Message);
 			ProjectData.ClearProjectError();
 		}
 	}

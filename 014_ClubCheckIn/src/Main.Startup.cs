@@ -254,7 +254,6 @@ namespace ClubCheckIn
                         catch (Exception ex)
                         {
                             ProjectData.SetProjectError(ex);
-                            var Ex = ex;
                             ProjectData.ClearProjectError();
                         }
 
@@ -268,7 +267,6 @@ namespace ClubCheckIn
                         catch (Exception ex)
                         {
                             ProjectData.SetProjectError(ex);
-                            var Ex = ex;
                             ProjectData.ClearProjectError();
                         }
         }
@@ -481,7 +479,6 @@ namespace ClubCheckIn
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var Ex = ex;
                 ProjectData.ClearProjectError();
             }
         }
@@ -511,9 +508,8 @@ namespace ClubCheckIn
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var Ex = ex;
                 Font defaultFont = new Font(FontFamily.GenericSansSerif, 24f, FontStyle.Bold);
-                ShowAndSendError(Ex);
+                ShowAndSendError(ex);
                 ProjectData.ClearProjectError();
                 return defaultFont;
             }

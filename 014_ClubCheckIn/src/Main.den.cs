@@ -43,8 +43,7 @@ namespace ClubCheckIn
             catch (Exception ex)
             {
                 {
-                    var withBlock = ex;
-                    AddLogError("CheckOut: " + withBlock.Message);
+                    AddLogError("CheckOut: " + ex.Message);
                     SetReady();
                     txtValid.BackColor = Color.Red;
                     if (aIdBarcode)
@@ -186,8 +185,7 @@ namespace ClubCheckIn
             catch (Exception ex)
             {
                 {
-                    var withBlock1 = ex;
-                    string r = "CheckInEmployee: <" + aId + "> " + withBlock1.Message;
+                    string r = "CheckInEmployee: <" + aId + "> " + ex.Message;
                     AddLog(r);
                     // The logged error is cut to 255 characters before it is stored, while the
                     // full text still goes to the local log.
@@ -240,9 +238,8 @@ namespace ClubCheckIn
             catch (Exception ex)
             {
                 {
-                    var withBlock = ex;
-                    AddLogError("CheckOutEmployee: " + withBlock.Message);
-                    string r = "CheckOutEmployee: <" + aId + "> " + withBlock.Message;
+                    AddLogError("CheckOutEmployee: " + ex.Message);
+                    string r = "CheckOutEmployee: <" + aId + "> " + ex.Message;
                     AddLog(r);
                     if (r.Length > 255)
                         r = r.Substring(0, 255);
