@@ -275,14 +275,14 @@ namespace ClubBarTender
                     p_strTagAN = "";
                     var loopTo = 6;
                     for (intIndex = 0; intIndex <= loopTo; intIndex += 1)
-                        p_strTagAN = p_strTagAN + A_BUGFIX(lNumBytes[intIndex]);
+                        p_strTagAN = p_strTagAN + ByteToHex(lNumBytes[intIndex]);
                 }
                 else
                 {
                     p_strTagAN = "";
                     var loopTo1 = checked(bytLen - 1);
                     for (intIndex = 0; intIndex <= loopTo1; intIndex += 1)
-                        p_strTagAN = p_strTagAN + A_BUGFIX(lNumBytes[intIndex]);
+                        p_strTagAN = p_strTagAN + ByteToHex(lNumBytes[intIndex]);
                 }
 
                 // A tag is reported only when it differs from the last one read, so a card resting
@@ -307,7 +307,7 @@ namespace ClubBarTender
         /// tag number built from these is only consistent if every byte yields exactly two
         /// characters.
         /// </summary>
-        public string A_BUGFIX(int aNumeric)
+        public string ByteToHex(int aNumeric)
         {
             string functionReturnValue = null;
             switch (aNumeric)
