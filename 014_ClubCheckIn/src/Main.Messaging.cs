@@ -145,14 +145,14 @@ namespace ClubCheckIn
                     {
                         serial = "";
                         for (int index = 0; index <= 6; index++)
-                            serial += A_BUGFIX(serialBytes[index]);
+                            serial += ByteToHex(serialBytes[index]);
                     }
                     else
                     {
                         serial = "";
                         int lastIndex = serialLength - 1;
                         for (int index = 0; index <= lastIndex; index++)
-                            serial += A_BUGFIX(serialBytes[index]);
+                            serial += ByteToHex(serialBytes[index]);
                     }
                     if (lLastScanned != serial)
                     {

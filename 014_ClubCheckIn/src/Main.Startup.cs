@@ -292,7 +292,7 @@ namespace ClubCheckIn
             HideTheTaskBar(true);
         }
 
-        public string A_BUGFIX(int aNumeric)
+        public string ByteToHex(int aNumeric)
         {
             // Values 0 to 15 come back as two digits with a leading zero, and a fixed set of other
             // values such as 26 ("1A") and 250 ("FA") are listed explicitly; every other value
