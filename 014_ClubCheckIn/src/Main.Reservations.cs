@@ -138,31 +138,31 @@ namespace ClubCheckIn
             // with the translated lblWaitList text for this branch to run.
             if (b.Text.EndsWith(My.MyProject.Application.Translate("lblWaitList")))
             {
-                string _tmp = My.MyProject.Application.Translate("msgNoPlacesFreeAddWait");
-                dm = new TouchDialog(_tmp, false);
+                string message = My.MyProject.Application.Translate("msgNoPlacesFreeAddWait");
+                dm = new TouchDialog(message, false);
                 d = dm.ShowDialog();
                 dm.Dispose();
                 if (d == DialogResult.OK)
                 {
                     // Only the two known return codes get a translated message; any other non-OK
                     // code falls through to a generic dialog that shows the whole return object.
-                    var _tmp1 = mMember.Reservations.AddWaitingList(mCalendarItem.Id, LogType.ClientDisplay);
-                    if (_tmp1.ReturnCode == ReturnCodes.MaxPlacesReached)
+                    var waitingListResult = mMember.Reservations.AddWaitingList(mCalendarItem.Id, LogType.ClientDisplay);
+                    if (waitingListResult.ReturnCode == ReturnCodes.MaxPlacesReached)
                     {
-                        _tmp = _tmp1.Message;
-                        dm = new TouchDialog(_tmp, true, false, 800, 0, 2500);
+                        message = waitingListResult.Message;
+                        dm = new TouchDialog(message, true, false, 800, 0, 2500);
                         dm.ShowDialog();
                         dm.Dispose();
                     }
-                    else if (_tmp1.ReturnCode == ReturnCodes.AllReadyAddedWaitingList)
+                    else if (waitingListResult.ReturnCode == ReturnCodes.AllReadyAddedWaitingList)
                     {
-                        _tmp = My.MyProject.Application.Translate("msgAlreadyAddedWaitingList");
-                        dm = new TouchDialog(_tmp, true, false, 800, 0, 2500);
+                        message = My.MyProject.Application.Translate("msgAlreadyAddedWaitingList");
+                        dm = new TouchDialog(message, true, false, 800, 0, 2500);
                         dm.ShowDialog();
                         dm.Dispose();
                     }
-                    else if (_tmp1.ReturnCode != ReturnCodes.OK)
-                        ShowMessageDialog(string.Format("Unknown return Code: {0}", _tmp1), true, 2500);
+                    else if (waitingListResult.ReturnCode != ReturnCodes.OK)
+                        ShowMessageDialog(string.Format("Unknown return Code: {0}", waitingListResult), true, 2500);
                 }
 
                 SetReservations();
@@ -207,7 +207,7 @@ namespace ClubCheckIn
                         }
 
                         bResponseOK = mMember.Reservations.Add(mCalendarItem.Id, mNbrOfReservations, LogType.ClientDisplay, "Club Check-In", confirmed);
-                        string _tmp = bResponseOK.Message;
+                        string message = bResponseOK.Message;
 
                         if (bResponseOK.ReturnCode == ReturnCodes.OK)
                         {
@@ -255,9 +255,9 @@ namespace ClubCheckIn
                             txtValid.Text = mMember.CheckInMessage;
                             txtStatus.Text = mMember.CheckInMessage;
                         }
-                        else if (!string.IsNullOrEmpty(_tmp))
+                        else if (!string.IsNullOrEmpty(message))
                         {
-                            dm = new TouchDialog(_tmp, false, false, 800, 0, 2500);
+                            dm = new TouchDialog(message, false, false, 800, 0, 2500);
                             dm.OK_Button.BackColor = Color.Red;
                             dm.OK_Button.BackgroundImage = My.Resources.Resources.Cancel_Button_BackgroundImage;
                             dm.OK_Button.Text = mMember.Translate("btnClose");
@@ -274,8 +274,8 @@ namespace ClubCheckIn
                     }
                     catch (BLException bex)
                     {
-                        string _tmp = "Business Exception: " + bex.ErrorCode;
-                        dm = new TouchDialog(_tmp, false, false, 800, 0, 2500);
+                        string message = "Business Exception: " + bex.ErrorCode;
+                        dm = new TouchDialog(message, false, false, 800, 0, 2500);
                         dm.OK_Button.BackColor = Color.Red;
                         dm.OK_Button.BackgroundImage = My.Resources.Resources.Cancel_Button_BackgroundImage;
                         d = dm.ShowDialog();
@@ -284,10 +284,10 @@ namespace ClubCheckIn
                     }
                     catch (Exception ex)
                     {
-                        string _tmp = ex.Message + "";
-                        if (_tmp.IndexOf(".") > 0)
-                            _tmp = _tmp.Substring(0, _tmp.IndexOf("."));
-                        dm = new TouchDialog(_tmp, false, false, 800, 0, 2500);
+                        string message = ex.Message + "";
+                        if (message.IndexOf(".") > 0)
+                            message = message.Substring(0, message.IndexOf("."));
+                        dm = new TouchDialog(message, false, false, 800, 0, 2500);
                         dm.OK_Button.BackColor = Color.Red;
                         dm.OK_Button.BackgroundImage = My.Resources.Resources.Cancel_Button_BackgroundImage;
                         d = dm.ShowDialog();
@@ -390,27 +390,27 @@ namespace ClubCheckIn
 
         private string GetReservationText()
         {
-            string _tmp;
+            string reservationText;
             if (ConnectedUser.CurrentClub.ClubMemberId == 498)
             {
-                _tmp = string.Format("Plaats bevestigen voor {0}?", mCalendarItem.Description);
+                reservationText = string.Format("Plaats bevestigen voor {0}?", mCalendarItem.Description);
             }
             else
             {
                 // The {0} placeholder is passed back as the first argument so it survives
                 // formatting, while the description fills {1}.
-                _tmp = string.Format(My.MyProject.Application.Translate("msgAskReservation"), "{0}", mCalendarItem.Description);
-                _tmp += "\r\n";
-                _tmp += string.Format(My.MyProject.Application.Translate("msgReservationBetween"), mCalendarItem.StartTime.ToLongDateString(), mCalendarItem.StartTime.ToShortTimeString(), mCalendarItem.StopTime.ToShortTimeString());
+                reservationText = string.Format(My.MyProject.Application.Translate("msgAskReservation"), "{0}", mCalendarItem.Description);
+                reservationText += "\r\n";
+                reservationText += string.Format(My.MyProject.Application.Translate("msgReservationBetween"), mCalendarItem.StartTime.ToLongDateString(), mCalendarItem.StartTime.ToShortTimeString(), mCalendarItem.StopTime.ToShortTimeString());
                 // The count of free places is left out for single-place items.
                 if (mCalendarItem.MaxReservations > 1)
                 {
-                    _tmp += "\r\n";
-                    _tmp += string.Format(My.MyProject.Application.Translate("msgPlacesFree"), mCalendarItem.FreePlaces.ToString(), mCalendarItem.MaxReservations.ToString());
+                    reservationText += "\r\n";
+                    reservationText += string.Format(My.MyProject.Application.Translate("msgPlacesFree"), mCalendarItem.FreePlaces.ToString(), mCalendarItem.MaxReservations.ToString());
                 }
             }
 
-            return _tmp;
+            return reservationText;
         }
 
         private void SetMemberReservations()
@@ -509,8 +509,8 @@ namespace ClubCheckIn
                 // refusal.
                 if (oReservation.CanBeCancelled().ReturnCode != ReturnCodes.Yes)
                 {
-                    string _tmp = oReservation.CanBeCancelled().Message;
-                    var dm = new TouchDialog(_tmp, false, false, 800, 0, 2500);
+                    string message = oReservation.CanBeCancelled().Message;
+                    var dm = new TouchDialog(message, false, false, 800, 0, 2500);
                     dm.ShowDialog();
                     dm.Dispose();
                     Timer1.Start();
@@ -521,8 +521,8 @@ namespace ClubCheckIn
                 // kiosk.
                 if (oReservation.CalendarItem.CalendarGroup.VisibleTouchscreen == false)
                 {
-                    string _tmp = My.MyProject.Application.Translate("msgCannotcancel");
-                    var dm = new TouchDialog(_tmp, false, false, 800, 0, 2500);
+                    string message = My.MyProject.Application.Translate("msgCannotcancel");
+                    var dm = new TouchDialog(message, false, false, 800, 0, 2500);
                     dm.ShowDialog();
                     dm.Dispose();
                     Timer1.Start();
@@ -536,8 +536,8 @@ namespace ClubCheckIn
                     // The member is filtered to this item before cancelling, as is also done
                     // before adding a booking.
                     mMember.FilterByCalendarItem(oReservation.CalendarItem);
-                    string _tmp = oReservation.Cancel("Club Check-In", ReservationCancelRefundType.AlwaysRefund, true, true, ReservationCancelledBy.Member).Message;
-                    dl = new TouchDialog(_tmp, false, false, 800, 0, 2500);
+                    string message = oReservation.Cancel("Club Check-In", ReservationCancelRefundType.AlwaysRefund, true, true, ReservationCancelledBy.Member).Message;
+                    dl = new TouchDialog(message, false, false, 800, 0, 2500);
                     dr = dl.ShowDialog();
                     SetMemberReservations();
                 }
