@@ -268,7 +268,7 @@ namespace ClubBarTender
                     // The transaction description is capped at 250 characters.
                     if (s.Length > 250)
                         s = s.Substring(0, 250);
-                    object creditId = mMember.AddCredit(priceSum, aPayId: (int?)null, aNote: s, aCreatedBy: CurrentEmployee.FullName, aPosPointId: mPosPoint.Id, aOwnerId: Club.Id);
+                    object creditId = mMember.AddCredit(priceSum, aPayId: null, aNote: s, aCreatedBy: CurrentEmployee.FullName, aPosPointId: mPosPoint.Id, aOwnerId: Club.Id);
                     priceSum = decimal.MinusOne * priceSum;
                     CheckPrintTicket();
                     // One bill is created for the whole sale, and every SellItem call below is

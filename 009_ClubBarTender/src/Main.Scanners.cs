@@ -31,7 +31,7 @@ namespace ClubBarTender
                     return;
                 }
             }
-            int? xEmpID = (int?)this.ConnectedUser.TableAdapters.EmployeeTableAdapter.GetEmpIdByBarcode(aMessage.Trim());
+            int? xEmpID = this.ConnectedUser.TableAdapters.EmployeeTableAdapter.GetEmpIdByBarcode(aMessage.Trim());
             if (xEmpID != null)
             {
                 CheckInEmployee(xEmpID.Value.ToString());

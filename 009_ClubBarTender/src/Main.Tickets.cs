@@ -385,8 +385,8 @@ namespace ClubBarTender
             var mSequenceItem = new Drabezo.TorveNo.BusinessLayer.MemberSubscription(ConnectedUser, mSequence);
             if (mSequenceItem.Subscription.DefaultCostVat2.GetValueOrDefault() != 0)
             {
-              var mAmount1 = Conversions.ToDecimal(decimal.Divide((decimal)mSequenceItem.Subscription.DefaultCostVat1, mSequenceItem.Subscription.DefaultCostTotal));
-              var mAmount2 = Conversions.ToDecimal(decimal.Divide((decimal)mSequenceItem.Subscription.DefaultCostVat2, mSequenceItem.Subscription.DefaultCostTotal));
+              var mAmount1 = decimal.Divide((decimal)mSequenceItem.Subscription.DefaultCostVat1, mSequenceItem.Subscription.DefaultCostTotal);
+              var mAmount2 = decimal.Divide((decimal)mSequenceItem.Subscription.DefaultCostVat2, mSequenceItem.Subscription.DefaultCostTotal);
               mPrintLine.Amount1 = decimal.Multiply(mAmount1, mPrintLine.Total);
               mPrintLine.Amount2 = decimal.Multiply(mAmount2, mPrintLine.Total);
               mPrintLine.VAT2 = mSequenceItem.Subscription.Vat2.Value;
@@ -408,7 +408,7 @@ namespace ClubBarTender
             {
               if ((Operators.CompareString(mLoopPrintLine.Article, mPrintLine.Article, false) == 0))
                 if (decimal.Compare(mLoopPrintLine.Reduction, mPrintLine.Reduction) == 0)
-                  if ((decimal.Compare(decimal.Divide((decimal)mLoopPrintLine.Total, (decimal)mLoopPrintLine.Quantity), decimal.Divide(mPrintLine.Total, (decimal)mPrintLine.Quantity)) == 0))
+                  if ((decimal.Compare(decimal.Divide(mLoopPrintLine.Total, (decimal)mLoopPrintLine.Quantity), decimal.Divide(mPrintLine.Total, (decimal)mPrintLine.Quantity)) == 0))
                   {
                     mLoopPrintLine.Quantity += mPrintLine.Quantity;
                     mLoopPrintLine.Total = decimal.Add(mLoopPrintLine.Total, mPrintLine.Total);
@@ -459,7 +459,7 @@ namespace ClubBarTender
 
           this.ClearPrintQueue();
           // The copy count is converted directly, so a non-numeric parameter throws here.
-          for (int mTicketNo = 1, loopTo1 = (int)Conversions.ToInteger(GetParameterValue("bar_print_tickets_nbr")); mTicketNo <= loopTo1; mTicketNo++)
+          for (int mTicketNo = 1, loopTo1 = Conversions.ToInteger(GetParameterValue("bar_print_tickets_nbr")); mTicketNo <= loopTo1; mTicketNo++)
           {
             if (!this.TryPrintDocument(this.PrintTicket, this.mPosPoint.TicketPrinter))
               break;
@@ -555,7 +555,7 @@ namespace ClubBarTender
       var mPrintEnabledSetting = this.mPrintEnabled;
       this.mPrintEnabled = true;
       this.CheckPrintTicket();
-      this.mPrintEnabled = Conversions.ToBoolean(mPrintEnabledSetting);
+      this.mPrintEnabled = mPrintEnabledSetting;
 
       this.Cursor = Cursors.Default;
     }
