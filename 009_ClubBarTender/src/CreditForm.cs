@@ -225,8 +225,8 @@ namespace ClubBarTender
             SetCredit();
             // A negative balance pre-fills its absolute value, so one press clears the debt; for
             // example, a credit of -12.50 fills in 12.50.
-            if ((decimal)My.MyProject.Forms.Main.mMember.Credit < 0m)
-                ToolStripTextBox1.Text = ((decimal)My.MyProject.Forms.Main.mMember.Credit * -1m).ToString();
+            if (My.MyProject.Forms.Main.mMember.Credit < 0m)
+                ToolStripTextBox1.Text = (My.MyProject.Forms.Main.mMember.Credit * -1m).ToString();
             ToolStripTextBox1.Focus();
         }
 
@@ -246,7 +246,7 @@ namespace ClubBarTender
             // description.
             mPaymethod = method.Description;
             int? result = null;
-            if ((bool)method.SendTerminal)
+            if (method.SendTerminal)
             {
                 // When the terminal charge fails or is cancelled, nothing is booked, the drawer
                 // stays shut and the form stays open.
@@ -408,7 +408,7 @@ namespace ClubBarTender
                                   ConnectedUser.RoundMoneyNoRuleCurrency(My.MyProject.Forms.Main.mMember.Credit);
             }
             // A negative balance shows in red; zero and positive balances show in white.
-            if ((decimal)My.MyProject.Forms.Main.mMember.Credit < 0m)
+            if (My.MyProject.Forms.Main.mMember.Credit < 0m)
                 lblCurrentCredit.ForeColor = Color.Red;
             else
             {
