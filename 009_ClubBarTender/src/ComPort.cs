@@ -27,7 +27,7 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
-                System.Windows.Forms.MessageBox.Show(ex.Message, (string)(ClubBarTender.My.MyProject.Application.Translate("lblComPort") + " <" + aComPort + ">"));
+                System.Windows.Forms.MessageBox.Show(ex.Message, ClubBarTender.My.MyProject.Application.Translate("lblComPort") + " <" + aComPort + ">");
                 Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
             }
 
