@@ -84,7 +84,7 @@ namespace ClubBarTender
             // before.
             if (fingerPrintImage is not null)
             {
-                PictureBoxFingerPrint.Image = (Image)fingerPrintImage;
+                PictureBoxFingerPrint.Image = fingerPrintImage;
                 PictureBoxFingerPrint.Update();
             }
 
@@ -400,7 +400,7 @@ namespace ClubBarTender
 
                 lblBottom.Visible = mCheckInPoint.ShowStatus;
 
-                lScreenSaver = (int)mCheckInPoint.Screensavertimer;
+                lScreenSaver = mCheckInPoint.Screensavertimer;
 
                 // The fore colour is applied only when a font is also configured.
                 if (mCheckInPoint.Font.Length > 0)
