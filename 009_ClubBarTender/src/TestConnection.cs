@@ -21,7 +21,7 @@ namespace ClubBarTender
 			try
 			{
 				string parm = "select @@SERVERNAME";
-				var conn = (Microsoft.Data.SqlClient.SqlConnection)MyProject.Application.ConnectedUser.GetConnection();
+				var conn = MyProject.Application.ConnectedUser.GetConnection();
 				try
 				{
 					using (var cmd = new Microsoft.Data.SqlClient.SqlCommand(parm, conn))
