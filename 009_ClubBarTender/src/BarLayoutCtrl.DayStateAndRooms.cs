@@ -159,7 +159,7 @@ namespace ClubBarTender
                     // Rows whose credit_sequence_no equals ToOwner are money put in or taken out.
                     // They are summed apart from sales and later seed the cash balance.
                     if (!ltRow.Iscredit_sequence_noNull() && ltRow.credit_sequence_no == (int)PosMovementDirection.ToOwner)
-                        moneyInOut = moneyInOut + (decimal)ltRow.amount;
+                        moneyInOut = moneyInOut + ltRow.amount;
                     bool found = false;
                     foreach (DLMember.STMEMBERPOSRow BTRow in dt)
                     {
@@ -168,7 +168,7 @@ namespace ClubBarTender
                         // new line with pay_id 0, and the printing loop skips those lines.
                         if (BTRow.item_id == ltRow.item_id && !ltRow.Ispay_idNull() && BTRow.pay_id > 0 && Operators.CompareString(BTRow.item_name, itemName, false) == 0)
                         {
-                            BTRow.amount = (decimal)(BTRow.amount + ltRow.amount);
+                            BTRow.amount = BTRow.amount + ltRow.amount;
                             BTRow.quantity = BTRow.quantity + ltRow.quantity;
                             found = true;
                             break;
@@ -178,7 +178,7 @@ namespace ClubBarTender
                     {
                         DLMember.STMEMBERPOSRow sRow = dt.NewSTMEMBERPOSRow();
                         sRow.item_id = ltRow.item_id;
-                        sRow.amount = (decimal)ltRow.amount;
+                        sRow.amount = ltRow.amount;
                         // Item names are cut to 50 characters before they are stored in the
                         // summary row.
                         if (itemName.Length > 50)
@@ -268,9 +268,9 @@ namespace ClubBarTender
                             if (!ltRow.Ispay_idNull())
                             if (ltRow.pay_id == lPayMethod.Id && ltRow.pos_point_id == MyProject.Forms.Main.mPosPoint.Id)
                             {
-                                total = (decimal)(total + ltRow.amount);
+                                total = total + ltRow.amount;
                                 if (lPayMethod.OpenDrawer)
-                                    totalCash = (decimal)(totalCash + ltRow.amount);
+                                    totalCash = totalCash + ltRow.amount;
                             }
                         }
                         l_yPos = l_yPos + 20;
