@@ -199,12 +199,12 @@ namespace ClubCheckIn
                 // The raw image is forwarded over UDP only when a send port above zero is
                 // configured; zero or negative turns the forwarding off.
                 if (My.MyProject.Application.ClientSettings.UdpSendFingerImagePort > 0)
-                    NewLateBinding.LateCall(this, (Type)null, "SendMessage",
+                    NewLateBinding.LateCall(this, null, "SendMessage",
                         new object[2]
                         {
                             mFingerPrints.LastFingerPrint.img,
                             My.MyProject.Application.ClientSettings.UdpSendFingerImagePort
-                        }, (string[])null, (Type[])null, (bool[])null, true);
+                        }, null, null, null, true);
             }
 
             ReleaseDC(0, hdc);
@@ -394,13 +394,13 @@ namespace ClubCheckIn
             // in the order user name, password, server, catalog; any other count starts the logon
             // with auto logon and no preset credentials.
             if (Operators.ConditionalCompareObjectEqual(NewLateBinding.LateGet(
-                    NewLateBinding.LateGet(lAppStartupEvent, (Type)null, "CommandLine", new object[0], (string[])null, (Type[])null, (bool[])null),
-                    (Type)null, "Count", new object[0], (string[])null, (Type[])null, (bool[])null), 4, false))
+                    NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[0], null, null, null),
+                    null, "Count", new object[0], null, null, null), 4, false))
             {
-                string str1 = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, (Type)null, "CommandLine", new object[1] { 0 }, (string[])null, (Type[])null, (bool[])null));
-                string ServerPassword = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, (Type)null, "CommandLine", new object[1] { 1 }, (string[])null, (Type[])null, (bool[])null));
-                string s1 = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, (Type)null, "CommandLine", new object[1] { 2 }, (string[])null, (Type[])null, (bool[])null));
-                string s2 = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, (Type)null, "CommandLine", new object[1] { 3 }, (string[])null, (Type[])null, (bool[])null));
+                string str1 = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[1] { 0 }, null, null, null));
+                string ServerPassword = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[1] { 1 }, null, null, null));
+                string s1 = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[1] { 2 }, null, null, null));
+                string s2 = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[1] { 3 }, null, null, null));
                 // Argument 0 is the user name, 1 the password, 2 the server and 3 the catalog.
                 lForm = new ClubLogon(new ServerCredentialModel() { Catalog = s2, Password = ServerPassword, Server = s1, UserName = str1, AutoLogOn = true }, assemblyName);
             }
