@@ -397,12 +397,12 @@ namespace ClubCheckIn
                     NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[0], null, null, null),
                     null, "Count", new object[0], null, null, null), 4, false))
             {
-                string str1 = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[1] { 0 }, null, null, null));
+                string userName = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[1] { 0 }, null, null, null));
                 string ServerPassword = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[1] { 1 }, null, null, null));
-                string s1 = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[1] { 2 }, null, null, null));
-                string s2 = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[1] { 3 }, null, null, null));
-                // Argument 0 is the user name, 1 the password, 2 the server and 3 the catalog.
-                lForm = new ClubLogon(new ServerCredentialModel() { Catalog = s2, Password = ServerPassword, Server = s1, UserName = str1, AutoLogOn = true }, assemblyName);
+                string server = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[1] { 2 }, null, null, null));
+                string catalog = Conversions.ToString(NewLateBinding.LateGet(lAppStartupEvent, null, "CommandLine", new object[1] { 3 }, null, null, null));
+                // Argument 0 is the user name, 1 the ServerPassword, 2 the server and 3 the catalog.
+                lForm = new ClubLogon(new ServerCredentialModel() { Catalog = catalog, Password = ServerPassword, Server = server, UserName = userName, AutoLogOn = true }, assemblyName);
             }
             else
             {
