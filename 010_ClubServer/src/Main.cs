@@ -1511,7 +1511,7 @@ namespace ClubServer
                                         // and ends with ">". Anything else is sent as plain text.
                                         lMail.IsBodyHtml = lOutboxEmail.Body.StartsWith("<") && lOutboxEmail.Body.EndsWith(">");
                                         lMail.StoreMessage = lOutboxEmail.StoreMessage;
-                                        lMail.MessageId = (int)lOutboxEmail.Id;
+                                        lMail.MessageId = lOutboxEmail.Id;
                                         // With mail_sender set, the SMTP envelope uses that
                                         // account, while replies go to the real From address.
                                         if (GetParameterValue("mail_sender").Length > 0)
