@@ -533,8 +533,8 @@ namespace ClubCheckIn
 
         private void SetReservations()
         {
-            int c = 0;
-            int cnt = 0;
+            int entryNo = 0;
+            int buttonNo = 0;
             CalendarGroupButton btn = (CalendarGroupButton)btn1;
             DLPlanner.STCALENDARRow lastCal = null;
             try
@@ -588,23 +588,23 @@ namespace ClubCheckIn
                         {
                             mCntActMax += 1;
                             lastCal = calendar;
-                            c = c + 1;
+                            entryNo = entryNo + 1;
                             // mCntActStart is the 1-based index of the first entry to show.
                             // Earlier entries are only counted, which is what the up and down
                             // paging relies on.
-                            if (c >= mCntActStart)
+                            if (entryNo >= mCntActStart)
                             {
-                                cnt = cnt + 1;
-                                // Buttons run from btn1 to btn8. Once cnt passes the last one, the
+                                buttonNo = buttonNo + 1;
+                                // Buttons run from btn1 to btn8. Once buttonNo passes the last one, the
                                 // lookup returns null and the loop stops with paging shown.
-                                if (PanelReservation.Controls["btn" + cnt] is null)
+                                if (PanelReservation.Controls["btn" + buttonNo] is null)
                                 {
                                     btnUpAct.Visible = true;
                                     btnDownAct.Visible = true;
                                     break;
                                 }
 
-                                btn = (CalendarGroupButton)PanelReservation.Controls["btn" + cnt];
+                                btn = (CalendarGroupButton)PanelReservation.Controls["btn" + buttonNo];
                                 int iReservationCount = item.CountCurrentReservations;
                                 // A time ending in "00" is shown as the hour plus a translated
                                 // abbreviation, while other times are shown in full short-time
