@@ -535,7 +535,7 @@ namespace ClubCheckIn
         {
             int entryNo = 0;
             int buttonNo = 0;
-            CalendarGroupButton btn = (CalendarGroupButton)btn1;
+            CalendarGroupButton btn = btn1;
             DLPlanner.STCALENDARRow lastCal = null;
             try
             {
