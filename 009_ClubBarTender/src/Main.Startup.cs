@@ -526,7 +526,7 @@ namespace ClubBarTender
                 // pixel row. Otherwise the row grows 15 pixels per line plus 20, so 3 lines give
                 // 20 + 45 = 65.
                 int nLines = pText.Split('\r').Length;
-                int anX = e.RowBounds.Location.Y;
+                int rowY = e.RowBounds.Location.Y;
 
                 if (nLines == 1)
                     DataGridViewSale.Rows[e.RowIndex].Height = 25;
@@ -545,18 +545,18 @@ namespace ClubBarTender
                     // height argument of the rectangle.
                     if (cLines == 1)
                     {
-                        anX = anX - 10;
+                        rowY = rowY - 10;
                         font = new Font(font.FontFamily, font.Size, FontStyle.Italic);
-                        nextY = anX + 2 + (cLines * 15) + 10;
+                        nextY = rowY + 2 + (cLines * 15) + 10;
                     }
                     else
                     {
-                        nextY = anX + 2 + (cLines * 15);
+                        nextY = rowY + 2 + (cLines * 15);
                     }
                     // The fourth argument is the rectangle height, yet it receives a Y coordinate
                     // (nextY), so the drawing area is much taller than the line. NoWrap keeps each
                     // line on one row.
-                    var rectangleF = new RectangleF(35.0F, anX + 2 + (cLines * 15), pos_name.Width + 45, nextY);
+                    var rectangleF = new RectangleF(35.0F, rowY + 2 + (cLines * 15), pos_name.Width + 45, nextY);
                     g.DrawString(pLine, font, oBrush, rectangleF, new StringFormat(StringFormatFlags.NoWrap));
                     cLines += 1;
                 }
