@@ -588,9 +588,7 @@ namespace ClubBarTender
         /// </summary>
         private void mImageTimer_Tick(object sender, EventArgs e)
         {
-            var controlToMove = this.MemberPicture;
-            PictureBox consumingPictureBox = controlToMove;
-            consumingPictureBox.Left -= 5;
+            this.MemberPicture.Left -= 5;
             if (this.MemberPicture.Left + this.MemberPicture.Width < DataGridViewSale.Left + DataGridViewSale.Width)
                 mImageTimer.Stop();
         }
