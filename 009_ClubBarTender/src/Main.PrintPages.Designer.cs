@@ -46,8 +46,8 @@ namespace ClubBarTender
                     // Logo van de club op ticket afdrukken
                     if (GetParameterValue("ticket_logo_size").Split(';').Length == 4)
                     {
-                        var p = GetParameterValue("ticket_logo_size").Split(';');
-                        rectImage = new Drawing.Rectangle(Conversions.ToInteger(p[0]), Conversions.ToInteger(p[1]), Conversions.ToInteger(p[2]), Conversions.ToInteger(p[3]));
+                        var logoSize = GetParameterValue("ticket_logo_size").Split(';');
+                        rectImage = new Drawing.Rectangle(Conversions.ToInteger(logoSize[0]), Conversions.ToInteger(logoSize[1]), Conversions.ToInteger(logoSize[2]), Conversions.ToInteger(logoSize[3]));
                     }
                     else
                     {
@@ -67,8 +67,8 @@ namespace ClubBarTender
                 {
                     if (GetParameterValue("ticket_logo_size").Split(';').Length == 4)
                     {
-                        var p = GetParameterValue("ticket_logo_size").Split(';');
-                        rectImage = new Drawing.Rectangle(Conversions.ToInteger(p[0]), Conversions.ToInteger(p[1]), Conversions.ToInteger(p[2]), Conversions.ToInteger(p[3]));
+                        var logoSize = GetParameterValue("ticket_logo_size").Split(';');
+                        rectImage = new Drawing.Rectangle(Conversions.ToInteger(logoSize[0]), Conversions.ToInteger(logoSize[1]), Conversions.ToInteger(logoSize[2]), Conversions.ToInteger(logoSize[3]));
                     }
 
                     ev.Graphics.DrawImage(Club.Image, rectImage);
@@ -367,8 +367,8 @@ namespace ClubBarTender
                     // Logo van de club op ticket afdrukken
                     if (GetParameterValue("ticket_logo_size").Split(';').Length == 4)
                     {
-                        var p = GetParameterValue("ticket_logo_size").Split(';');
-                        rectImage = new Drawing.Rectangle(Conversions.ToInteger(p[0]), Conversions.ToInteger(p[1]), Conversions.ToInteger(p[2]), Conversions.ToInteger(p[3]));
+                        var logoSize = GetParameterValue("ticket_logo_size").Split(';');
+                        rectImage = new Drawing.Rectangle(Conversions.ToInteger(logoSize[0]), Conversions.ToInteger(logoSize[1]), Conversions.ToInteger(logoSize[2]), Conversions.ToInteger(logoSize[3]));
                     }
                     else
                     {
@@ -390,8 +390,8 @@ namespace ClubBarTender
                 {
                     if (GetParameterValue("ticket_logo_size").Split(';').Length == 4)
                     {
-                        var p = GetParameterValue("ticket_logo_size").Split(';');
-                        rectImage = new Drawing.Rectangle(Conversions.ToInteger(p[0]), Conversions.ToInteger(p[1]), Conversions.ToInteger(p[2]), Conversions.ToInteger(p[3]));
+                        var logoSize = GetParameterValue("ticket_logo_size").Split(';');
+                        rectImage = new Drawing.Rectangle(Conversions.ToInteger(logoSize[0]), Conversions.ToInteger(logoSize[1]), Conversions.ToInteger(logoSize[2]), Conversions.ToInteger(logoSize[3]));
                     }
 
                     ev.Graphics.DrawImage(Club.Image, rectImage);
