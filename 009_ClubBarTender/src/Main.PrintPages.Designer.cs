@@ -35,7 +35,6 @@ namespace ClubBarTender
             decimal amount;
             Collections.Generic.List<PrintLine> vat;
             int rectImageHeight = 50;
-            PrintLine bdt;
             try
             {
                 rectImage = new Drawing.Rectangle(5, 5, rectImageHeight, rectImageHeight);
@@ -132,83 +131,81 @@ namespace ClubBarTender
                 // REGULAR PRODUCT LINE
                 else if (mPrintLines != null)
                 {
-                    foreach (var bdt1 in mPrintLines)
+                    foreach (var printLine in mPrintLines)
                     {
-                        bdt = bdt1;
                         y += 20f;
 
                         // Quantity
-                        lString = bdt.Quantity.ToString();
+                        lString = printLine.Quantity.ToString();
                         ev.Graphics.DrawString(lString, normal, drawBrush, 30f, y, new System.Drawing.StringFormat(Drawing.StringFormatFlags.DirectionRightToLeft));
 
                         // Description
-                        lString = bdt.Article;
+                        lString = printLine.Article;
                         Drawing.Rectangle r = new Drawing.Rectangle(30, (int)Math.Round(y), 160, (int)Math.Round(y));
                         ev.Graphics.DrawString(lString, normal, drawBrush, r,
                             new System.Drawing.StringFormat(Drawing.StringFormatFlags.NoWrap));
 
                         // Total per item
-                        lString = ConnectedUser.RoundMoney(bdt.Total).ToString();
+                        lString = ConnectedUser.RoundMoney(printLine.Total).ToString();
                         ev.Graphics.DrawString(lString, normal, drawBrush, 245f, y, drawFormatRight);
 
                         // Display VAT percentage
-                        if (decimal.Compare(bdt.VAT2, decimal.Zero) == 0)
-                            lString = bdt.VAT1.ToString().Replace(".00", "").Replace(",00", "") + "%";
+                        if (decimal.Compare(printLine.VAT2, decimal.Zero) == 0)
+                            lString = printLine.VAT1.ToString().Replace(".00", "").Replace(",00", "") + "%";
                         else
                         {
-                            lString = bdt.VAT1.ToString().Replace(".00", "").Replace(",00", "") + "/" + bdt.VAT2.ToString().Replace(".00", "").Replace(",00", "") + "%";
+                            lString = printLine.VAT1.ToString().Replace(".00", "").Replace(",00", "") + "/" + printLine.VAT2.ToString().Replace(".00", "").Replace(",00", "") + "%";
                         }
 
                         // Add up VAT totals per tax rate (at both VAT1 and VAT2 levels)
                         bool bVatFound1 = false;
                         bool bVatFound2 = false;
-                        foreach (var btm1 in vat)
+                        foreach (var vatLine in vat)
                         {
-                            var btm = btm1;
-                            if (decimal.Compare(btm.VAT1, bdt.VAT1) == 0 && decimal.Compare(bdt.Amount1, decimal.Zero) > 0)
+                            if (decimal.Compare(vatLine.VAT1, printLine.VAT1) == 0 && decimal.Compare(printLine.Amount1, decimal.Zero) > 0)
                             {
-                                btm.Total = decimal.Add(btm.Total, ConnectedUser.RoundMoney(decimal.Divide(decimal.Multiply(bdt.Amount1, bdt.VAT1), decimal.Add(new decimal(100L), bdt.VAT1))));
+                                vatLine.Total = decimal.Add(vatLine.Total, ConnectedUser.RoundMoney(decimal.Divide(decimal.Multiply(printLine.Amount1, printLine.VAT1), decimal.Add(new decimal(100L), printLine.VAT1))));
                                 bVatFound1 = true;
                             }
-                            if (decimal.Compare(btm.VAT1, bdt.VAT2) == 0 && decimal.Compare(bdt.Amount2, decimal.Zero) > 0)
+                            if (decimal.Compare(vatLine.VAT1, printLine.VAT2) == 0 && decimal.Compare(printLine.Amount2, decimal.Zero) > 0)
                             {
-                                btm.Total = decimal.Add(btm.Total, ConnectedUser.RoundMoney(decimal.Divide(decimal.Multiply(bdt.Amount2, bdt.VAT2), decimal.Add(new decimal(100L), bdt.VAT2))));
+                                vatLine.Total = decimal.Add(vatLine.Total, ConnectedUser.RoundMoney(decimal.Divide(decimal.Multiply(printLine.Amount2, printLine.VAT2), decimal.Add(new decimal(100L), printLine.VAT2))));
                                 bVatFound2 = true;
                             }
                         }
-                        if (!bVatFound1 && decimal.Compare(bdt.Amount1, decimal.Zero) > 0 && decimal.Compare(bdt.VAT1, decimal.Zero) > 0)
+                        if (!bVatFound1 && decimal.Compare(printLine.Amount1, decimal.Zero) > 0 && decimal.Compare(printLine.VAT1, decimal.Zero) > 0)
                         {
                             // If this tax rate is not yet in the list, insert it at the end
-                            var newLine = new PrintLine() { VAT1 = bdt.VAT1, Total = ConnectedUser.RoundMoney(decimal.Divide(decimal.Multiply(bdt.Amount1, bdt.VAT1), decimal.Add(new decimal(100L), bdt.VAT1))) };
+                            var newLine = new PrintLine() { VAT1 = printLine.VAT1, Total = ConnectedUser.RoundMoney(decimal.Divide(decimal.Multiply(printLine.Amount1, printLine.VAT1), decimal.Add(new decimal(100L), printLine.VAT1))) };
                             vat.Add(newLine);
                         }
-                        if (!bVatFound2 && decimal.Compare(bdt.Amount2, decimal.Zero) > 0 && decimal.Compare(bdt.VAT2, decimal.Zero) > 0)
+                        if (!bVatFound2 && decimal.Compare(printLine.Amount2, decimal.Zero) > 0 && decimal.Compare(printLine.VAT2, decimal.Zero) > 0)
                         {
                             // If this tax rate is not yet in the list, insert it at the end
-                            var newLine = new PrintLine() { VAT1 = bdt.VAT2, Total = ConnectedUser.RoundMoney(decimal.Divide(decimal.Multiply(bdt.Amount2, bdt.VAT2), decimal.Add(new decimal(100L), bdt.VAT2))) };
+                            var newLine = new PrintLine() { VAT1 = printLine.VAT2, Total = ConnectedUser.RoundMoney(decimal.Divide(decimal.Multiply(printLine.Amount2, printLine.VAT2), decimal.Add(new decimal(100L), printLine.VAT2))) };
                             vat.Add(newLine);
                         }
                         ev.Graphics.DrawString(lString, normal, drawBrush, 280f, y, new System.Drawing.StringFormat(Drawing.StringFormatFlags.DirectionRightToLeft));
-                        if (decimal.Compare(bdt.Reduction, decimal.Zero) > 0)
+                        if (decimal.Compare(printLine.Reduction, decimal.Zero) > 0)
                         {
-                            lString = "-" + bdt.Reduction + "%";
+                            lString = "-" + printLine.Reduction + "%";
                             ev.Graphics.DrawString(lString, normal, drawBrush, 200f, y, new System.Drawing.StringFormat(Drawing.StringFormatFlags.DirectionRightToLeft));
                         }
-                        amount = decimal.Add(amount, bdt.Total);
-                        total = checked(total + bdt.Quantity);
+                        amount = decimal.Add(amount, printLine.Total);
+                        total = checked(total + printLine.Quantity);
 
                         // For a known member, display the activity name using a larger size.
                         if (mPrintMember != null)
                         {
-                            if (mPrintMember.MemberId > 0 && ConnectedUser.Activities.FindById(bdt.Article) != null)
+                            if (mPrintMember.MemberId > 0 && ConnectedUser.Activities.FindById(printLine.Article) != null)
                             {
                                 y += 20f;
-                                ev.Graphics.DrawString(bdt.Article, membernaam, drawBrush, 10f, y, new System.Drawing.StringFormat(Drawing.StringFormatFlags.NoWrap));
+                                ev.Graphics.DrawString(printLine.Article, membernaam, drawBrush, 10f, y, new System.Drawing.StringFormat(Drawing.StringFormatFlags.NoWrap));
                                 y += 20f;
                             }
                         }
 
-                        if (bdt.Article.Contains("\r\n"))
+                        if (printLine.Article.Contains("\r\n"))
                             y += 10f;
                     }
                 }
@@ -238,13 +235,12 @@ namespace ClubBarTender
                 // Print out breakdown per tax rate
                 if (mFree == null)
                 {
-                    foreach (var d1 in vat)
+                    foreach (var vatLine in vat)
                     {
-                        var d = d1;
                         y += 30f;
-                        lString = Translate("lblvat") + " " + d.VAT1.ToString().Replace(".00", "").Replace(",00", "") + "%";
+                        lString = Translate("lblvat") + " " + vatLine.VAT1.ToString().Replace(".00", "").Replace(",00", "") + "%";
                         ev.Graphics.DrawString(lString, normal, drawBrush, 30f, y, new System.Drawing.StringFormat());
-                        lString = ConnectedUser.RoundMoney(d.Total).ToString();
+                        lString = ConnectedUser.RoundMoney(vatLine.Total).ToString();
                         ev.Graphics.DrawString(lString, normal, drawBrush, 245f, y, new System.Drawing.StringFormat(Drawing.StringFormatFlags.DirectionRightToLeft));
                     }
                 }
@@ -277,13 +273,12 @@ namespace ClubBarTender
                     int qrCodesFound = 0;
                     if (mPrintLines != null)
                     {
-                        foreach (var bdt1 in mPrintLines)
+                        foreach (var printLine in mPrintLines)
                         {
-                            bdt = bdt1;
-                            if (bdt.QRCode && bdt.QRCodePosItem is object && mPrintMember != null)
+                            if (printLine.QRCode && printLine.QRCodePosItem is object && mPrintMember != null)
                             {
                                 qrCodesFound = checked(qrCodesFound + 1);
-                                var mbrQRCode = mPrintMember.GetQrCode(CurrentEmployee.FullName, DateAndTime.Now.AddMinutes(durationMinutes), bdt.QRCodePosItem.Id);
+                                var mbrQRCode = mPrintMember.GetQrCode(CurrentEmployee.FullName, DateAndTime.Now.AddMinutes(durationMinutes), printLine.QRCodePosItem.Id);
                                 y += 20f;
                                 ev.Graphics.DrawString(Translate("LBLVALIDUNTIL") + string.Format(" {0:HH:mm}", DateAndTime.Now.AddMinutes(durationMinutes)), normal, drawBrush, yStart, y, sf);
                                 y += 20f;
