@@ -324,10 +324,9 @@ namespace ClubBarTender
                 drawFormatRight.Dispose();
                 membernaam.Dispose();
             }
-            catch (Exception exc)
+            catch (Exception ex)
             {
-                ProjectData.SetProjectError(exc);
-                Exception ex = exc;
+                ProjectData.SetProjectError(ex);
                 ShowStandardError(ex, "", "");
                 ProjectData.ClearProjectError();
             }
@@ -503,10 +502,9 @@ namespace ClubBarTender
                 cursief.Dispose();
                 hoofding.Dispose();
             }
-            catch (Exception exc)
+            catch (Exception ex)
             {
-                ProjectData.SetProjectError(exc);
-                Exception ex = exc;
+                ProjectData.SetProjectError(ex);
                 ShowStandardError(ex, "", "");
                 ProjectData.ClearProjectError();
             }
@@ -608,10 +606,9 @@ namespace ClubBarTender
                 ThreadReceive.Start();
             }
 
-            catch (Exception exc)
+            catch (Exception ex)
             {
-                ProjectData.SetProjectError(exc);
-                Exception ex = exc;
+                ProjectData.SetProjectError(ex);
                 AddDebugLog(ex);
                 ConnectedUser.InsertLoggingError(ex.Message, "Bar");
                 ProjectData.ClearProjectError();
