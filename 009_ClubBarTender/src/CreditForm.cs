@@ -386,12 +386,11 @@ namespace ClubBarTender
                 printFont2.Dispose();
                 printFont3.Dispose();
             }
-            catch (Exception err)
+            catch (Exception ex)
             {
                 // Errors while drawing are shown to the user instead of being thrown, so the
                 // top-up and form closing are not affected.
-                ProjectData.SetProjectError(err);
-                Exception ex = err;
+                ProjectData.SetProjectError(ex);
                 base.ShowStandardError(ex, "", "");
                 ProjectData.ClearProjectError();
             }
