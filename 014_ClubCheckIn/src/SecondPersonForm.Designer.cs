@@ -2438,11 +2438,10 @@ namespace ClubCheckIn
                         line2 = model2.Message;
                     }
                 }
-                catch (Exception exception1)
+                catch (Exception ex)
                 {
-                    ProjectData.SetProjectError(exception1);
-                    Exception exception = exception1;
-                    string message = exception.Message;
+                    ProjectData.SetProjectError(ex);
+                    string message = ex.Message;
                     if (message.IndexOf(".") > 0)
                     {
                         message = message.Substring(0, message.IndexOf("."));
@@ -2475,11 +2474,10 @@ namespace ClubCheckIn
                         line2 = model2.Message;
                     }
                 }
-                catch (Exception exception3)
+                catch (Exception ex)
                 {
-                    ProjectData.SetProjectError(exception3);
-                    Exception exception2 = exception3;
-                    string text3 = exception2.Message;
+                    ProjectData.SetProjectError(ex);
+                    string text3 = ex.Message;
                     if (text3.IndexOf(".") > 0)
                     {
                         text3 = text3.Substring(0, text3.IndexOf("."));
@@ -2525,11 +2523,10 @@ namespace ClubCheckIn
                                 line2 = model2.Message;
                             }
                         }
-                        catch (Exception exception5)
+                        catch (Exception ex)
                         {
-                            ProjectData.SetProjectError(exception5);
-                            Exception exception4 = exception5;
-                            string text4 = exception4.Message;
+                            ProjectData.SetProjectError(ex);
+                            string text4 = ex.Message;
                             if (text4.IndexOf(".") > 0)
                             {
                                 text4 = text4.Substring(0, text4.IndexOf("."));
@@ -2575,11 +2572,10 @@ namespace ClubCheckIn
                                 line2 = model2.Message;
                             }
                         }
-                        catch (Exception exception7)
+                        catch (Exception ex)
                         {
-                            ProjectData.SetProjectError(exception7);
-                            Exception exception6 = exception7;
-                            string text5 = exception6.Message;
+                            ProjectData.SetProjectError(ex);
+                            string text5 = ex.Message;
                             if (text5.IndexOf(".") > 0)
                             {
                                 text5 = text5.Substring(0, text5.IndexOf("."));
@@ -2613,10 +2609,9 @@ namespace ClubCheckIn
 
                 }
             }
-            catch (Exception exception9)
+            catch (Exception ex)
             {
-                ProjectData.SetProjectError(exception9);
-                Exception exception8 = exception9;
+                ProjectData.SetProjectError(ex);
                 this.DialogResult = DialogResult.Cancel;
                 ProjectData.ClearProjectError();
             }
