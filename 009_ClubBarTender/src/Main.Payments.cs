@@ -243,7 +243,7 @@ namespace ClubBarTender
                 // end of either branch.
                 MainTimer.Stop();
                 // The total is negated so AddCredit debits the member's credit. It is negated back
-                // at line 234 because the bill is written with the positive amount.
+                // after AddCredit because the bill is written with the positive amount.
                 priceSum = decimal.MinusOne * priceSum;
                 int minCredit = Conversions.ToInteger(GetParameterValue("bartender_min_negative_credit"));
                 // This refuses the sale when the credit would fall below minus
