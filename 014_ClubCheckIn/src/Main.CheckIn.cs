@@ -353,7 +353,7 @@ namespace ClubCheckIn
                     picDalvezo.Visible = false;
                 }
                 // Points are shown only when the feature is on, the member has points and the
-                // status box is shown. The visibility copies txtValid before line 344 updates it.
+                // status box is shown. The visibility copies txtValid before the code below updates it.
                 if (Operators.CompareString(MyProject.Application.GetParameterValue("enable_member_points"), "1", false) == 0 && mMember != null && mMember.Points > 0 && MyProject.Application.ClientDisplay.ShowStatus)
                 {
                     LabelPoints.Visible = txtValid.Visible;
