@@ -473,7 +473,7 @@ namespace ClubBarTender
                                 mMessageFormBanksys.mTransactionRow.result_msg = "";
                             // A transaction_status of -1 means the terminal refused the payment.
                             // Its result message, made non-null just above, is shown to the user.
-                            if (mMessageFormBanksys.mTransactionRow.transaction_status == -1)
+                            if (mMessageFormBanksys.mTransactionRow.transaction_status == (int)TransactionStatus.Reject)
                             {
                                 MessageForm mf = new MessageForm(mMessageFormBanksys.mTransactionRow.result_msg, true);
                                 mf.ShowDialog();
