@@ -40,8 +40,7 @@ namespace ClubBarTender
                 // The paper length follows the number of ticket lines, so long orders are not cut
                 // off.
                 PrintTableTicket.DefaultPageSettings.PaperSize = CalculateTicketSize(mPrintTableTicket.Lines.Count);
-                var endNum = nrOfPreferredPrintouts;
-                for (int i = 1; i <= endNum; i++)
+                for (int i = 1; i <= nrOfPreferredPrintouts; i++)
                 {
                     // Stops at the first failed print, so the order is marked printed only for
                     // copies that actually printed.
