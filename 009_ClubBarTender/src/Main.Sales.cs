@@ -639,8 +639,8 @@ namespace ClubBarTender
                 if (GetParameterValue("print_ticket_qr_code_coupon") != "0")
                 {
                     yPos += 20;
-                    var test = new Rectangle(5, (int)Math.Round(yPos), 180, 180);
-                    ev.Graphics.DrawImage(mCoupon.GetQrImage, test);
+                    var qrCodeRectangle = new Rectangle(5, (int)Math.Round(yPos), 180, 180);
+                    ev.Graphics.DrawImage(mCoupon.GetQrImage, qrCodeRectangle);
                     yPos += 180;
                 }
 
