@@ -57,9 +57,9 @@ namespace ClubBarTender
             // difference to the sale.
             try
             {
-                Process retval = Process.GetCurrentProcess();
-                if (retval.Id > 0)
-                    Interaction.AppActivate(retval.Id);
+                Process currentProcess = Process.GetCurrentProcess();
+                if (currentProcess.Id > 0)
+                    Interaction.AppActivate(currentProcess.Id);
             }
             catch (Exception ex)
             {
