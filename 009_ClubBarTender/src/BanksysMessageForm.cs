@@ -22,9 +22,7 @@ namespace ClubBarTender
 
         public void AddInfo(string aText)
         {
-            var textObj = lblMessage;
-            var obj = textObj;
-            textObj.Text = obj.Text + "\r\n" + aText;
+            lblMessage.Text = lblMessage.Text + "\r\n" + aText;
         }
 
         internal override void btnCancel_Click(object sender, EventArgs e)
