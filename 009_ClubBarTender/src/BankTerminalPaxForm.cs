@@ -35,9 +35,7 @@ namespace ClubBarTender
 
         public void AddInfo(string aText)
         {
-            var textObj = lblMessage;
-            var obj = textObj;
-            textObj.Text = obj.Text + "\r\n" + aText;
+            lblMessage.Text = lblMessage.Text + "\r\n" + aText;
             AddDebugLog(aText);
         }
 
