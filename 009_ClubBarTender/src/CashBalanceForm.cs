@@ -1598,13 +1598,12 @@ namespace ClubBarTender
 		internal override void ToolStripTextBox1_TextChanged(object sender, EventArgs e)
 		{
 			base.ToolStripTextBox1_TextChanged(RuntimeHelpers.GetObjectValue(sender), e);
-			string test = this.ToolStripTextBox1.Text.Replace(".", DecimalSeparator()).Replace(",", DecimalSeparator());
-			string t = test;
+			string amountText = this.ToolStripTextBox1.Text.Replace(".", DecimalSeparator()).Replace(",", DecimalSeparator());
 			double TestD = 0.0;
-			if (IsNum(t, ref TestD))
+			if (IsNum(amountText, ref TestD))
 			{
 				this.btnOK.Enabled = true;
-				mAmount = Conversions.ToDecimal(test);
+				mAmount = Conversions.ToDecimal(amountText);
 			}
 			else
 			{
@@ -1678,14 +1677,13 @@ namespace ClubBarTender
 		/// </summary>
 		internal override void btnOK_Click(object sender, EventArgs e)
 		{
-			string test = this.ToolStripTextBox1.Text.Replace(".", DecimalSeparator()).Replace(",", DecimalSeparator());
-			string t = test;
+			string amountText = this.ToolStripTextBox1.Text.Replace(".", DecimalSeparator()).Replace(",", DecimalSeparator());
 			double TestD = 0.0;
-			if (IsNum(t, ref TestD))
+			if (IsNum(amountText, ref TestD))
 			{
 				{
 					var withBlock = ConnectedUser.TableAdapters.BalanceTableAdapter;
-					decimal Amount = Conversions.ToDecimal(test);
+					decimal Amount = Conversions.ToDecimal(amountText);
 					// A start balance inserts a new balance record for this POS point and club and
 					// marks the balance as checked on the main form.
 					if (mStart)
