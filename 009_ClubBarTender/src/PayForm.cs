@@ -226,11 +226,11 @@ public partial class PayForm : BasePopForm
         // dialog stays open so the amounts can be changed.
         if (IsNum(txtcredit.Text, ref number) && decimal.Compare(Conversions.ToDecimal(txtcredit.Text), decimal.Zero) > 0)
         {
-            var temp = Conversions.ToInteger(GetParameterValue("bartender_min_negative_credit"));
+            var minCredit = Conversions.ToInteger(GetParameterValue("bartender_min_negative_credit"));
             var dSaldo = decimal.Subtract(My.MyProject.Forms.Main.mMember.Credit, Conversions.ToDecimal(txtcredit.Text));
-            if (decimal.Compare(dSaldo, checked(-1 * temp)) < 0)
+            if (decimal.Compare(dSaldo, checked(-1 * minCredit)) < 0)
             {
-                var f = new MessageForm(Translate("msgMinCreditReached", temp.ToString(), "", ""), true);
+                var f = new MessageForm(Translate("msgMinCreditReached", minCredit.ToString(), "", ""), true);
                 f.ShowDialog();
                 f.Dispose();
                 return;
