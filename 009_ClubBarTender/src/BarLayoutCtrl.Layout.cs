@@ -139,14 +139,14 @@ namespace ClubBarTender
         {
             try
             {
-                var res = ConnectedUser.TableAdapters.PosTableItemTableAdapter.GetModificationKey();
+                var modificationKey = ConnectedUser.TableAdapters.PosTableItemTableAdapter.GetModificationKey();
                 // A null key counts as 0, so it reports a change only if a non-zero key was stored
                 // before.
-                if (res is object)
+                if (modificationKey is object)
                 {
-                    if ((decimal.Compare(mLastModificationKey, (decimal)res) != 0))
+                    if ((decimal.Compare(mLastModificationKey, (decimal)modificationKey) != 0))
                     {
-                        mLastModificationKey = (decimal)res;
+                        mLastModificationKey = (decimal)modificationKey;
                         return true;
                     }
                 }
