@@ -291,10 +291,9 @@ namespace ClubBarTender
         private void UseCoupon(Drabezo.TorveNo.BusinessLayer.Coupon aCoupon)
         {
             int r;
-            foreach (DataGridViewRow row0 in DataGridViewSale.Rows)
+            foreach (DataGridViewRow row in DataGridViewSale.Rows)
             {
-                var row = row0;
-                if (Conversions.ToBoolean(Conversions.ToBoolean(row.Cells[is_coupon.Name].Value) && Operators.ConditionalCompareObjectEqual(row.Cells[item_id.Name].Value, aCoupon.Id, false)))
+                if (Conversions.ToBoolean(row.Cells[is_coupon.Name].Value) && Operators.ConditionalCompareObjectEqual(row.Cells[item_id.Name].Value, aCoupon.Id, false))
                 {
                     row.Selected = true;
                     return;
