@@ -290,7 +290,7 @@ namespace ClubBarTender
 
         private void UseCoupon(Drabezo.TorveNo.BusinessLayer.Coupon aCoupon)
         {
-            int r;
+            int index;
             foreach (DataGridViewRow row in DataGridViewSale.Rows)
             {
                 if (Conversions.ToBoolean(row.Cells[is_coupon.Name].Value) && Operators.ConditionalCompareObjectEqual(row.Cells[item_id.Name].Value, aCoupon.Id, false))
@@ -300,22 +300,22 @@ namespace ClubBarTender
                 }
             }
 
-            r = DataGridViewSale.Rows.Add();
-            DataGridViewSale.Rows[r].Cells[price.Name].Value = ConnectedUser.RoundMoney(aCoupon.Remainder * -1);
-            DataGridViewSale.Rows[r].Cells[quantity.Name].Value = 1;
-            DataGridViewSale.Rows[r].Cells[pay_sequence_no.Name].Value = 0;
-            DataGridViewSale.Rows[r].Cells[item_id.Name].Value = aCoupon.Id;
-            DataGridViewSale.Rows[r].Cells[pos_name.Name].Value = Translate("lblcoupon") + "\r\n" + aCoupon.Key;
-            DataGridViewSale.Rows[r].Cells[vat.Name].Value = 0;
-            DataGridViewSale.Rows[r].Cells[revenueid.Name].Value = 0;
-            DataGridViewSale.Rows[r].Cells[revenue.Name].Value = false;
-            DataGridViewSale.Rows[r].Cells[popup.Name].Value = false;
-            DataGridViewSale.Rows[r].Cells[popup_default.Name].Value = "";
-            DataGridViewSale.Rows[r].Selected = true;
-            DataGridViewSale.Rows[r].Cells[substract_stock.Name].Value = true;
-            DataGridViewSale.Rows[r].Cells[timer_item_id.Name].Value = 0;
-            DataGridViewSale.Rows[r].Cells[is_coupon.Name].Value = true;
-            DataGridViewSale.Rows[r].Cells[set_sequence_no.Name].Value = 0;
+            index = DataGridViewSale.Rows.Add();
+            DataGridViewSale.Rows[index].Cells[price.Name].Value = ConnectedUser.RoundMoney(aCoupon.Remainder * -1);
+            DataGridViewSale.Rows[index].Cells[quantity.Name].Value = 1;
+            DataGridViewSale.Rows[index].Cells[pay_sequence_no.Name].Value = 0;
+            DataGridViewSale.Rows[index].Cells[item_id.Name].Value = aCoupon.Id;
+            DataGridViewSale.Rows[index].Cells[pos_name.Name].Value = Translate("lblcoupon") + "\r\n" + aCoupon.Key;
+            DataGridViewSale.Rows[index].Cells[vat.Name].Value = 0;
+            DataGridViewSale.Rows[index].Cells[revenueid.Name].Value = 0;
+            DataGridViewSale.Rows[index].Cells[revenue.Name].Value = false;
+            DataGridViewSale.Rows[index].Cells[popup.Name].Value = false;
+            DataGridViewSale.Rows[index].Cells[popup_default.Name].Value = "";
+            DataGridViewSale.Rows[index].Selected = true;
+            DataGridViewSale.Rows[index].Cells[substract_stock.Name].Value = true;
+            DataGridViewSale.Rows[index].Cells[timer_item_id.Name].Value = 0;
+            DataGridViewSale.Rows[index].Cells[is_coupon.Name].Value = true;
+            DataGridViewSale.Rows[index].Cells[set_sequence_no.Name].Value = 0;
             CalculateTotal();
         }
 
