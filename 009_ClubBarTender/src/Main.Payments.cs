@@ -21,19 +21,19 @@ namespace ClubBarTender
             CloseChooseSubItemsForms();
             // A reservation is matched by set_sequence_no, so the same reservation cannot be added
             // to the sale twice.
-            foreach (DataGridViewRow x in DataGridViewSale.Rows)
+            foreach (DataGridViewRow row in DataGridViewSale.Rows)
             {
-                if (Operators.ConditionalCompareObjectEqual(x.Cells[set_sequence_no.Name].Value, aSetSequenceNo, false))
+                if (Operators.ConditionalCompareObjectEqual(row.Cells[set_sequence_no.Name].Value, aSetSequenceNo, false))
                 {
                     AddDebugLog("Reservation already added", Color.Red);
                     return;
                 }
             }
-            Reservation r = new Reservation(ConnectedUser, aSetSequenceNo, null);
+            Reservation reservation = new Reservation(ConnectedUser, aSetSequenceNo, null);
             // The reservation's member is checked in when no member is active or a different one
             // is.
-            if (mMember == null || mMember.MemberId != r.MemberId)
-                CheckIn(Conversions.ToString(r.MemberId), true, false, true);
+            if (mMember == null || mMember.MemberId != reservation.MemberId)
+                CheckIn(Conversions.ToString(reservation.MemberId), true, false, true);
 
             // If check-in produced no member, the default bar member is used. When
             // bar_default_member_id is not numeric, nothing is added.
@@ -53,21 +53,21 @@ namespace ClubBarTender
                     return;
                 }
             }
-            if (r.HasProgram && r.CalendarItem.HasCost)
+            if (reservation.HasProgram && reservation.CalendarItem.HasCost)
             {
                 // The line price is cost times quantity, rounded by the user's money rules. A cost
                 // of 7.50 with quantity 3 gives 22.50.
-                decimal linePrice = ConnectedUser.RoundMoney(r.CalendarItem.Cost * r.Quantity);
+                decimal linePrice = ConnectedUser.RoundMoney(reservation.CalendarItem.Cost * reservation.Quantity);
                 int index = DataGridViewSale.Rows.Add();
                 DataGridViewSale.Rows[index].Cells[price.Name].Value = linePrice;
-                DataGridViewSale.Rows[index].Cells[quantity.Name].Value = r.Quantity;
+                DataGridViewSale.Rows[index].Cells[quantity.Name].Value = reservation.Quantity;
                 // Item id 0 and pay sequence 0 mark this row as neither a stock item nor a
                 // subscription payment. Later code relies on item_id 0 to skip loyalty points.
                 DataGridViewSale.Rows[index].Cells[item_id.Name].Value = 0;
                 DataGridViewSale.Rows[index].Cells[pay_sequence_no.Name].Value = 0;
-                DataGridViewSale.Rows[index].Cells[pos_name.Name].Value = r.CalendarItem.Description;
-                DataGridViewSale.Rows[index].Cells[vat.Name].Value = r.CalendarItem.Program.Vat;
-                DataGridViewSale.Rows[index].Cells[revenueid.Name].Value = r.CalendarItem.Program.RevenueId;
+                DataGridViewSale.Rows[index].Cells[pos_name.Name].Value = reservation.CalendarItem.Description;
+                DataGridViewSale.Rows[index].Cells[vat.Name].Value = reservation.CalendarItem.Program.Vat;
+                DataGridViewSale.Rows[index].Cells[revenueid.Name].Value = reservation.CalendarItem.Program.RevenueId;
                 DataGridViewSale.Rows[index].Cells[revenue.Name].Value = true;
                 DataGridViewSale.Rows[index].Cells[substract_stock.Name].Value = false;
                 DataGridViewSale.Rows[index].Cells[is_coupon.Name].Value = false;
@@ -258,17 +258,17 @@ namespace ClubBarTender
                 }
                 else
                 {
-                    string s = string.Empty;
+                    string description = string.Empty;
                     foreach (DataGridViewRow gridrow in DataGridViewSale.Rows)
-                        s = s + gridrow.Cells[quantity.Name].Value.ToString() + " " + gridrow.Cells[pos_name.Name].Value.ToString() + ", ";
+                        description = description + gridrow.Cells[quantity.Name].Value.ToString() + " " + gridrow.Cells[pos_name.Name].Value.ToString() + ", ";
                     // This drops the trailing ", " of the last row. CheckSomethingToPay has
                     // already returned true, so at least one row exists and the string is never
                     // empty here.
-                    s = s.Substring(0, s.Length - 2);
+                    description = description.Substring(0, description.Length - 2);
                     // The transaction description is capped at 250 characters.
-                    if (s.Length > 250)
-                        s = s.Substring(0, 250);
-                    object creditId = mMember.AddCredit(priceSum, aPayId: null, aNote: s, aCreatedBy: CurrentEmployee.FullName, aPosPointId: mPosPoint.Id, aOwnerId: Club.Id);
+                    if (description.Length > 250)
+                        description = description.Substring(0, 250);
+                    object creditId = mMember.AddCredit(priceSum, aPayId: null, aNote: description, aCreatedBy: CurrentEmployee.FullName, aPosPointId: mPosPoint.Id, aOwnerId: Club.Id);
                     priceSum = decimal.MinusOne * priceSum;
                     CheckPrintTicket();
                     // One bill is created for the whole sale, and every SellItem call below is
@@ -324,7 +324,7 @@ namespace ClubBarTender
                     SetCredit();
                     CalculateTotal();
                     SetSalesToday();
-                    string s1 = Translate("msgPayedViaCreditOf", ConnectedUser.RoundMoneyCurrency(priceSum), mMember.FullName, "") + " [" + DateAndTime.Now.ToShortTimeString() + "]";
+                    string paidText = Translate("msgPayedViaCreditOf", ConnectedUser.RoundMoneyCurrency(priceSum), mMember.FullName, "") + " [" + DateAndTime.Now.ToShortTimeString() + "]";
 
                     btnUndo.Enabled = CurrentEmployee.AllowBarUndo;
                     txtTotal.Text = string.Format("0 {0}", ConnectedUser.Currency);
@@ -335,7 +335,7 @@ namespace ClubBarTender
 
                     MainTimer.Start();
                     SetMemberDefault();
-                    SetInformation(s1);
+                    SetInformation(paidText);
                 }
             }
         }
