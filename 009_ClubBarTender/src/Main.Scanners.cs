@@ -22,11 +22,11 @@ namespace ClubBarTender
         private void UpdateProg(string aMessage)
         {
             this.AddDebugLog(string.Format("UpdateProg: {0}", aMessage));
-            foreach (Form x in My.MyProject.Application.OpenForms)
+            foreach (Form form in My.MyProject.Application.OpenForms)
             {
-                if (x is CouponUseForm)
+                if (form is CouponUseForm)
                 {
-                    CouponUseForm xForm = (CouponUseForm)x;
+                    CouponUseForm xForm = (CouponUseForm)form;
                     xForm.txtNote.Text = aMessage;
                     return;
                 }

@@ -97,16 +97,16 @@ namespace ClubBarTender
                 btnStock.Text = "";
                 ClubBarTender.My.MyProject.Application.InitDatawindow(DataGridViewSale);
                 await lForm.SetProgress(66d, "Init Data window..");
-                foreach (var o in TopToolstrip.Items)
+                foreach (var item in TopToolstrip.Items)
                 {
-                    if (o is ToolStripSeparator)
-                        ((ToolStripItem)o).Paint += ToolStripSeparator_Paint;
+                    if (item is ToolStripSeparator)
+                        ((ToolStripItem)item).Paint += ToolStripSeparator_Paint;
                 }
 
-                foreach (var o in BottomToolstrip.Items)
+                foreach (var item in BottomToolstrip.Items)
                 {
-                    if (o is ToolStripSeparator)
-                        ((ToolStripItem)o).Paint += ToolStripSeparator_Paint;
+                    if (item is ToolStripSeparator)
+                        ((ToolStripItem)item).Paint += ToolStripSeparator_Paint;
                 }
 
                 if (!ConnectedUser.PosPoints.Contains(ClientSettings.PosPointId))
