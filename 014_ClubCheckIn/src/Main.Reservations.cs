@@ -81,9 +81,9 @@ namespace ClubCheckIn
             if (!TestConnection.TestSqlConnection(false, false))
                 return;
             Timer1.Stop();
-            CalendarGroupButton b = (CalendarGroupButton)sender;
+            CalendarGroupButton button = (CalendarGroupButton)sender;
             TouchDialog dm;
-            DialogResult d;
+            DialogResult dialogResult;
             if (mMember.Blocked)
             {
                 dm = new TouchDialog(mMember.BlockMessage, true, false, 800, 0, 2500);
@@ -95,34 +95,34 @@ namespace ClubCheckIn
             }
 
             double tagValue = 0;
-            if (!My.MyProject.Application.IsNum(b.Tag, ref tagValue))
+            if (!My.MyProject.Application.IsNum(button.Tag, ref tagValue))
             {
                 Timer1.Start();
                 return;
             }
-            mCalendarItem = new CalendarItem(ConnectedUser, Conversions.ToInteger(b.Tag), 0);
-            foreach (Reservation c in mMember.Reservations)
+            mCalendarItem = new CalendarItem(ConnectedUser, Conversions.ToInteger(button.Tag), 0);
+            foreach (Reservation reservation in mMember.Reservations)
             {
                 // Non-bitwise & evaluates both sides; only an uncancelled reservation on this
                 // calendar item counts as already booked.
-                if (c.CalendarId == mCalendarItem.Id & !c.Cancelled)
+                if (reservation.CalendarId == mCalendarItem.Id & !reservation.Cancelled)
                 {
                     // When the group allows one reservation per member and the club member id is
                     // 498, rebooking an item already held confirms the existing reservation by
                     // checking it in instead of asking whether to book again.
                     if (mCalendarItem.CalendarGroup.MaxReservationsMember == 1 && ConnectedUser.CurrentClub.ClubMemberId == 498)
                     {
-                        c.CheckIn();
+                        reservation.CheckIn();
                         dm = new TouchDialog("Reservatie bevestigd", true, false, 800, 0, 2500);
-                        d = dm.ShowDialog();
+                        dialogResult = dm.ShowDialog();
                         dm.Dispose();
                         SetReady();
                         return;
                     }
                     TouchDialog dl = new TouchDialog(My.MyProject.Application.Translate("msgAlreadyBookedContinue"), false);
-                    d = dl.ShowDialog();
+                    dialogResult = dl.ShowDialog();
                     dl.Dispose();
-                    if (d != DialogResult.OK)
+                    if (dialogResult != DialogResult.OK)
                     {
                         MaskId.Focus();
                         Timer1.Start();
@@ -136,13 +136,13 @@ namespace ClubCheckIn
 
             // The waiting-list path is chosen from the button caption, so the caption must end
             // with the translated lblWaitList text for this branch to run.
-            if (b.Text.EndsWith(My.MyProject.Application.Translate("lblWaitList")))
+            if (button.Text.EndsWith(My.MyProject.Application.Translate("lblWaitList")))
             {
                 string message = My.MyProject.Application.Translate("msgNoPlacesFreeAddWait");
                 dm = new TouchDialog(message, false);
-                d = dm.ShowDialog();
+                dialogResult = dm.ShowDialog();
                 dm.Dispose();
-                if (d == DialogResult.OK)
+                if (dialogResult == DialogResult.OK)
                 {
                     // Only the two known return codes get a translated message; any other non-OK
                     // code falls through to a generic dialog that shows the whole return object.
@@ -181,10 +181,10 @@ namespace ClubCheckIn
             // The maximum quantity offered is the number of places left. The checked subtraction
             // throws if the arithmetic overflows.
             dm = new TouchDialog(GetReservationText(), dblSp1, checked(mCalendarItem.MaxReservations - mCalendarItem.CountCurrentReservations), mCalendarItem);
-            d = dm.ShowDialog();
+            dialogResult = dm.ShowDialog();
             PanelReservation.Enabled = true;
             btnReady2.Visible = true;
-            if (d == DialogResult.OK)
+            if (dialogResult == DialogResult.OK)
             {
                 mNbrOfReservations = dm.mQuantity;
 
@@ -228,20 +228,20 @@ namespace ClubCheckIn
                                     if (spMessage.IndexOf(".") > 0)
                                         spMessage = spMessage.Substring(0, spMessage.IndexOf("."));
                                     dm = new TouchDialog(spMessage, false, false, 800, 0, 2500);
-                                    d = dm.ShowDialog();
+                                    dialogResult = dm.ShowDialog();
                                     secondPerson.DialogResult = DialogResult.Cancel;
                                 }
 
                                 if (secondPerson.DialogResult == DialogResult.Cancel)
                                 {
-                                    foreach (Reservation r in mMember.Reservations)
+                                    foreach (Reservation reservation in mMember.Reservations)
                                     {
                                         // The rollback deletes the first reservation on this item
                                         // booked today, disposes the dialog and restarts Timer1
                                         // before returning.
-                                        if (r.CalendarId == mCalendarItem.Id & DateTime.Compare(r.BookedOn.Date, DateAndTime.Today) == 0)
+                                        if (reservation.CalendarId == mCalendarItem.Id & DateTime.Compare(reservation.BookedOn.Date, DateAndTime.Today) == 0)
                                         {
-                                            r.Delete();
+                                            reservation.Delete();
                                             MaskId.Focus();
                                             dm.Dispose();
                                             Timer1.Start();
@@ -261,7 +261,7 @@ namespace ClubCheckIn
                             dm.OK_Button.BackColor = Color.Red;
                             dm.OK_Button.BackgroundImage = My.Resources.Resources.Cancel_Button_BackgroundImage;
                             dm.OK_Button.Text = mMember.Translate("btnClose");
-                            d = dm.ShowDialog();
+                            dialogResult = dm.ShowDialog();
                             if (ConnectedUser.CurrentClub.ClubMemberId == 498)
                             {
                                 SetReady();
@@ -278,7 +278,7 @@ namespace ClubCheckIn
                         dm = new TouchDialog(message, false, false, 800, 0, 2500);
                         dm.OK_Button.BackColor = Color.Red;
                         dm.OK_Button.BackgroundImage = My.Resources.Resources.Cancel_Button_BackgroundImage;
-                        d = dm.ShowDialog();
+                        dialogResult = dm.ShowDialog();
                         SetReservations();
                         return;
                     }
@@ -290,7 +290,7 @@ namespace ClubCheckIn
                         dm = new TouchDialog(message, false, false, 800, 0, 2500);
                         dm.OK_Button.BackColor = Color.Red;
                         dm.OK_Button.BackgroundImage = My.Resources.Resources.Cancel_Button_BackgroundImage;
-                        d = dm.ShowDialog();
+                        dialogResult = dm.ShowDialog();
                         if (ConnectedUser.CurrentClub.ClubMemberId == 498)
                         {
                             SetReady();
@@ -329,14 +329,14 @@ namespace ClubCheckIn
 
                                     printReservation.Print();
 
-                                    foreach (Reservation r in mMember.Reservations)
+                                    foreach (Reservation reservation in mMember.Reservations)
                                     {
                                         // Only the first unprinted reservation for this item
                                         // starting today is marked, which matches a single ticket
                                         // per print.
-                                        if (r.CalendarId == mCalendarItem.Id & !r.TicketPrinted & DateTime.Compare(r.StartTime.Date, DateAndTime.Today) == 0)
+                                        if (reservation.CalendarId == mCalendarItem.Id & !reservation.TicketPrinted & DateTime.Compare(reservation.StartTime.Date, DateAndTime.Today) == 0)
                                         {
-                                            r.PrintTicket();
+                                            reservation.PrintTicket();
                                             break;
                                         }
                                     }
@@ -346,7 +346,7 @@ namespace ClubCheckIn
                     }
 
                     dm = new TouchDialog(bResponseOK.Message, true, false, 800, 0, 2500);
-                    d = dm.ShowDialog();
+                    dialogResult = dm.ShowDialog();
 
                     // For club member id 498, the kiosk goes back to the ready screen after every
                     // booking outcome instead of showing the reservation list.
@@ -362,7 +362,7 @@ namespace ClubCheckIn
                 {
                     ConnectedUser.InsertLoggingError(ex, "btnReservation_Click");
                     dm = new TouchDialog(My.MyProject.Application.Translate("msgReservationImpossible"), confirmation: false, autoclose: false, xposition: 800, yposition: 0, timer: 2500);
-                    d = dm.ShowDialog();
+                    dialogResult = dm.ShowDialog();
                     dm.Dispose();
                     SetReservations();
                     MaskId.Focus();
@@ -376,11 +376,11 @@ namespace ClubCheckIn
 
         private void btnCalGroupId_Click(object sender, EventArgs e)
         {
-            CalendarGroupButton b = (CalendarGroupButton)sender;
+            CalendarGroupButton button = (CalendarGroupButton)sender;
             double tagValue = 0;
-            if (!My.MyProject.Application.IsNum(b.Tag, ref tagValue))
+            if (!My.MyProject.Application.IsNum(button.Tag, ref tagValue))
                 return;
-            mCalGroupId = Conversions.ToInteger(b.Tag);
+            mCalGroupId = Conversions.ToInteger(button.Tag);
             // The date range is limited to the days ahead this member may book in the chosen
             // group.
             mMaxDaysAhead = mCalGroups.FindById(mCalGroupId).GetUpfrontDaysWithAccess(mMember.MemberId);
@@ -425,37 +425,37 @@ namespace ClubCheckIn
             PanelCheckIn.Visible = false;
 
             DataGridView1.Rows.Clear();
-            foreach (Reservation r in mMember.Reservations)
+            foreach (Reservation reservation in mMember.Reservations)
             {
-                if (r.Cancelled)
+                if (reservation.Cancelled)
                     continue;
                 int iRow = DataGridView1.Rows.Add();
                 DataGridViewRow drRow = DataGridView1.Rows[iRow];
 
-                drRow.Cells[lblDescription.Name].Value = r.Description;
-                drRow.Cells[lblDate.Name].Value = r.StartTime.Date.ToShortDateString();
-                drRow.Cells[lblStart.Name].Value = r.StartTime.ToShortTimeString();
-                drRow.Cells[lblQuantity.Name].Value = r.Quantity.ToString();
-                drRow.Cells[lblBookedOn.Name].Value = r.BookedOn;
-                drRow.Cells[set_sequence_no.Name].Value = r.Id;
-                drRow.Cells[cal_id.Name].Value = r.CalendarId;
-                var s = new CalendarItem(ConnectedUser, r.CalendarId, 0);
+                drRow.Cells[lblDescription.Name].Value = reservation.Description;
+                drRow.Cells[lblDate.Name].Value = reservation.StartTime.Date.ToShortDateString();
+                drRow.Cells[lblStart.Name].Value = reservation.StartTime.ToShortTimeString();
+                drRow.Cells[lblQuantity.Name].Value = reservation.Quantity.ToString();
+                drRow.Cells[lblBookedOn.Name].Value = reservation.BookedOn;
+                drRow.Cells[set_sequence_no.Name].Value = reservation.Id;
+                drRow.Cells[cal_id.Name].Value = reservation.CalendarId;
+                var calendarItem = new CalendarItem(ConnectedUser, reservation.CalendarId, 0);
                 // Reloads the room table once when the room is not cached, then looks it up again.
                 // A room that is still missing leaves the room cell empty.
-                if (DLPlanner1.STROOM.FindByroom_id(s.RoomId) is null)
+                if (DLPlanner1.STROOM.FindByroom_id(calendarItem.RoomId) is null)
                     ConnectedUser.TableAdapters.RoomTableAdapter.Fill(DLPlanner1.STROOM);
-                if (DLPlanner1.STROOM.FindByroom_id(s.RoomId) is object)
-                    drRow.Cells[lblroom.Name].Value = DLPlanner1.STROOM.FindByroom_id(s.RoomId).room_name.Trim();
+                if (DLPlanner1.STROOM.FindByroom_id(calendarItem.RoomId) is object)
+                    drRow.Cells[lblroom.Name].Value = DLPlanner1.STROOM.FindByroom_id(calendarItem.RoomId).room_name.Trim();
             }
 
             foreach (var tWaitRow in mMember.Reservations.GetWaitlist())
             {
                 int iRow = DataGridView1.Rows.Add();
                 DataGridViewRow drRow = DataGridView1.Rows[iRow];
-                var s = new CalendarItem(ConnectedUser, tWaitRow.cal_id);
-                drRow.Cells[lblDescription.Name].Value = mMember.Translate("lblWaitList") + ": " + s.Description;
-                drRow.Cells[lblDate.Name].Value = s.StartTime.Date.ToShortDateString();
-                drRow.Cells[lblStart.Name].Value = s.StartTime.ToShortTimeString();
+                var calendarItem = new CalendarItem(ConnectedUser, tWaitRow.cal_id);
+                drRow.Cells[lblDescription.Name].Value = mMember.Translate("lblWaitList") + ": " + calendarItem.Description;
+                drRow.Cells[lblDate.Name].Value = calendarItem.StartTime.Date.ToShortDateString();
+                drRow.Cells[lblStart.Name].Value = calendarItem.StartTime.ToShortTimeString();
                 // Each waiting-list entry is shown with a quantity of one.
                 drRow.Cells[lblQuantity.Name].Value = "1";
                 drRow.Cells[lblBookedOn.Name].Value = tWaitRow.booked_on;
@@ -463,10 +463,10 @@ namespace ClubCheckIn
                 // them apart from reservations, which have positive ids.
                 drRow.Cells[set_sequence_no.Name].Value = -1 * tWaitRow.set_sequence_no;
                 drRow.Cells[cal_id.Name].Value = tWaitRow.cal_id;
-                if (DLPlanner1.STROOM.FindByroom_id(s.RoomId) is null)
+                if (DLPlanner1.STROOM.FindByroom_id(calendarItem.RoomId) is null)
                     ConnectedUser.TableAdapters.RoomTableAdapter.Fill(DLPlanner1.STROOM);
-                if (DLPlanner1.STROOM.FindByroom_id(s.RoomId) is object)
-                    drRow.Cells[lblroom.Name].Value = DLPlanner1.STROOM.FindByroom_id(s.RoomId).room_name.Trim();
+                if (DLPlanner1.STROOM.FindByroom_id(calendarItem.RoomId) is object)
+                    drRow.Cells[lblroom.Name].Value = DLPlanner1.STROOM.FindByroom_id(calendarItem.RoomId).room_name.Trim();
             }
 
             // While the list is shown, the idle timer is stretched to one minute.
@@ -596,8 +596,8 @@ namespace ClubCheckIn
                     }
                     else
                     {
-                        var m = new Member(ConnectedUser, Conversions.ToInteger(MaskId.Text));
-                        int iPrints = Conversions.ToInteger(ConnectedUser.TableAdapters.MemberFingerPrintTableAdapter.CountPrintsByMemberId(m.MemberId));
+                        var member = new Member(ConnectedUser, Conversions.ToInteger(MaskId.Text));
+                        int iPrints = Conversions.ToInteger(ConnectedUser.TableAdapters.MemberFingerPrintTableAdapter.CountPrintsByMemberId(member.MemberId));
                         if (iPrints > 0)
                         {
                             SetReady();
@@ -609,7 +609,7 @@ namespace ClubCheckIn
                             // on the right.
                             txtValid.Width = checked(Width - 120);
                             txtValid.Visible = true;
-                            txtValid.Text = My.MyProject.Application.Translate("msgPleaseScanFinger", m.FullName);
+                            txtValid.Text = My.MyProject.Application.Translate("msgPleaseScanFinger", member.FullName);
                             MaskId.Text = string.Empty;
                             MaskId.Focus();
                         }
