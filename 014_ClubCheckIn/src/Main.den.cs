@@ -89,9 +89,9 @@ namespace ClubCheckIn
                 {
                     // Bringing the kiosk process to the front is best effort, and any failure is
                     // ignored.
-                    Process p = Process.GetCurrentProcess();
-                    if (p.Id > 0)
-                        Interaction.AppActivate(p.Id);
+                    Process currentProcess = Process.GetCurrentProcess();
+                    if (currentProcess.Id > 0)
+                        Interaction.AppActivate(currentProcess.Id);
                 }
                 catch (Exception ex)
                 {
@@ -185,13 +185,13 @@ namespace ClubCheckIn
             catch (Exception ex)
             {
                 {
-                    string r = "CheckInEmployee: <" + aId + "> " + ex.Message;
-                    AddLog(r);
+                    string errorText = "CheckInEmployee: <" + aId + "> " + ex.Message;
+                    AddLog(errorText);
                     // The logged error is cut to 255 characters before it is stored, while the
                     // full text still goes to the local log.
-                    if (r.Length > 255)
-                        r = r.Substring(0, 255);
-                    MyProject.Application.InsertLoggingError(r);
+                    if (errorText.Length > 255)
+                        errorText = errorText.Substring(0, 255);
+                    MyProject.Application.InsertLoggingError(errorText);
                     SetReady();
                     txtValid.BackColor = Color.Red;
                     txtValid.Text = MyProject.Application.Translate("msgEmployeeNotFound");
@@ -239,11 +239,11 @@ namespace ClubCheckIn
             {
                 {
                     AddLogError("CheckOutEmployee: " + ex.Message);
-                    string r = "CheckOutEmployee: <" + aId + "> " + ex.Message;
-                    AddLog(r);
-                    if (r.Length > 255)
-                        r = r.Substring(0, 255);
-                    MyProject.Application.InsertLoggingError(r);
+                    string errorText = "CheckOutEmployee: <" + aId + "> " + ex.Message;
+                    AddLog(errorText);
+                    if (errorText.Length > 255)
+                        errorText = errorText.Substring(0, 255);
+                    MyProject.Application.InsertLoggingError(errorText);
                     SetReady();
                     txtValid.BackColor = Color.Red;
                     txtValid.Text = MyProject.Application.Translate("msgEmployeeNotFound");
