@@ -246,12 +246,12 @@ namespace ClubBarTender
                     {
                         if (pan.Controls.Find("POSITEM" + layoutItem.ItemId.ToString(), true).Length > 0)
                         {
-                            var b = (PosItemButton)pan.Controls.Find("POSITEM" + layoutItem.ItemId.ToString(), true)[0];
-                            b.Width = Conversions.ToInteger((width * layoutItem.ColumnSpan));
-                            b.Height = Conversions.ToInteger((height * layoutItem.RowSpan));
+                            var itemButton = (PosItemButton)pan.Controls.Find("POSITEM" + layoutItem.ItemId.ToString(), true)[0];
+                            itemButton.Width = Conversions.ToInteger((width * layoutItem.ColumnSpan));
+                            itemButton.Height = Conversions.ToInteger((height * layoutItem.RowSpan));
                             // Layout columns and rows start at 1, so column 1 sits at Left 0.
-                            b.Left = Conversions.ToInteger(((layoutItem.Column - 1) * width));
-                            b.Top = Conversions.ToInteger(((layoutItem.Row - 1) * height));
+                            itemButton.Left = Conversions.ToInteger(((layoutItem.Column - 1) * width));
+                            itemButton.Top = Conversions.ToInteger(((layoutItem.Row - 1) * height));
                         }
                     }
                 }
@@ -328,7 +328,7 @@ namespace ClubBarTender
                         var posGroup = ConnectedUser.PosGroups.FindById(layoutGroup.GroupId);
                         if (posGroup is object)
                         {
-                            var b = new ToolStripButton(posGroup.Description)
+                            var groupButton = new ToolStripButton(posGroup.Description)
                             {
                                 ImageAlign = btnTables.ImageAlign,
                                 TextAlign = btnTables.TextAlign,
@@ -344,61 +344,61 @@ namespace ClubBarTender
                             if (mPosPoint.Layout.LayoutGroups().Count > 5)
                             {
                                 var sz = new Size(btnTables.Size.Width, (int)Math.Round(btnTables.Size.Height / 2.0));
-                                b.Size = sz;
+                                groupButton.Size = sz;
                             }
                             else
                             {
-                                b.Size = btnTables.Size;
+                                groupButton.Size = btnTables.Size;
                             }
 
                             // btnBarGroup_Click uses this tag to find the panel to show.
-                            b.Tag = pan.Name;
-                            b.Font = ClubBarTender.My.MyProject.Application.FontTahoma12Regular;
-                            LeftToolstrip.Items.Add(b);
+                            groupButton.Tag = pan.Name;
+                            groupButton.Font = ClubBarTender.My.MyProject.Application.FontTahoma12Regular;
+                            LeftToolstrip.Items.Add(groupButton);
                             // The first group is highlighted as the starting selection. Only its
                             // panel is made visible further down.
                             if (i == 1)
                             {
-                                b.Select();
-                                b.BackColor = Color.LightSkyBlue;
+                                groupButton.Select();
+                                groupButton.BackColor = Color.LightSkyBlue;
                             }
 
-                            b.MouseDown += btnBarGroup_Click;
+                            groupButton.MouseDown += btnBarGroup_Click;
                             foreach (var layoutItem2 in layoutGroup.LayoutItems)
                             {
-                                var b1 = new PosItemButton(layoutItem2.ItemId, layoutItem2.ShowName);
+                                var itemButton = new PosItemButton(layoutItem2.ItemId, layoutItem2.ShowName);
                                 // An item button with no PosItem is dropped from the layout.
-                                if (b1.PosItem is object)
+                                if (itemButton.PosItem is object)
                                 {
                                     // When buttons are disabled, the item button is still created
                                     // but does nothing on click.
                                     if ((mButtonsEnabled))
-                                        b1.Click += ItemClicked;
+                                        itemButton.Click += ItemClicked;
                                     if (layoutItem2.HasBackGroundColor)
-                                        b1.BackColor = Color.FromArgb(layoutItem2.BackGroundColor);
+                                        itemButton.BackColor = Color.FromArgb(layoutItem2.BackGroundColor);
                                     if (layoutItem2.HasForeColor)
-                                        b1.ForeColor = Color.FromArgb(layoutItem2.ForeColor);
-                                    b1.Width = Conversions.ToInteger((width * layoutItem2.ColumnSpan));
-                                    b1.Height = Conversions.ToInteger((height * layoutItem2.RowSpan));
-                                    b1.Left = Conversions.ToInteger(((layoutItem2.Column - 1) * width));
-                                    b1.Top = Conversions.ToInteger(((layoutItem2.Row - 1) * height));
-                                    b1.Name = "POSITEM" + layoutItem2.ItemId.ToString();
-                                    b1.Font = ClubBarTender.My.MyProject.Application.FontTahoma12Regular;
+                                        itemButton.ForeColor = Color.FromArgb(layoutItem2.ForeColor);
+                                    itemButton.Width = Conversions.ToInteger((width * layoutItem2.ColumnSpan));
+                                    itemButton.Height = Conversions.ToInteger((height * layoutItem2.RowSpan));
+                                    itemButton.Left = Conversions.ToInteger(((layoutItem2.Column - 1) * width));
+                                    itemButton.Top = Conversions.ToInteger(((layoutItem2.Row - 1) * height));
+                                    itemButton.Name = "POSITEM" + layoutItem2.ItemId.ToString();
+                                    itemButton.Font = ClubBarTender.My.MyProject.Application.FontTahoma12Regular;
                                     // An item with its own barcode is listed directly. Otherwise
                                     // each of its sub-items that has a barcode is listed in its
                                     // place.
-                                    if (b1.PosItem.Barcode.Length > 0)
-                                        mListOfPosItemsWithbarcode.Add(b1.PosItem);
+                                    if (itemButton.PosItem.Barcode.Length > 0)
+                                        mListOfPosItemsWithbarcode.Add(itemButton.PosItem);
                                     else
                                     {
-                                        foreach (var p in b1.PosItem.SubItems.SubItems)
+                                        foreach (var subItem in itemButton.PosItem.SubItems.SubItems)
                                         {
-                                            if (p.Barcode.Length > 0)
-                                                mListOfPosItemsWithbarcode.Add(p);
+                                            if (subItem.Barcode.Length > 0)
+                                                mListOfPosItemsWithbarcode.Add(subItem);
                                         }
                                     }
 
-                                    pan.Controls.Add(b1); // Items in layout
+                                    pan.Controls.Add(itemButton); // Items in layout
 
                                 }
                             }
@@ -471,7 +471,7 @@ namespace ClubBarTender
                 // those buttons.
                 if (row.remainder > 0m)
                 {
-                    var b = new SubscriptionButton(row.pay_sequence)
+                    var subscriptionButton = new SubscriptionButton(row.pay_sequence)
                     {
                         FlatStyle = FlatStyle.Flat,
                         TextAlign = ContentAlignment.BottomCenter,
@@ -481,38 +481,38 @@ namespace ClubBarTender
                         Font = ClubBarTender.My.MyProject.Application.FontTahoma12Regular
                     };
                     if ((mButtonsEnabled))
-                        b.Click += ItemClicked;
+                        subscriptionButton.Click += ItemClicked;
                     // Width is based on the total number of rows, paid ones included. Fewer than 7
                     // rows share the panel width, and more use a fixed sixth of it.
                     if (DlMember1.STMEMBERPAY.Rows.Count < 7)
                     {
-                        b.Width = (int)Math.Round(PanelMember.Width / (double)DlMember1.STMEMBERPAY.Rows.Count);
-                        b.Left = (int)Math.Round((i - 1) * (PanelMember.Width / (double)DlMember1.STMEMBERPAY.Rows.Count));
+                        subscriptionButton.Width = (int)Math.Round(PanelMember.Width / (double)DlMember1.STMEMBERPAY.Rows.Count);
+                        subscriptionButton.Left = (int)Math.Round((i - 1) * (PanelMember.Width / (double)DlMember1.STMEMBERPAY.Rows.Count));
                     }
                     else
                     {
-                        b.Width = (int)Math.Round(PanelMember.Width / 6d);
-                        b.Left = (int)Math.Round((i - 1) * (PanelMember.Width / 6d));
+                        subscriptionButton.Width = (int)Math.Round(PanelMember.Width / 6d);
+                        subscriptionButton.Left = (int)Math.Round((i - 1) * (PanelMember.Width / 6d));
                     }
 
-                    b.Height = (int)Math.Round(PanelMember.Height / 3d);
+                    subscriptionButton.Height = (int)Math.Round(PanelMember.Height / 3d);
                     // Buttons fill rows of six, at most three rows. For example, button 8 goes in
                     // the second row at Left equal to one sixth of the panel width.
                     if (i > 12)
                     {
-                        b.Left = (int)Math.Round((i - 1 - 12) * (PanelMember.Width / 6d));
-                        b.Top = 2 * b.Height;
+                        subscriptionButton.Left = (int)Math.Round((i - 1 - 12) * (PanelMember.Width / 6d));
+                        subscriptionButton.Top = 2 * subscriptionButton.Height;
                     }
                     else if (i > 6)
                     {
-                        b.Left = (int)Math.Round((i - 1 - 6) * (PanelMember.Width / 6d));
-                        b.Top = b.Height;
+                        subscriptionButton.Left = (int)Math.Round((i - 1 - 6) * (PanelMember.Width / 6d));
+                        subscriptionButton.Top = subscriptionButton.Height;
                     }
                     else
                     {
-                        b.Top = 0;
+                        subscriptionButton.Top = 0;
                     }
-                    this.PanelMember.Controls.Add(b);
+                    this.PanelMember.Controls.Add(subscriptionButton);
                     i += 1;
                     // No more than 18 buttons are shown, and any further unpaid rows are left out.
                     if (i > 18)
