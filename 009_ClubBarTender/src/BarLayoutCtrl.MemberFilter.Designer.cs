@@ -11,9 +11,9 @@ namespace ClubBarTender
         {
             if (e.RowIndex >= 0)
             {
-                int member_id = global::Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(DataGridViewMemberTables.Rows[e.RowIndex].Cells[this.member_id.Name].Value);
-                global::Drabezo.TorveNo.BusinessLayer.Member m = GetMemberCached(member_id);
-                if (m.Present)
+                int memberId = global::Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(DataGridViewMemberTables.Rows[e.RowIndex].Cells[this.member_id.Name].Value);
+                global::Drabezo.TorveNo.BusinessLayer.Member member = GetMemberCached(memberId);
+                if (member.Present)
                     e.Graphics.DrawImage(global::ClubBarTender.My.Resources.Resources.greenball1, e.RowBounds.Location.X + 2, e.RowBounds.Location.Y + 20);
             }
         }
@@ -22,18 +22,18 @@ namespace ClubBarTender
         {
             if (txtFilterMemberTables.Text.Length > 0)
             {
-                foreach (global::System.Windows.Forms.DataGridViewRow r in DataGridViewMemberTables.Rows)
+                foreach (global::System.Windows.Forms.DataGridViewRow row in DataGridViewMemberTables.Rows)
                 {
-                    if ((r.Cells["fullname"].Value.ToString()).ToUpper().Contains(txtFilterMemberTables.Text.ToUpper().Trim()))
-                        r.Visible = true;
+                    if ((row.Cells["fullname"].Value.ToString()).ToUpper().Contains(txtFilterMemberTables.Text.ToUpper().Trim()))
+                        row.Visible = true;
                     else
-                        r.Visible = false;
+                        row.Visible = false;
                 }
             }
             else
             {
-                foreach (global::System.Windows.Forms.DataGridViewRow r in DataGridViewMemberTables.Rows)
-                    r.Visible = true;
+                foreach (global::System.Windows.Forms.DataGridViewRow row in DataGridViewMemberTables.Rows)
+                    row.Visible = true;
             }
         }
 
