@@ -135,8 +135,8 @@ public partial class Main : BaseForm, IServiceListener
                     return;
             }
 
-            var IPp = IPAddress.Parse(aIPAddress);
-            udpClient.Connect(IPp, aPort);
+            var ipAddress = IPAddress.Parse(aIPAddress);
+            udpClient.Connect(ipAddress, aPort);
             var send_length = udpClient.Send(bytCommand, bytCommand.Length);
         }
         catch (Exception ex)
@@ -528,29 +528,29 @@ public partial class Main : BaseForm, IServiceListener
         foreach (DataGridViewRow row in DataGridViewSale.SelectedRows)
             if (Operators.ConditionalCompareObjectEqual(row.Cells[is_coupon.Name].Value, false, false))
             {
-                var Sender = (Button)sender;
-                var Text = Sender.Name.Substring(3); // Extract quantity
+                var button = (Button)sender;
+                var quantityText = button.Name.Substring(3); // Extract quantity
                 var Quantity = Conversions.ToInteger(row.Cells[quantity.Name].Value);
                 if (DateAndTime.Now.Subtract(mLastbtnChangeQuantity_Click).TotalSeconds < 2 &&
                     DateAndTime.Now.Subtract(mLastbtnChangeQuantity_Click).TotalSeconds >
                     0) // check impulse changes user to long to make setering
-                    Text = Quantity + Text;
+                    quantityText = Quantity + quantityText;
 
-                if (Text.Length > 4) return;
-                if (string.Compare(Text, "0") == 0) return;
+                if (quantityText.Length > 4) return;
+                if (string.Compare(quantityText, "0") == 0) return;
 
                 mLastbtnChangeQuantity_Click = DateAndTime.Now;
                 var Price = Conversions.ToDecimal(row.Cells[price.Name].Value);
                 var BeforeDiscount = Conversions.ToDecimal(row.Cells[before_discount.Name].Value);
-                row.Cells[quantity.Name].Value = Conversions.ToInteger(Text);
+                row.Cells[quantity.Name].Value = Conversions.ToInteger(quantityText);
                 row.Cells[price.Name].Value = ConnectedUser.RoundMoney(decimal.Multiply(decimal.Divide(Price, Quantity),
-                    Conversions.ToInteger(Text)));
+                    Conversions.ToInteger(quantityText)));
                 if (row.Cells[before_discount.Name].Value == null)
                     row.Cells[before_discount.Name].Value = null;
                 else
                     row.Cells[before_discount.Name].Value =
                         ConnectedUser.RoundMoney(decimal.Multiply(decimal.Divide(BeforeDiscount, Quantity),
-                            Conversions.ToInteger(Text)));
+                            Conversions.ToInteger(quantityText)));
             }
 
         CalculateTotal();
@@ -559,39 +559,39 @@ public partial class Main : BaseForm, IServiceListener
 
     private void ResizeQuantityButtons()
     {
-        var One = (int)Math.Round(Panel1.Height / 11.0d);
-        One = One - 0;
+        var rowHeight = (int)Math.Round(Panel1.Height / 11.0d);
+        rowHeight = rowHeight - 0;
 
-        btnRemove.Height = One;
+        btnRemove.Height = rowHeight;
 
-        btn1.Top = One + 1;
-        btn1.Height = One;
+        btn1.Top = rowHeight + 1;
+        btn1.Height = rowHeight;
 
-        btn2.Top = One * 2 + 2;
-        btn2.Height = One;
+        btn2.Top = rowHeight * 2 + 2;
+        btn2.Height = rowHeight;
 
-        btn3.Top = One * 3 + 3;
-        btn3.Height = One;
+        btn3.Top = rowHeight * 3 + 3;
+        btn3.Height = rowHeight;
 
-        btn4.Top = One * 4 + 4;
-        btn4.Height = One;
+        btn4.Top = rowHeight * 4 + 4;
+        btn4.Height = rowHeight;
 
-        btn5.Top = One * 5 + 5;
-        btn5.Height = One;
+        btn5.Top = rowHeight * 5 + 5;
+        btn5.Height = rowHeight;
 
-        btn6.Top = One * 6 + 6;
-        btn6.Height = One;
+        btn6.Top = rowHeight * 6 + 6;
+        btn6.Height = rowHeight;
 
-        btn7.Top = One * 7 + 7;
-        btn7.Height = One;
+        btn7.Top = rowHeight * 7 + 7;
+        btn7.Height = rowHeight;
 
-        btn8.Top = One * 8 + 8;
-        btn8.Height = One;
+        btn8.Top = rowHeight * 8 + 8;
+        btn8.Height = rowHeight;
 
-        btn9.Top = One * 9 + 9;
-        btn9.Height = One;
+        btn9.Top = rowHeight * 9 + 9;
+        btn9.Height = rowHeight;
 
-        btn0.Top = One * 10 + 10;
+        btn0.Top = rowHeight * 10 + 10;
         btn0.Height = Panel1.Height - btn0.Top;
     }
 
@@ -631,8 +631,8 @@ public partial class Main : BaseForm, IServiceListener
             }
             else
             {
-                var A = MyProject.Application.OpenForms.Count - 1;
-                for (var i = A; i >= 0; i += -1)
+                var lastFormIndex = MyProject.Application.OpenForms.Count - 1;
+                for (var i = lastFormIndex; i >= 0; i += -1)
                     if (string.Compare(MyProject.Application.OpenForms[i].Name, "DebugForm") == 0)
                         MyProject.Application.OpenForms[i].Close();
             }
