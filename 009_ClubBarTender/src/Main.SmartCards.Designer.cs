@@ -560,7 +560,6 @@ public partial class Main : BaseForm, IServiceListener
     private void ResizeQuantityButtons()
     {
         var rowHeight = (int)Math.Round(Panel1.Height / 11.0d);
-        rowHeight = rowHeight - 0;
 
         btnRemove.Height = rowHeight;
 
