@@ -60,7 +60,7 @@ namespace ClubBarTender
             if (table.Rows.Count == 1)
             {
                 mTransactionRow = table[0];
-                if (mTransactionRow.transaction_status == 1) // started
+                if (mTransactionRow.transaction_status == (int)TransactionStatus.InProcessing) // started
                 {
                     if (mTransactionRow.model.Length > 0)
                     {
@@ -71,7 +71,7 @@ namespace ClubBarTender
                         lblMessage.Text = mText + "\r\nProcessing by " + mTransactionRow.processed_by + "..";
                     }
                 }
-                else if (mTransactionRow.transaction_status == 0 || mTransactionRow.transaction_status == 1) // not started
+                else if (mTransactionRow.transaction_status == (int)TransactionStatus.Open || mTransactionRow.transaction_status == (int)TransactionStatus.InProcessing) // not started
                 {
                     lblMessage.Text = mText + "\r\nTransaction not started or other transaction in progress..";
                     My.MyProject.Application.AddDebugLog("Transaction not started (Re-sending UDP message)..");
