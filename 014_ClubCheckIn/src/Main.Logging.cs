@@ -138,18 +138,18 @@ public partial class Main : Form
 	{
 		var devBroadcastDeviceinterface = new Win32.DEV_BROADCAST_DEVICEINTERFACE();
 		// The Win32 call needs dbcc_size set to the marshalled size of the structure.
-		var num = Marshal.SizeOf<Win32.DEV_BROADCAST_DEVICEINTERFACE>(devBroadcastDeviceinterface);
-		devBroadcastDeviceinterface.dbcc_size = num;
+		var size = Marshal.SizeOf<Win32.DEV_BROADCAST_DEVICEINTERFACE>(devBroadcastDeviceinterface);
+		devBroadcastDeviceinterface.dbcc_size = size;
 		devBroadcastDeviceinterface.dbcc_devicetype = 5;
 		devBroadcastDeviceinterface.dbcc_reserved = 0;
 		devBroadcastDeviceinterface.dbcc_classguid = Win32.GUID_IO_MEDIA_ARRIVAL;
-		var intPtr = Marshal.AllocHGlobal(num);
-		Marshal.StructureToPtr(devBroadcastDeviceinterface, intPtr, true);
-		var intPtr2 = Win32.RegisterDeviceNotification(Handle, intPtr, 0);
-		Marshal.PtrToStructure(intPtr, devBroadcastDeviceinterface);
-		var num2 = intPtr2.ToInt32();
+		var filter = Marshal.AllocHGlobal(size);
+		Marshal.StructureToPtr(devBroadcastDeviceinterface, filter, true);
+		var notificationHandle = Win32.RegisterDeviceNotification(Handle, filter, 0);
+		Marshal.PtrToStructure(filter, devBroadcastDeviceinterface);
+		var handleValue = notificationHandle.ToInt32();
 		var zero = IntPtr.Zero;
-		if (num2 == zero.ToInt32()) {}
+		if (handleValue == zero.ToInt32()) {}
 	}
 
 	[DebuggerNonUserCode]
