@@ -148,8 +148,7 @@ public partial class Main : Form
 		var notificationHandle = Win32.RegisterDeviceNotification(Handle, filter, 0);
 		Marshal.PtrToStructure(filter, devBroadcastDeviceinterface);
 		var handleValue = notificationHandle.ToInt32();
-		var zero = IntPtr.Zero;
-		if (handleValue == zero.ToInt32()) {}
+		if (handleValue == IntPtr.Zero.ToInt32()) {}
 	}
 
 	[DebuggerNonUserCode]
