@@ -497,14 +497,14 @@ namespace ClubCheckIn
                             ClubCheckIn.My.MyProject.Application.iowHandles[i - 1] = ioKit.IowKitGetDeviceHandle(i);
                     }
                     // 255 is written to the LEDs right after opening.
-                    var Data = (byte)(255);
-                    WriteLEDs(ref Data);
+                    var ledValue = (byte)(255);
+                    WriteLEDs(ref ledValue);
 
                     connected2 = new byte[17];
                     // The serial number is read as 16 bytes of UTF-16, so it gives 8 characters.
                     ioKit.IowKitGetSerialNumber(ClubCheckIn.My.MyProject.Application.iowHandles[0], ref connected2[0]);
-                    var E = new UnicodeEncoding();
-                    mSNIoUNIT = E.GetString(connected2, 0, 16);
+                    var encoding = new UnicodeEncoding();
+                    mSNIoUNIT = encoding.GetString(connected2, 0, 16);
                     double serialValue = 0d;
                     if (ClubCheckIn.My.MyProject.Application.IsNum(mSNIoUNIT, ref serialValue))
                     {
