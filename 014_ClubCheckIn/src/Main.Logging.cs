@@ -42,7 +42,7 @@ public partial class Main : Form
 			// Splitting on '\r' alone leaves a leading '\n' on the later parts of a "\r\n" text;
 			// the Trim call removes it.
 			var array = aText.Split('\r');
-			foreach (var text2 in array)
+			foreach (var line in array)
 			{
 				txtLogging.SelectionStart = txtLogging.TextLength;
 				var _ = txtLogging.Text;
@@ -58,7 +58,7 @@ public partial class Main : Form
 				txtLogging.AppendText(text);
 				txtLogging.SelectionStart = txtLogging.TextLength;
 				_ = txtLogging.Text;
-				text = text2.Trim();
+				text = line.Trim();
 				txtLogging.SelectionLength = text.Length;
 				txtLogging.SelectionColor = aColor;
 				txtLogging.AppendText(text + "\r\n");
