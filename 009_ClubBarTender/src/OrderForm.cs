@@ -64,7 +64,7 @@ namespace ClubBarTender
         private void SetButtons()
         {
 
-            bool x = false;
+            bool totalRowFound = false;
             foreach (DataGridViewRow row in DataGridViewTableItems.Rows)
             {
                 // The total row is recognised by a seq_no of 0, so an order item whose Id converts
@@ -72,7 +72,7 @@ namespace ClubBarTender
                 int seq = Conversions.ToInteger(row.Cells[seq_no.Name].Value);
                 if (seq == 0)
                 {
-                    x = true;
+                    totalRowFound = true;
                     // SetButtons runs again on every selection change, so an existing total row is
                     // refreshed in place rather than a second one being added.
                     row.Cells[amount.Name].Value = mOrder.Amount;
@@ -80,7 +80,7 @@ namespace ClubBarTender
                 }
 
             }
-            if (!x)
+            if (!totalRowFound)
                 DataGridViewTableItems.Rows.Add(new object[] {
 					0,
 					Translate("lbltotal"),
