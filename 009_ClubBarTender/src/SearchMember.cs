@@ -419,9 +419,9 @@ namespace ClubBarTender
                     {
                         // Cells are addressed by column Name, so renaming a column in the designer
                         // also changes these lookups.
-                        var num = Conversions.ToInteger(dataGridViewRow.Cells[lblMemberid.Name].Value);
+                        var memberId = Conversions.ToInteger(dataGridViewRow.Cells[lblMemberid.Name].Value);
                         // A row counts as present when the check-in count for today is above zero.
-                        if (ConnectedUser.TableAdapters.MemberLogTableAdapter.IsCheckedIn(num, DateAndTime.Now, 0) > 0)
+                        if (ConnectedUser.TableAdapters.MemberLogTableAdapter.IsCheckedIn(memberId, DateAndTime.Now, 0) > 0)
                             dataGridViewRow.Cells[present.Name].Value = 1;
                         else
                         {
