@@ -232,15 +232,15 @@ namespace ClubBarTender
 
         private void BtnPay_Click(object sender, EventArgs e)
         {
-            string t1 = ToolStripTextBox1.Text;
+            string typedText = ToolStripTextBox1.Text;
             double parsed = 0d;
             // The raw text is validated first; only then are both '.' and ',' turned into the
             // local decimal separator, so either one typed by staff converts.
-            if (!IsNum(t1, ref parsed)) return;
-            var t = ToolStripTextBox1.Text.Replace(".", DecimalSeparator())
+            if (!IsNum(typedText, ref parsed)) return;
+            var amountText = ToolStripTextBox1.Text.Replace(".", DecimalSeparator())
                 .Replace(",", DecimalSeparator());
 
-            decimal amount = Conversions.ToDecimal(t);
+            decimal amount = Conversions.ToDecimal(amountText);
             PayMethod method = (PayMethod)NewLateBinding.LateGet(sender, null, "tag", new object[0], null, null, null);
             // Kept in a field because the receipt, printed after this handler, shows the method
             // description.
@@ -257,7 +257,7 @@ namespace ClubBarTender
             // The credit is booked only after a terminal payment has succeeded, or straight away
             // for methods without a terminal.
             My.MyProject.Forms.Main.mMember.AddCredit(amount, method.Id, My.MyProject.Forms.Main.Text, CurrentEmployee.FullName, My.MyProject.Forms.Main.mPosPoint.Id, Club.Id);
-            My.MyProject.Forms.Main.SetInformation(Translate("msgAddedToCreditOf", t + " " + ConnectedUser.Currency, My.MyProject.Forms.Main.mMember.FullName, mPaymethod));
+            My.MyProject.Forms.Main.SetInformation(Translate("msgAddedToCreditOf", amountText + " " + ConnectedUser.Currency, My.MyProject.Forms.Main.mMember.FullName, mPaymethod));
             if (method.OpenDrawer)
                 My.MyProject.Forms.Main.OpenDrawer();
             // The receipt is printed after AddCredit, so the balance on the ticket already
