@@ -385,9 +385,8 @@ namespace ClubBarTender
             // With ',' as the separator, "12.50" becomes "12,50". "1.234,5" becomes "1,234,5",
             // which has two separators.
             string val = ToolStripTextBox1.Text.Replace(".", DecimalSeparator()).Replace(",", DecimalSeparator());
-            string ss = val;
             double d = 0.0;
-            if (IsNum(ss, ref d))
+            if (IsNum(val, ref d))
             {
                 btnOK.Enabled = true;
                 // The decimal is converted from the normalized string, not from d.
