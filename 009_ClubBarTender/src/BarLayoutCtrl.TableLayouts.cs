@@ -588,11 +588,11 @@ namespace ClubBarTender
             string account_holder = string.Empty;
             DialogResult result;
             int memberId = 0;
-            object tempValue = selectedRow.Cells[lblmemberid.Name].Value;
+            object memberIdCellValue = selectedRow.Cells[lblmemberid.Name].Value;
             // The conversion starts from 0, so memberId ends up 0 when the cell is not numeric.
-            double tempConvert = memberId;
-            var isnum = IsNum(tempValue, ref tempConvert);
-            memberId = (int)Math.Round(tempConvert);
+            double memberIdValue = memberId;
+            var isnum = IsNum(memberIdCellValue, ref memberIdValue);
+            memberId = (int)Math.Round(memberIdValue);
             int? creditSequenceNo = null;
             if (isnum)
             {
