@@ -2477,14 +2477,14 @@ namespace ClubCheckIn
                 catch (Exception ex)
                 {
                     ProjectData.SetProjectError(ex);
-                    string text3 = ex.Message;
-                    if (text3.IndexOf(".") > 0)
+                    string message = ex.Message;
+                    if (message.IndexOf(".") > 0)
                     {
-                        text3 = text3.Substring(0, text3.IndexOf("."));
+                        message = message.Substring(0, message.IndexOf("."));
                     }
 
                     this.ReservationFailed();
-                    dlg = new TouchDialog(oMember.FullName + Constants.vbCrLf + text3, false, false, 800, 0, 2500);
+                    dlg = new TouchDialog(oMember.FullName + Constants.vbCrLf + message, false, false, 800, 0, 2500);
                     dlg.ShowDialog();
                     this.btnready.Enabled = false;
                     this.DialogResult = DialogResult.Cancel;
@@ -2526,14 +2526,14 @@ namespace ClubCheckIn
                         catch (Exception ex)
                         {
                             ProjectData.SetProjectError(ex);
-                            string text4 = ex.Message;
-                            if (text4.IndexOf(".") > 0)
+                            string message = ex.Message;
+                            if (message.IndexOf(".") > 0)
                             {
-                                text4 = text4.Substring(0, text4.IndexOf("."));
+                                message = message.Substring(0, message.IndexOf("."));
                             }
 
                             this.ReservationFailed();
-                            dlg = new TouchDialog(member.FullName + Constants.vbCrLf + text4, false, false, 800, 0, 2500);
+                            dlg = new TouchDialog(member.FullName + Constants.vbCrLf + message, false, false, 800, 0, 2500);
                             dlg.ShowDialog();
                             this.btnready.Enabled = false;
                             this.DialogResult = DialogResult.Cancel;
@@ -2575,14 +2575,14 @@ namespace ClubCheckIn
                         catch (Exception ex)
                         {
                             ProjectData.SetProjectError(ex);
-                            string text5 = ex.Message;
-                            if (text5.IndexOf(".") > 0)
+                            string message = ex.Message;
+                            if (message.IndexOf(".") > 0)
                             {
-                                text5 = text5.Substring(0, text5.IndexOf("."));
+                                message = message.Substring(0, message.IndexOf("."));
                             }
 
                             this.ReservationFailed();
-                            dlg = new TouchDialog(member2.FullName + Constants.vbCrLf + text5, false, false, 800, 0, 2500);
+                            dlg = new TouchDialog(member2.FullName + Constants.vbCrLf + message, false, false, 800, 0, 2500);
                             dlg.ShowDialog();
                             this.btnready.Enabled = false;
                             this.DialogResult = DialogResult.Cancel;
