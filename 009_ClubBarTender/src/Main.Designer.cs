@@ -163,7 +163,7 @@ public partial class Main : BaseForm, IServiceListener
             catch (Exception ex5)
             {
                 ProjectData.SetProjectError(ex5);
-                SetInformation(Translate("lblMemberIdNotFound", aId.ToString()));
+                SetInformation(Translate("lblMemberIdNotFound", aId));
                 txtMemberId.BackColor = Color.Red;
                 ProjectData.ClearProjectError();
             }
