@@ -211,10 +211,10 @@ namespace ClubCheckIn
         }
 
         /// <summary>
-        /// Despite the name, true shows the taskbar and false hides it; the taskbar window is
+        /// True shows the taskbar and false hides it; the taskbar window is
         /// looked up again on every call.
         /// </summary>
-        private void HideTheTaskBar(bool aShow)
+        private void ShowTheTaskBar(bool aShow)
         {
             {
                 var withBlock = this;
@@ -289,7 +289,7 @@ namespace ClubCheckIn
                 ThreadReceive.Abort();
             }
 
-            HideTheTaskBar(true);
+            ShowTheTaskBar(true);
         }
 
         public string ByteToHex(int aNumeric)
@@ -430,7 +430,7 @@ namespace ClubCheckIn
             if (!My.MyProject.Application.ClientDisplay.Maximize & !My.MyProject.Application.ClientDisplay.HideTaskbar)
                 FormBorderStyle = FormBorderStyle.Sizable;
             if (My.MyProject.Application.ClientDisplay.HideTaskbar)
-                HideTheTaskBar(false);
+                ShowTheTaskBar(false);
             // The standby text with the display's font and colour, as 009's check-in screen applies
             // them; the colour only with a font.
             mStandbyText = My.MyProject.Application.ClientDisplay.StandbyText;
