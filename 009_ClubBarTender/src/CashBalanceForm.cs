@@ -1242,21 +1242,11 @@ namespace ClubBarTender
 		{
 			if (mTextbox == null)
 			{
-				ToolStripTextBox texBox = this.ToolStripTextBox1;
-				ToolStripTextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "1";
-				}
+				this.ToolStripTextBox1.Text = this.ToolStripTextBox1.Text + "1";
 			}
 			else
 			{
-				TextBox texBox = mTextbox;
-				TextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "1";
-				}
+				mTextbox.Text = mTextbox.Text + "1";
 			}
 		}
 
@@ -1264,21 +1254,11 @@ namespace ClubBarTender
 		{
 			if (mTextbox == null)
 			{
-				ToolStripTextBox texBox = this.ToolStripTextBox1;
-				ToolStripTextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "2";
-				}
+				this.ToolStripTextBox1.Text = this.ToolStripTextBox1.Text + "2";
 			}
 			else
 			{
-				TextBox texBox = mTextbox;
-				TextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "2";
-				}
+				mTextbox.Text = mTextbox.Text + "2";
 			}
 		}
 
@@ -1286,21 +1266,11 @@ namespace ClubBarTender
 		{
 			if (mTextbox == null)
 			{
-				ToolStripTextBox texBox = this.ToolStripTextBox1;
-				ToolStripTextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "3";
-				}
+				this.ToolStripTextBox1.Text = this.ToolStripTextBox1.Text + "3";
 			}
 			else
 			{
-				TextBox texBox = mTextbox;
-				TextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "3";
-				}
+				mTextbox.Text = mTextbox.Text + "3";
 			}
 		}
 
@@ -1308,21 +1278,11 @@ namespace ClubBarTender
 		{
 			if (mTextbox == null)
 			{
-				ToolStripTextBox texBox = this.ToolStripTextBox1;
-				ToolStripTextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "4";
-				}
+				this.ToolStripTextBox1.Text = this.ToolStripTextBox1.Text + "4";
 			}
 			else
 			{
-				TextBox texBox = mTextbox;
-				TextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "4";
-				}
+				mTextbox.Text = mTextbox.Text + "4";
 			}
 		}
 
@@ -1330,21 +1290,11 @@ namespace ClubBarTender
 		{
 			if (mTextbox == null)
 			{
-				ToolStripTextBox texBox = this.ToolStripTextBox1;
-				ToolStripTextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "5";
-				}
+				this.ToolStripTextBox1.Text = this.ToolStripTextBox1.Text + "5";
 			}
 			else
 			{
-				TextBox texBox = mTextbox;
-				TextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "5";
-				}
+				mTextbox.Text = mTextbox.Text + "5";
 			}
 		}
 
@@ -1352,21 +1302,11 @@ namespace ClubBarTender
 		{
 			if (mTextbox == null)
 			{
-				ToolStripTextBox texBox = this.ToolStripTextBox1;
-				ToolStripTextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "6";
-				}
+				this.ToolStripTextBox1.Text = this.ToolStripTextBox1.Text + "6";
 			}
 			else
 			{
-				TextBox texBox = mTextbox;
-				TextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "6";
-				}
+				mTextbox.Text = mTextbox.Text + "6";
 			}
 		}
 
@@ -1374,21 +1314,11 @@ namespace ClubBarTender
 		{
 			if (mTextbox == null)
 			{
-				ToolStripTextBox texBox = this.ToolStripTextBox1;
-				ToolStripTextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "7";
-				}
+				this.ToolStripTextBox1.Text = this.ToolStripTextBox1.Text + "7";
 			}
 			else
 			{
-				TextBox texBox = mTextbox;
-				TextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "7";
-				}
+				mTextbox.Text = mTextbox.Text + "7";
 			}
 		}
 
@@ -1396,21 +1326,11 @@ namespace ClubBarTender
 		{
 			if (mTextbox == null)
 			{
-				ToolStripTextBox texBox = this.ToolStripTextBox1;
-				ToolStripTextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "8";
-				}
+				this.ToolStripTextBox1.Text = this.ToolStripTextBox1.Text + "8";
 			}
 			else
 			{
-				TextBox texBox = mTextbox;
-				TextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "8";
-				}
+				mTextbox.Text = mTextbox.Text + "8";
 			}
 		}
 
@@ -1418,21 +1338,11 @@ namespace ClubBarTender
 		{
 			if (mTextbox == null)
 			{
-				ToolStripTextBox texBox = this.ToolStripTextBox1;
-				ToolStripTextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "9";
-				}
+				this.ToolStripTextBox1.Text = this.ToolStripTextBox1.Text + "9";
 			}
 			else
 			{
-				TextBox texBox = mTextbox;
-				TextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "9";
-				}
+				mTextbox.Text = mTextbox.Text + "9";
 			}
 		}
 
@@ -1446,22 +1356,12 @@ namespace ClubBarTender
 			{
 				if (Operators.CompareString(this.ToolStripTextBox1.Text, string.Empty, false) != 0)
 				{
-					ToolStripTextBox texBox = this.ToolStripTextBox1;
-					ToolStripTextBox text = texBox;
-					{
-						var withBlock = texBox;
-						withBlock.Text = text.Text + "0";
-					}
+					this.ToolStripTextBox1.Text = this.ToolStripTextBox1.Text + "0";
 				}
 			}
 			else if (Operators.CompareString(mTextbox.Text, string.Empty, false) != 0)
 			{
-				TextBox texBox = mTextbox;
-				TextBox text = texBox;
-				{
-					var withBlock = texBox;
-					withBlock.Text = text.Text + "0";
-				}
+				mTextbox.Text = mTextbox.Text + "0";
 			}
 		}
 
