@@ -1380,9 +1380,8 @@ namespace ClubBarTender
 		{
 			this.btnBill.Visible = true;
 			this.btnBill.Text = this.Translate("lblOpenDrawer");
-			var withBlock = this;
-			withBlock.btnBill.Image = My.Resources.Resources.Cashier;
-			withBlock.ToolStripHeader.Image = My.Resources.Resources.Cashier;
+			this.btnBill.Image = My.Resources.Resources.Cashier;
+			this.ToolStripHeader.Image = My.Resources.Resources.Cashier;
 			this.NumKeyboard.Visible = true;
 			this.ToolStripLabel1.Visible = true;
 			this.ToolStripSeparator1.Visible = true;
