@@ -97,7 +97,7 @@ namespace Club_BarTender_Wpf.Customs
         public KeyBoardUserControl()
         {
             InitializeComponent();
-            // Both enter buttons are built before SetKeybordLayout, because the layout methods
+            // Both enter buttons are built before SetKeyboardLayout, because the layout methods
             // style them and add them to their grids.
             EnterButton = new Button
             {
@@ -116,7 +116,7 @@ namespace Club_BarTender_Wpf.Customs
             // Setting KeyboardType here already toggles grid visibility, which needs the named
             // grids created by InitializeComponent.
             KeyboardType = KeyboardType.Alphabet;
-            SetKeybordLayout();
+            SetKeyboardLayout();
             
         }
         #endregion Constructor
@@ -169,7 +169,7 @@ namespace Club_BarTender_Wpf.Customs
         }
         #endregion Properties
         #region Keyboard Set
-        private void SetKeybordLayout()
+        private void SetKeyboardLayout()
         {
             try
             {
