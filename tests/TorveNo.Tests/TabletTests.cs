@@ -220,5 +220,13 @@ namespace TorveNo.Tests
             Assert.DoesNotContain(lRead.Options, o => o.OptionId == lOptionId);
             Assert.Equal(0m, lRead.OptionsAmount);
         }
+
+        [Fact]
+        public void UpgradeOverview_NamesAOneYearContractAYear()
+        {
+            // UpgradeWindowViewModel's overview labels the member's current subscription by its begin and end date.
+            Assert.Equal("Year", LSAboConversion.PeriodNotation(new DateTime(2025, 1, 1), new DateTime(2025, 12, 31)));
+            Assert.Equal("2 Years", LSAboConversion.PeriodNotation(new DateTime(2025, 1, 1), new DateTime(2026, 12, 31)));
+        }
     }
 }

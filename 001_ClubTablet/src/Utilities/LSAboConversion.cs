@@ -158,7 +158,7 @@ namespace ClubTablet.Utilities
 
         /// <summary>
         /// Classifies by day count. Null gives ∞, 28–32 gives Month, up to 27 gives Week, and above
-        /// 350 gives "2 Years". Everything else, for example 180 days, gives Year.
+        /// 700 gives "2 Years". Everything else, for example 180 or 364 days, gives Year.
         /// </summary>
         public static string PeriodNotation(DateTime start, DateTime? stop)
         {
@@ -174,7 +174,7 @@ namespace ClubTablet.Utilities
             {
                 return "Week";
             }
-            else if (period > 350)
+            else if (period > 700)
             {
                 return "2 Years";
             }
