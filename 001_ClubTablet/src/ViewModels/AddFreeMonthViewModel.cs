@@ -132,7 +132,19 @@ namespace ClubTablet.ViewModels
                     if (txtInput != null && txtInput != "" && Validate.IsValidEmail(txtInput) == true)
                     {
                         thismember = TorveNoUtility.GetMember(txtInput);
-                        if (thismember != null)
+                        if (thismember != null && thismember.MemberId == MemberChoice.GlobalValues.CurrentMember.MemberId)
+                        {
+                            string inputsearch = Translate.TranslateCodeBehind("Lid is hetzelfde als het ingeschreven lid", GlobalValues.GlobalLanguage) ?? "";
+                            StartDialog(inputsearch);
+                            ResetFields();
+                        }
+                        else if (thismember != null && (thismember.CountChildMembers != 0 || thismember.HasParentMemberId))
+                        {
+                            string inputsearch = Translate.TranslateCodeBehind("Lid heeft een familie Abo Formule, Maand kan niet toegekend worden", GlobalValues.GlobalLanguage) ?? "";
+                            StartDialog(inputsearch);
+                            ResetFields();
+                        }
+                        else if (thismember != null)
                         {
                             LoadMemberData(thismember);
                             cachedDateTime = DateTime.MinValue;
