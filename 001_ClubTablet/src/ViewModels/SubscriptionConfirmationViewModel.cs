@@ -687,11 +687,11 @@ namespace ClubTablet.ViewModels
             if (GlobalValues.SubPayMethod == PayMethod.Cofidis)
             {
             }
-            else if (GlobalValues.CurrentOptions.Count > 0)
+            else if (GlobalValues.CurrentOptions.Count > 0 && (GlobalValues.SubPayMethod == PayMethod.Cash || GlobalValues.SubPayMethod == PayMethod.Bancontact) && GlobalValues.CurrentOptions[0].OptionId == 1 && new List<int>() { 37, 134, 87, 38, 135, 88 }.Contains(GlobalValues.CurrentSubs[0].Id))
             {
                 // The pay-now year and two-year branches only run for Cash or Bancontact when
-                // option 1 is the first option. Any other SubPayMethod with options records no
-                // main subscription in this method.
+                // option 1 is the first option. Any other choice with options goes on to the
+                // pay-now mapping and period branches below.
                 if (GlobalValues.SubPayMethod == PayMethod.Cash || GlobalValues.SubPayMethod == PayMethod.Bancontact)
                 {
                     if (GlobalValues.CurrentOptions[0].OptionId == 1)
