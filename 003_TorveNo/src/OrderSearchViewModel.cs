@@ -18,8 +18,8 @@ namespace TorveNo
     public class OrderSearchViewModel : SearchViewModelBase<OrderSearchRow>
     {
         /// <summary>
-        /// Nothing shown fills _statuses, so ToRow leaves StatusText and the status colours unset
-        /// unless entries are added here.
+        /// Filled with the statuses in the constructor; ToRow takes each row's StatusText and status
+        /// colours from it.
         /// </summary>
         private readonly Dictionary<Int32, (string Text, Color Back)> _statuses = new Dictionary<Int32, (string, Color)>();
         private readonly Dictionary<Int32, (string Text, Color Back)> _origins = new Dictionary<Int32, (string, Color)>();
@@ -42,7 +42,10 @@ namespace TorveNo
                     // stay listed but are flagged.
                     IEnumerable<SalesOrderStatus> statusses = aUser.SalesOrderStatusses.Cast<SalesOrderStatus>().OrderBy(s => s.Id);
                     foreach (SalesOrderStatus s in statusses)
+                    {
                         this.StatusItems.Add(new MultiSelectItem { Id = s.Id, Text = s.Description, Inactive = !s.Active });
+                        this._statuses[s.Id] = (s.Description, SalesOrderStatuses.GetColor(s));
+                    }
                 }
                 catch { }
                 try
