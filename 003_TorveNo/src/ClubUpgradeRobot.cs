@@ -150,7 +150,7 @@ namespace TorveNo
                             if (_closed) return;
                             string lClientVersion = ClubUtilities.GetNumericPart(lVersion);
                             if (lClientVersion.Length >= 4
-                                && lClientVersion.Substring(0, 4) == (ClubUtilities.GetNumericPart(_version.Text) ?? string.Empty))
+                                && (ClubUtilities.GetNumericPart(_version.Text) ?? string.Empty).StartsWith(lClientVersion.Substring(0, 4), StringComparison.Ordinal))
                             {
                                 AddLog("Platform already @ " + lVersion + ", skipping..");
                             }
