@@ -538,7 +538,7 @@ namespace TorveNo
       void Save()
       {
         // Nothing is stored before the grid is loaded or when the employee is not allowed
-        // settings; both checks hold for the menu clicks too only through this method.
+        // settings; the menu clicks get the settings check in SearchColumns.Save.
         if (!aGrid.IsLoaded || aUser.CurrentEmployee?.AllowSettings != true)
         {
           return;
@@ -664,6 +664,11 @@ namespace TorveNo
 
     private static void Save(ConnectedUser aUser, ViewType aView, DataGridColumn aColumn)
     {
+      // The layout is shared by all employees and stored only for those allowed settings.
+      if (aUser.CurrentEmployee?.AllowSettings != true)
+      {
+        return;
+      }
       try
       {
         // Widths are stored truncated to whole pixels.
