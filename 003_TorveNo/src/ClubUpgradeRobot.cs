@@ -343,22 +343,22 @@ namespace TorveNo
                         }
                         lReminder.AmountOpen += lPayment.Remainder;
                     }
-                    // A member with no overdue months still counts as "more than 3", which makes
-                    // the summary overstate that group.
+                    // A member with no overdue months counts in no group.
                     if (lReminder.Months.Count == 1) ++lOneMonthCount;
                     else if (lReminder.Months.Count == 2) ++lTwoMonthCount;
                     else if (lReminder.Months.Count == 3) ++lThreeMonthCount;
-                    else ++lMoreMonthCount;
+                    else if (lReminder.Months.Count > 3) ++lMoreMonthCount;
 
                     lReminders.Add(lReminder);
 
-                    // The configured subscription is charged today and added to the reminder.
-                    if (lYearSubscription != null)
+                    // The configured subscription is charged today and added to the reminder, for
+                    // a member who gets one.
+                    if (lYearSubscription != null && lReminder.Months.Count > 0)
                     {
                         decimal lAmountSub = lYearSubscription.DefaultCostTotal;
                         // This charge is saved on the member as soon as it is made, before the
-                        // user confirms the summary below. Its note uses the last monthly line
-                        // built so far in the run, which can come from an earlier member.
+                        // user confirms the summary below. Its note uses the member's last monthly
+                        // line.
                         lMember.Subscriptions.AddSubscription(
                             lYearSubscription.Id,
                             lMember.OwnerId,
