@@ -154,7 +154,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             return "'" + lName + "'";
         }
 
-        // Tokens separated by , ; white space newline or tab:
+        // Tokens separated by , ; newline or tab:
         //   1000            a single zip code
         //   1000-1100       an inclusive range of zip codes
         //   SW1,SW11 1AA    exact values, compared without spaces
@@ -186,16 +186,16 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public static string NormalizeZipList(string aList)
         {
-            // One token per line, duplicates dropped ignoring case; a token like "SW11 1AA" splits
-            // at the space into two entries.
+            // One token per line, duplicates dropped ignoring case; a token like "SW11 1AA" is kept
+            // as one entry, without its space.
             return string.Join("\n", Entries(aList).Distinct(StringComparer.OrdinalIgnoreCase));
         }
 
         private static IEnumerable<string> Entries(string aList)
         {
-            // Splitting on spaces means multi-part codes cannot be stored as one token.
+            // Spaces do not split, so a multi-part code like "SW11 1AA" stays one token.
             return (aList ?? string.Empty)
-                .Split(new char[] { ',', ';', '\n', '\r', '\t', ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                .Split(new char[] { ',', ';', '\n', '\r', '\t' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(Compact)
                 .Where(e => e.Length > 0);
         }

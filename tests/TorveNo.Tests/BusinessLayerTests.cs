@@ -627,5 +627,14 @@ namespace TorveNo.Tests
             Assert.Equal(lStatusId, Convert.ToInt32(Scalar("SELECT status FROM Pos.STINVOICE WHERE invoice_id = @p0", lSaved.Id)));
             Assert.True(mUser.InvoiceStatusses.Items.Single(s => s.Id == lStatusId).AutoCodabox);
         }
+
+        [Fact]
+        public void ActionAllowedZipCode_WithASpace_LetsAMemberWithThatZipThrough()
+        {
+            var lRequirements = new ActionRequirements(mUser);
+            lRequirements.Save(9417, ActionRequirements.FieldZip, "SW1, SW11 1AA", "tests");
+
+            Assert.True(ActionRequirements.ZipAllowed("SW11 1AA", lRequirements.Get(9417).AllowedZipCodes));
+        }
     }
 }
