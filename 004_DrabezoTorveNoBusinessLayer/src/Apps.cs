@@ -513,6 +513,9 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                 if (nOldAppsForNewApp == 0)
                 {
+                    // The id of each copy by the old row's id and the copy's user type, so that
+                    // copied children can be pointed at the copies of their parents below.
+                    var newIds = new Dictionary<(int, AppUserType), int>();
                     foreach (var app in ConnectedUser.Apps)
                     {
                         // Entry types in NotInNewApp have no place in the new menus and are left
@@ -547,6 +550,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                 UserType = AppUserType.Member
                             };
                             memberApp.Update("");
+                            newIds[(app.Id, AppUserType.Member)] = memberApp.Id;
 
                             var employeeApp = new App(ConnectedUser)
                             {
@@ -566,6 +570,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                 UserType = AppUserType.Employee
                             };
                             employeeApp.Update("");
+                            newIds[(app.Id, AppUserType.Employee)] = employeeApp.Id;
                         }
                         else if (app.MemberMenuItem)
                         {
@@ -587,6 +592,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                 UserType = AppUserType.Member
                             };
                             memberApp.Update("");
+                            newIds[(app.Id, AppUserType.Member)] = memberApp.Id;
                         }
                         else if (app.EmployeeMenuItem)
                         {
@@ -608,7 +614,17 @@ namespace Drabezo.TorveNo.BusinessLayer
                                 UserType = AppUserType.Employee
                             };
                             employeeApp.Update("");
+                            newIds[(app.Id, AppUserType.Employee)] = employeeApp.Id;
                         }
+                    }
+
+                    // The copies still hold the old parent ids: each child now points at the copy
+                    // of its parent in its own menu, or sits at the top when its parent was not
+                    // copied into that menu.
+                    foreach (var copy in ConnectedUser.Apps.Where(x => x.ParentItemId.HasValue && newIds.ContainsValue(x.Id)).ToList())
+                    {
+                        copy.ParentItemId = newIds.TryGetValue((copy.ParentItemId.Value, copy.UserType), out var parentId) ? parentId : (int?)null;
+                        copy.Update("");
                     }
                     ConnectedUser.Apps = null;
                 }

@@ -636,5 +636,23 @@ namespace TorveNo.Tests
 
             Assert.True(ActionRequirements.ZipAllowed("SW11 1AA", lRequirements.Get(9417).AllowedZipCodes));
         }
+
+        [Fact]
+        public void OldAppMenu_CopiedIntoTheNewMenus_KeepsItsChildrenUnderTheirCopiedParents()
+        {
+            Scalar("DELETE FROM General.STAPP");
+            const string cInsert = "INSERT INTO General.STAPP (parent_item_id, position, title, content, app_type, menu_icon_url, dashboard_icon_url, favorite, login_needed, owner_id, emp_login, show_on_toolbar, user_type) VALUES (@p0, 1, @p1, '', @p2, '', '', 0, 1, 0, 0, 0, 0); SELECT CAST(SCOPE_IDENTITY() AS int)";
+            int lClub = Convert.ToInt32(Scalar(cInsert, DBNull.Value, "Club 18", (int)Apps.AppType.AppHTML));
+            Scalar(cInsert, lClub, "Hours 18", (int)Apps.AppType.AppHTML);
+            // A main menu is left out of the new menus; its child comes along at the top.
+            int lMain = Convert.ToInt32(Scalar(cInsert, DBNull.Value, "Main 18", (int)Apps.AppType.MainMenu));
+            Scalar(cInsert, lMain, "Shop 18", (int)Apps.AppType.Webshop);
+
+            mUser.Apps = null;
+            mUser.Apps.AddDefaultMenusCore(0);
+
+            Assert.Equal(Scalar("SELECT item_id FROM General.STAPP WHERE title = 'Club 18' AND user_type = 1"), Scalar("SELECT parent_item_id FROM General.STAPP WHERE title = 'Hours 18' AND user_type = 1"));
+            Assert.Equal(DBNull.Value, Scalar("SELECT parent_item_id FROM General.STAPP WHERE title = 'Shop 18' AND user_type = 1"));
+        }
     }
 }
