@@ -16,9 +16,8 @@ namespace Drabezo.TorveNo.BusinessLayer
             ConnectedUser = aConnectedUser;
             using (DLPosTableAdapters.STBILLITEMSTableAdapter lBillItemAdapter = ConnectedUser.TableAdapters.BillItemsTableAdapter)
             {
-                // The id is passed as a bill id, so the first item of that bill is loaded; a bill
-                // without items throws.
-                DLPos.STBILLITEMSDataTable lBillTable = lBillItemAdapter.GetDataByBillId(aBillItemId);
+                // An unknown item id throws.
+                DLPos.STBILLITEMSDataTable lBillTable = lBillItemAdapter.GetDataByBillItemId(aBillItemId);
                 if (lBillTable.Rows.Count == 0)
                 {
                     throw new Exception(141.ToString());

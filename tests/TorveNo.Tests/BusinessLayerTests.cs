@@ -654,5 +654,21 @@ namespace TorveNo.Tests
             Assert.Equal(Scalar("SELECT item_id FROM General.STAPP WHERE title = 'Club 18' AND user_type = 1"), Scalar("SELECT parent_item_id FROM General.STAPP WHERE title = 'Hours 18' AND user_type = 1"));
             Assert.Equal(DBNull.Value, Scalar("SELECT parent_item_id FROM General.STAPP WHERE title = 'Shop 18' AND user_type = 1"));
         }
+
+        [Fact]
+        public void BillItem_LoadedByItsId_IsThatItem_AndSavesItsOwnAmount()
+        {
+            Bill lBill = mUser.BillFactory.AddNewBill(12m, AddMember("Bo", "Items", "bo19@example.org"), 1, 1, "tests");
+            lBill.InsertItem(5m, "tests", 1, DateTime.Today, null, "", 1, null);
+            lBill.InsertItem(7m, "tests", 1, DateTime.Today, null, "", 1, null);
+            int lSecond = Convert.ToInt32(Scalar("SELECT MAX(bill_item_id) FROM Pos.STBILLITEMS WHERE bill_id = @p0", lBill.Id));
+
+            var lItem = new BillItem(mUser, lSecond);
+            Assert.Equal(7m, lItem.Amount);
+            lItem.Amount = 8m;
+            lItem.Save();
+
+            Assert.Equal(new[] { 5m, 8m }, SearchQueries.BillItems(mUser, 1, new[] { new FilterKeyValueOperator("BILLID", lBill.Id, FilterOperatorType.Equals) }).Select(r => r.amount).OrderBy(a => a));
+        }
     }
 }

@@ -198,7 +198,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         private void InitCommandCollection() {
-            this._commandCollection = new SqlCommand[6];
+            this._commandCollection = new SqlCommand[7];
             this._commandCollection[0] = new SqlCommand();
             this._commandCollection[0].Connection = this.Connection;
             this._commandCollection[0].CommandText = @"SELECT [bill_item_id], [bill_id], [created_on], [created_by], [amount], [pay_id], [book_date], [invoice_id], [note], [owner_id], [coupon_nbr], [revenue] FROM [Pos].[STBILLITEMS]";
@@ -241,6 +241,11 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._commandCollection[5].CommandText = @"DELETE FROM [Pos].[STBILLITEMS] WHERE (bill_id = @bill_id)";
             this._commandCollection[5].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[5].Parameters.Add(new SqlParameter("@bill_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bill_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[6] = new SqlCommand();
+            this._commandCollection[6].Connection = this.Connection;
+            this._commandCollection[6].CommandText = @"SELECT [bill_item_id], [bill_id], [created_on], [created_by], [amount], [pay_id], [book_date], [invoice_id], [note], [owner_id], [coupon_nbr], [revenue] FROM [Pos].[STBILLITEMS] WHERE (bill_item_id = @bill_item_id)";
+            this._commandCollection[6].CommandType = global::System.Data.CommandType.Text;
+            this._commandCollection[6].Parameters.Add(new SqlParameter("@bill_item_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bill_item_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
         }
         
         [DebuggerNonUserCode()]
@@ -271,6 +276,17 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         public virtual DLPos.STBILLITEMSDataTable GetDataByBillId(int bill_id) {
             this.Adapter.SelectCommand = this.CommandCollection[1];
             this.Adapter.SelectCommand.Parameters[0].Value = ((int)(bill_id));
+            DLPos.STBILLITEMSDataTable dataTable = new DLPos.STBILLITEMSDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual DLPos.STBILLITEMSDataTable GetDataByBillItemId(int bill_item_id) {
+            this.Adapter.SelectCommand = this.CommandCollection[6];
+            this.Adapter.SelectCommand.Parameters[0].Value = ((int)(bill_item_id));
             DLPos.STBILLITEMSDataTable dataTable = new DLPos.STBILLITEMSDataTable();
             this.Adapter.Fill(dataTable);
             return dataTable;
