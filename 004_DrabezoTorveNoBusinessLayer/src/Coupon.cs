@@ -221,10 +221,14 @@ namespace Drabezo.TorveNo.BusinessLayer
 				}
 			}
 
-			// The local row is brought in line with the database and AcceptChanges marks it
-			// unchanged, so a later Update does not write the remainder a second time.
+			// The local row is brought in line with the database. A row without other pending
+			// edits is then marked unchanged, so a later Update does not write the remainder a
+			// second time; edits made before stay pending and Update writes them.
+			bool lPendingEdits = mData.RowState == DataRowState.Modified;
 			Remainder = Remainder - aAmount;
-			mData.AcceptChanges();
+			if (!lPendingEdits) {
+				mData.AcceptChanges();
+			}
 			return true;
 		}
 

@@ -670,5 +670,18 @@ namespace TorveNo.Tests
 
             Assert.Equal(new[] { 5m, 8m }, SearchQueries.BillItems(mUser, 1, new[] { new FilterKeyValueOperator("BILLID", lBill.Id, FilterOperatorType.Equals) }).Select(r => r.amount).OrderBy(a => a));
         }
+
+        [Fact]
+        public void Coupon_NoteSetBeforeARedemption_IsStillSavedByUpdate()
+        {
+            Coupon lCoupon = mUser.CouponFactory.Add(20m, "tests", "", null, 0, null, null, null);
+            lCoupon.Note = "Birthday 20";
+            Assert.True(lCoupon.SubstractAmount(5m));
+            lCoupon.Update();
+
+            var lStored = new Coupon(mUser, lCoupon.Id);
+            Assert.Equal("Birthday 20", lStored.Note);
+            Assert.Equal(15m, lStored.Remainder);
+        }
     }
 }
