@@ -299,7 +299,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // values unchanged.
                     _createdOn = ConnectedUser.Now;
                     _createdBy = aEmployee;
-                    aAdaper.Insert(OwnerId, ValidFrom, ValidUntil,(int)DayType,CreatedOn,CreatedBy,StartTime,EndTime,IsYearly);
+                    // Insert returns the new id, so that a later Update or Delete through this
+                    // object reaches the row just inserted.
+                    Id = aAdaper.Insert(OwnerId, ValidFrom, ValidUntil,(int)DayType,CreatedOn,CreatedBy,StartTime,EndTime,IsYearly);
                     IsNew = false;
                 }
                 else

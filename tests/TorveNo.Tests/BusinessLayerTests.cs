@@ -683,5 +683,16 @@ namespace TorveNo.Tests
             Assert.Equal("Birthday 20", lStored.Note);
             Assert.Equal(15m, lStored.Remainder);
         }
+
+        [Fact]
+        public void NewClosedDay_EditedAndSavedAgain_KeepsTheEdit()
+        {
+            var lDay = new Day(mUser) { OwnerId = 2117, DayType = ClubClosedType.Holiday, ValidFrom = new DateTime(2031, 12, 25), ValidUntil = new DateTime(2031, 12, 25) };
+            lDay.Update("tests");
+            lDay.ValidUntil = new DateTime(2031, 12, 26);
+            lDay.Update("tests");
+
+            Assert.Equal(new DateTime(2031, 12, 26), Convert.ToDateTime(Scalar("SELECT valid_to FROM General.STDAY WHERE owner_id = 2117")));
+        }
     }
 }
