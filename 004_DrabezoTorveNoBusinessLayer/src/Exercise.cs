@@ -246,13 +246,13 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// </summary>
         public void Update()
         {
-            // For a new exercise, Insert runs first and the new id is then read back; the pictures
-            // below need that id.
+            // For a new exercise, Insert returns the new id, read in the same batch as the insert;
+            // the pictures below need that id.
             if (mId == -1) //Insert
             {
                 using (var ta = TableAdapters.ExerciseTableAdapter)
                 {
-                    ta.Insert(
+                    mId = ta.Insert(
                         Description,
                         StartPosition,
                         Movement,
@@ -264,11 +264,6 @@ namespace Drabezo.TorveNo.BusinessLayer
                         1,
                         Level,
                         null,null,null,null);
-                    using (var connection = ConnectedUser.GetConnection())
-                    {
-                        // The id is read back on a separate connection after the insert.
-                        mId = DLExercises.SelectLastId(connection).Value;
-                    }
                     mRow.exercise_id = mId;
                 }
             }

@@ -8,7 +8,8 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// 004's member jobs that write or read through 006's member adapters: check-in log, access groups,
-    /// the waiting list and class bookings.
+    /// the waiting list and class bookings; and 004's saves of new exercises and jobs and its processing of
+    /// stored Ponto batches.
     /// </summary>
     [Collection("Database")]
     public class MemberDataTests
@@ -222,6 +223,27 @@ namespace TorveNo.Tests
             finally { Sql("DELETE FROM General.STPARAMETER WHERE name = 'sub_active_mand_reservation'"); }
 
             Assert.Equal(5, Convert.ToInt32(Sql("SELECT max_visits_left FROM Member.STMEMBERPAY WHERE member_id = @m", "@m", lMember.Id)));
+        }
+
+        [Fact]
+        public void NewExercises_SavedByTwoCoachesAtOnce_EachGetTheirOwnId()
+        {
+            // Two coaches, each in their own session, save new exercises at the same time.
+            var lSaved = new System.Collections.Concurrent.ConcurrentBag<Exercise>();
+            System.Threading.Tasks.Task[] lCoaches = Enumerable.Range(0, 2).Select(c => System.Threading.Tasks.Task.Run(() =>
+            {
+                var lCoach = new ConnectedUser(mUser.ConnectionString, "Tests");
+                for (int i = 0; i < 25; i++)
+                {
+                    var lExercise = new Exercise(lCoach) { Description = "Squat " + c + "." + i };
+                    lExercise.Update();
+                    lSaved.Add(lExercise);
+                }
+            })).ToArray();
+            System.Threading.Tasks.Task.WaitAll(lCoaches);
+
+            foreach (Exercise lExercise in lSaved)
+                Assert.Equal(lExercise.Description, Sql("SELECT description FROM Fitness.STEXERCISE WHERE exercise_id = @e", "@e", lExercise.Id));
         }
     }
 }

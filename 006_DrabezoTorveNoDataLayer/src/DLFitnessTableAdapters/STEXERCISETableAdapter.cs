@@ -290,10 +290,11 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             return dataTable;
         }
 
+        /// <summary>Inserts the exercise and returns the exercise_id it was given, read in the same batch.</summary>
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string description, string start_position, string movement, string end_position, string attention_points, string video, bool active, string note, int p8, int level, string p10, string p11, string p12, string p13) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STEXERCISE ([description], [start_position], [movement], [end_position], [attention_points], [video], [active], [note], [level]) VALUES (@description, @start_position, @movement, @end_position, @attention_points, @video, @active, @note, @level)", "@description", description, "@start_position", start_position, "@movement", movement, "@end_position", end_position, "@attention_points", attention_points, "@video", video, "@active", active, "@note", note, "@p8", p8, "@level", level, "@p10", p10, "@p11", p11, "@p12", p12, "@p13", p13));
+            return ((int)(this.RunQuery(this.NewQueryCommand("INSERT INTO Fitness.STEXERCISE ([description], [start_position], [movement], [end_position], [attention_points], [video], [active], [note], [level]) VALUES (@description, @start_position, @movement, @end_position, @attention_points, @video, @active, @note, @level); SELECT CAST(SCOPE_IDENTITY() AS int)", "@description", description, "@start_position", start_position, "@movement", movement, "@end_position", end_position, "@attention_points", attention_points, "@video", video, "@active", active, "@note", note, "@p8", p8, "@level", level, "@p10", p10, "@p11", p11, "@p12", p12, "@p13", p13), true)));
         }
 
     }
