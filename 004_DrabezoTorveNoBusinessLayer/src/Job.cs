@@ -642,8 +642,8 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 using (var tableAdapter = TableAdapters.JobTableAdapter)
                 {
-                    // New jobs are inserted from the property values rather than the row, and
-                    // IsNew is never cleared here, so saving twice inserts twice.
+                    // New jobs are inserted from the property values rather than the row; the row
+                    // then takes the stored job with its new id, so a later save updates it.
                     if (IsNew)
                     {
                         DateTime? validFrom = null;
@@ -658,8 +658,12 @@ namespace Drabezo.TorveNo.BusinessLayer
                             validUntil = ValidUntil;
                         }
 
-                        tableAdapter.Insert(Description, Active, validFrom, validUntil, Monday, Tuesday, Wednesday, Thursday, Friday, Saturday,
+                        int id = tableAdapter.Insert(Description, Active, validFrom, validUntil, Monday, Tuesday, Wednesday, Thursday, Friday, Saturday,
                             Sunday, RunTimestamp, LastRunTimestamp, JobTypeId, JobContent, (int?)MessageId, ConnectedUser.Now, aEmployee, Interval, LastRunFailed, JsonConfig, null);
+                        _row.ItemArray = tableAdapter.GetDataBy(id).Rows[0].ItemArray;
+                        _row.Table.Rows.Add(_row);
+                        _row.AcceptChanges();
+                        IsNew = false;
                     }
                     else
                     {

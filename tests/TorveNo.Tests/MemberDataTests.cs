@@ -245,5 +245,19 @@ namespace TorveNo.Tests
             foreach (Exercise lExercise in lSaved)
                 Assert.Equal(lExercise.Description, Sql("SELECT description FROM Fitness.STEXERCISE WHERE exercise_id = @e", "@e", lExercise.Id));
         }
+
+        [Fact]
+        public void NewJob_EditedAndSavedAgain_IsStoredOnceWithTheEdit()
+        {
+            var lJob = new Job(mUser) { Description = "Saved twice tests", JobContent = "dbo.sp_update_retention", Active = false, RunTimestamp = TimeSpan.Zero,
+                Monday = true, Tuesday = true, Wednesday = true, Thursday = true, Friday = true, Saturday = true, Sunday = true };
+            lJob.Interval = null;
+            lJob.Update("Club Maintenance");
+            lJob.Active = true;
+            lJob.Update("Club Maintenance");
+
+            Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM General.STJOB WHERE job_name = 'Saved twice tests'")));
+            Assert.Equal(true, Sql("SELECT active FROM General.STJOB WHERE job_name = 'Saved twice tests'"));
+        }
     }
 }
