@@ -122,6 +122,9 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public int OwnerId => _row.IsNull("owner_id") ? 0 : _row.owner_id;
 
+        /// <summary>The account number the batch is for (incasso_nbr); a Ponto batch holds its account's IBAN.</summary>
+        public string Iban => _row.IsNull("incasso_nbr") ? string.Empty : _row.incasso_nbr;
+
         public DateTime CreatedOn => _row.IsNull("created_on") ? DateTime.MinValue : _row.created_on;
 
         /// <summary>The stored file of the batch, read from the database; empty when there is none.</summary>

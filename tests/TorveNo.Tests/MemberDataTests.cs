@@ -259,5 +259,24 @@ namespace TorveNo.Tests
             Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM General.STJOB WHERE job_name = 'Saved twice tests'")));
             Assert.Equal(true, Sql("SELECT active FROM General.STJOB WHERE job_name = 'Saved twice tests'"));
         }
+
+        [Fact]
+        public void PontoAccount_ProcessingStoredBatches_LeavesTheBatchesOfTheClubsOtherAccount()
+        {
+            Sql("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club', 1)");
+            var lAccounts = new Drabezo.TorveNo.BusinessLayer.Integrations.Ponto.PontoAccounts(mUser, "org-ponto-batches");
+            lAccounts.Add("Current account", "org-ponto-batches", "acc-current", "BE71096123456769", "", (int)FinancialInterfaceMode.NoImportAutomaticProcessing, 1, new DateTime(2032, 1, 1));
+            lAccounts.Add("Savings account", "org-ponto-batches", "acc-savings", "BE68539007547034", "", (int)FinancialInterfaceMode.Manual, 1, new DateTime(2032, 1, 1));
+            // Each account's last import, stored and not processed yet.
+            BankBatch lCurrent = mUser.BankBatchFactory.Add("Current account", "BE71096123456769", "", "", "PONTO", BankBatch.BankBatchType.PONTO_IN, 1);
+            BankBatch lSavings = mUser.BankBatchFactory.Add("Savings account", "BE68539007547034", "", "", "PONTO", BankBatch.BankBatchType.PONTO_IN, 1);
+            lCurrent.UpdateFileContent("[]");
+            lSavings.UpdateFileContent("[]");
+
+            new Drabezo.TorveNo.BusinessLayer.Interfaces.PontoInterface(mUser).ImportTransactions(lAccounts.FindById("acc-current")).Wait();
+
+            Assert.Equal("PAID", new BankBatch(mUser, lCurrent.Id).Status);
+            Assert.Equal("CREATED", new BankBatch(mUser, lSavings.Id).Status);
+        }
     }
 }

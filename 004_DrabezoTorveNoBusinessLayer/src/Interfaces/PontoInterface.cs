@@ -235,9 +235,9 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
         }
 
         /// <summary>
-        /// Processes all CREATED PONTO_IN batches. A failing batch is logged and the loop continues
-        /// with the next one. The returned report always contains every batch, including skipped
-        /// ones.
+        /// Processes the CREATED PONTO_IN batches of this account. A failing batch is logged and the
+        /// loop continues with the next one. The returned report always contains every batch of the
+        /// account, including skipped ones.
         /// </summary>
         private string ProcessTransactions(PontoAccount account)
         {
@@ -255,6 +255,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
             bool emptyBatches = true;
             foreach (var batch in batches)
             {
+                if (batch.Iban != account.Iban)
+                    continue;
                 try
                 {
                     mMessage += "\r\nPonto Transactions: " + batch.Name;
