@@ -278,11 +278,11 @@ public partial class PaymentSuccessScreen : UserControl
         var amount = sub.get_WebCostDisplayed(member.StatusId);
         var endDate = sub.CalculateEndDate(beginDate, ownerId);
         var autoEndDate = sub.CalculateAutoEndDate(beginDate);
+        var proRata = sub.ProRata ? sub.CalculateProRata(beginDate, amount) : 0m;
         // For monthly pro-rata starting after the 1st the full price is zeroed, and the charge
-        // comes only from the pro-rata amount computed below from that zero base.
+        // comes only from the pro-rata amount computed above from that price.
         if (sub.ProRata && sub.GetProRataType(app.Club) == ProRataType.ProrataType2 && beginDate.Day > 1)
             amount = 0m;
-        var proRata = sub.ProRata ? sub.CalculateProRata(beginDate, amount) : 0m;
 
         app.ConnectedUser.InsertLoggingInformation(
             $"Kiosk AddAndPay BEFORE — member_id={member.Id}, sub_id={subId} '{sub.Description}', " +

@@ -196,9 +196,9 @@ public partial class WebshopScreen : UserControl
     private static (decimal Amount, decimal ProRata) Amounts(Subscription sub, App app, int? statusId, DateTime beginDate)
     {
         var amount = sub.get_WebCostDisplayed(statusId);
+        var proRata = sub.ProRata ? sub.CalculateProRata(beginDate, amount) : 0m;
         if (sub.ProRata && sub.GetProRataType(app.Club) == ProRataType.ProrataType2 && beginDate.Day > 1)
             amount = 0m;
-        var proRata = sub.ProRata ? sub.CalculateProRata(beginDate, amount) : 0m;
         return (amount, proRata);
     }
 
