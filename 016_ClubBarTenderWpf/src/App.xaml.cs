@@ -96,10 +96,10 @@ namespace Club_BarTender_Wpf
             // new errors.
             try
             {
-                ClubLogon.ClientSettings.DebugMode = DebugModeType.On;
                 // Marking it handled keeps the till running after a UI-thread exception instead of
                 // closing it.
                 e.Handled = true;
+                ClubLogon.ClientSettings.DebugMode = DebugModeType.On;
                 AddDebugLog(e.Exception.Message, moduleName: "App_DispatcherUnhandledException");
                 ConnectedUser.InsertLoggingError(e.Exception, "App_DispatcherUnhandledException");
             }
