@@ -32,7 +32,7 @@ namespace Club_BarTender_Wpf.Helpers
         public static extern uint SCardEstablishContext(uint dwScope, uint pvReserved1, uint pvReserved2, ref uint phContext);
 
         [DllImport("WINSCARD", EntryPoint = "SCardStatusA")]
-        public static extern uint SCardStatus(uint hCard, string szReaderName, ref uint pcchReaderLen, ref uint pdwState, ref uint pdwProtocol, ref byte pbAtr, ref uint pcbAtrLen);
+        public static extern uint SCardStatus(uint hCard, System.Text.StringBuilder szReaderName, ref uint pcchReaderLen, ref uint pdwState, ref uint pdwProtocol, ref byte pbAtr, ref uint pcbAtrLen);
 
         [DllImport("winscard.dll")]
         public static extern uint SCardTransmit(uint hCard, ref SCARD_IO_REQUEST pioSendRequest, ref byte SendBuff, uint SendBuffLen, ref SCARD_IO_REQUEST pioRecvRequest, ref byte RecvBuff, ref uint RecvBuffLen);

@@ -217,7 +217,7 @@ public partial class MainViewModel : BaseViewModel
             var lAtrlen = 34;
             var lState = 33;
             var lAtr = new byte[lState + 1];
-            string lnull = null;
+            StringBuilder lnull = null;
             var lLenReaderX = (uint)lLenReader;
             var lAtrlenX = (uint)lAtrlen;
             var lActiveProtocolX = (uint)lActiveProtocol;
