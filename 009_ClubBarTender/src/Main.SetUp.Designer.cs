@@ -282,8 +282,6 @@ namespace ClubBarTender
                 btn9.Click += btnChangeQuantity_Click;
                 btn0.Click += btnChangeQuantity_Click;
                 CalculateTotal();
-                if (listPresent)
-                    LockApplication();
                 ResizeQuantityButtons();
                 string mfolder = Drabezo.TorveNo.BusinessLayer.ClientFolders.Data("RFID");
                 if (System.IO.Directory.Exists(mfolder))
@@ -388,6 +386,8 @@ namespace ClubBarTender
                         listPresent = true;
                     }
                 }
+                if (listPresent)
+                    LockApplication();
 
                 BarLayoutCtrl1.Visible = true;
                 BarLayoutCtrl1.ResizeLayouts();
