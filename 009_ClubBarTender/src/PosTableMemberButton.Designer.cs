@@ -98,23 +98,21 @@ namespace ClubBarTender
 
         private void button_Paint(object sender, PaintEventArgs e)
         {
+            e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
+            e.Graphics.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
+            var button = (PosTableMemberButton)sender;
+            var brush = Brushes.Red;
             if (decimal.Compare(mTotal, 0.0m) != 0)
-            {
-                e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
-                e.Graphics.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
-                var button = (PosTableMemberButton)sender;
-                var brush = Brushes.Red;
                 e.Graphics.DrawString(decimal.Round(mTotal, ClubBarTender.My.MyProject.Application.ConnectedUser.NumberOfDecimals).ToString(), button.Font, brush, 5f, 5f);
-                var format = new StringFormat() { Alignment = StringAlignment.Center };
-                var brush1 = new SolidBrush(Color.FromArgb(128, 0, 0, 0));
-                var rectBorder = new Rectangle(0, checked(this.Height - 22), this.Width, 22);
-                e.Graphics.FillRectangle(brush1, rectBorder);
-                e.Graphics.DrawString(mMember.FullName, ClubBarTender.My.MyProject.Application.FontTahoma12Bold, Brushes.White, (float)(this.Width / 2d), checked(this.Height - 22), format);
-                brush1.Dispose();
-                checked { e.Graphics.DrawString(mMember.MemberId.ToString(), ClubBarTender.My.MyProject.Application.FontTahoma8Bold, Brushes.Blue, this.Width - 3f, button.Height - 35, new StringFormat(StringFormatFlags.DirectionRightToLeft)); }
-                if ((bool)mMember.IsCheckedIn)
-                    e.Graphics.DrawImage(ClubBarTender.My.Resources.Resources.greenball1, checked(this.Width - 20), 4);
-            }
+            var format = new StringFormat() { Alignment = StringAlignment.Center };
+            var brush1 = new SolidBrush(Color.FromArgb(128, 0, 0, 0));
+            var rectBorder = new Rectangle(0, checked(this.Height - 22), this.Width, 22);
+            e.Graphics.FillRectangle(brush1, rectBorder);
+            e.Graphics.DrawString(mMember.FullName, ClubBarTender.My.MyProject.Application.FontTahoma12Bold, Brushes.White, (float)(this.Width / 2d), checked(this.Height - 22), format);
+            brush1.Dispose();
+            checked { e.Graphics.DrawString(mMember.MemberId.ToString(), ClubBarTender.My.MyProject.Application.FontTahoma8Bold, Brushes.Blue, this.Width - 3f, button.Height - 35, new StringFormat(StringFormatFlags.DirectionRightToLeft)); }
+            if ((bool)mMember.IsCheckedIn)
+                e.Graphics.DrawImage(ClubBarTender.My.Resources.Resources.greenball1, checked(this.Width - 20), 4);
         }
     }
 }
