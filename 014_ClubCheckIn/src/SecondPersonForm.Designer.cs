@@ -2369,7 +2369,7 @@ namespace ClubCheckIn
         private void ReservationFailed()
         {
             ClubCheckIn.My.MyProject.Application.ConnectedUser.TableAdapters.MemberSetTableAdapter.DeleteByCalId(this.mCalendarItem.Id);
-            if (mNextCalendarItem != null)
+            if (mNextCalendarItem != null && rdb2Blocks.Checked)
                 ClubCheckIn.My.MyProject.Application.ConnectedUser.TableAdapters.MemberSetTableAdapter.DeleteByCalId(this.mNextCalendarItem.Id);
         }
         private void btnReady_Click(object sender, EventArgs e)
@@ -2432,7 +2432,7 @@ namespace ClubCheckIn
                 string line2 = string.Empty;
                 try
                 {
-                    if (mNextCalendarItem != null)
+                    if (mNextCalendarItem != null && rdb2Blocks.Checked)
                     {
                         model2 = this.mMember.Reservations.Add(mNextCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                         line2 = model2.Message;
@@ -2468,7 +2468,7 @@ namespace ClubCheckIn
                 {
                     model = oMember.Reservations.Add(this.mCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                     line = model.Message;
-                    if (mNextCalendarItem != null)
+                    if (mNextCalendarItem != null && rdb2Blocks.Checked)
                     {
                         model2 = oMember.Reservations.Add(mNextCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                         line2 = model2.Message;
@@ -2517,7 +2517,7 @@ namespace ClubCheckIn
                         {
                             model = member.Reservations.Add(this.mCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                             line = model.Message;
-                            if (mNextCalendarItem != null)
+                            if (mNextCalendarItem != null && rdb2Blocks.Checked)
                             {
                                 model2 = member.Reservations.Add(mNextCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                                 line2 = model2.Message;
@@ -2566,7 +2566,7 @@ namespace ClubCheckIn
                         {
                             model = member2.Reservations.Add(this.mCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                             line = model.Message;
-                            if (mNextCalendarItem != null)
+                            if (mNextCalendarItem != null && rdb2Blocks.Checked)
                             {
                                 model2 = member2.Reservations.Add(mNextCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                                 line2 = model2.Message;
