@@ -266,6 +266,7 @@ namespace TorveNo
                 int lThreeMonthCount = 0;
                 int lMoreMonthCount = 0;
                 List<MemberReminder> lReminders = new List<MemberReminder>();
+                List<Action> lCharges = new List<Action>();
                 string lMontBeginSubscription = string.Empty;
                 string lDateSubscription;
                 // Optional subscription charged on top of each reminder, configured in the club's parameters.
@@ -356,10 +357,11 @@ namespace TorveNo
                     if (lYearSubscription != null && lReminder.Months.Count > 0)
                     {
                         decimal lAmountSub = lYearSubscription.DefaultCostTotal;
-                        // This charge is saved on the member as soon as it is made, before the
-                        // user confirms the summary below. Its note uses the member's last monthly
-                        // line.
-                        lMember.Subscriptions.AddSubscription(
+                        // This charge is saved on the member only once the user has confirmed
+                        // the summary below and the run goes on. Its note uses the member's last
+                        // monthly line.
+                        string lNote = "Reminder: " + lMontBeginSubscription;
+                        lCharges.Add(() => lMember.Subscriptions.AddSubscription(
                             lYearSubscription.Id,
                             lMember.OwnerId,
                             lAmountSub,
@@ -367,7 +369,7 @@ namespace TorveNo
                             0,
                             aUser.Today,
                             aUser.Today,
-                            "Reminder: " + lMontBeginSubscription,
+                            lNote,
                             "",
                             0,
                             aUser.CurrentEmployee?.FullName ?? string.Empty,
@@ -382,7 +384,7 @@ namespace TorveNo
                             SubscriptionLineType.NoType,
                             aUser.CurrentEmployee,
                             false,
-                            false);
+                            false));
                         lDateSubscription = aUser.Today.ToString("dd/MM/yyyy", lCulture)
                                 + " (" + Math.Round(lAmountSub, lMap).ToString() + ")";
                         lReminder.Reminders.Add(lDateSubscription);
@@ -402,8 +404,8 @@ namespace TorveNo
 
                 int[] lCounts = { lOneMonthCount, lTwoMonthCount, lThreeMonthCount, lMoreMonthCount };
                 // Reminder levels 1 to 4 match the one, two, three and more-than-three month
-                // groups; a missing document for a group in use stops the run before Word is
-                // started.
+                // groups; a missing document for a group in use stops the run before any charge
+                // is saved and Word is started.
                 for (int lIndex = 0; lIndex < 4; lIndex++)
                     if (lCounts[lIndex] > 0
                         && aUser.Documents.FindReminder(lIndex + 1, "", "", lClubId) == null)
@@ -411,6 +413,7 @@ namespace TorveNo
                         MessageDialog.Warn(aOwner, T.Get("msgError"), T.Get("msgNotFound", "Reminder" + (lIndex + 1) + ".doc"));
                         return;
                     }
+                foreach (Action lCharge in lCharges) lCharge();
 
                 // One Word instance for the whole run; each member gets the installed document
                 // for its language and club.
