@@ -59,6 +59,7 @@ namespace TorveNo
 		private readonly ObservableCollection<SalesCalendarSettingsEmployeeRow> _employees = new ObservableCollection<SalesCalendarSettingsEmployeeRow>();
 		private bool _onlyActive = true;
 		private ICollectionView _employeeView;
+		private bool _employeesUnread;
 
 		// pagina-elementen
 		private readonly Button _save = ConfigCode.Primary("btnSaveAndClose", "Opslaan en sluiten");
@@ -357,7 +358,7 @@ namespace TorveNo
 			try
 			{
 				// If the employees cannot be read, the count stays 0 and nobody is marked
-				// included; saving then writes an empty employee list.
+				// included; saving then leaves the calendar's employees as they are stored.
 				var lCurrent = _calendar.Employees.ToList();
 				lReached     = lCurrent.Count;
 				lIncluded    = new HashSet<int>(lCurrent.Select(e => e.EmployeeId));
@@ -366,6 +367,7 @@ namespace TorveNo
 			{
 				DebugLog.Warn("saleskalender-instellingen: personeel kalender: " + lEx.Message, "SalesCalendar");
 				lIncluded = new HashSet<int>();
+				_employeesUnread = true;
 			}
 			// het aantal personeelsleden van de kalender in de tab
 			_employeesCaption.Text = string.Format("{0} ({1})", T.Or("BTNEMPLOYEES", "Personeel"), lReached);
@@ -395,6 +397,7 @@ namespace TorveNo
 			catch (Exception lEx)
 			{
 				DebugLog.Warn("saleskalender-instellingen: personeel: " + lEx.Message, "SalesCalendar");
+				_employeesUnread = true;
 			}
 			_employeeView      = CollectionViewSource.GetDefaultView(_employees);
 			_grid.ItemsSource  = _employeeView;
@@ -586,11 +589,14 @@ namespace TorveNo
 				// opening, so only the difference is added or removed.
 				SaveMirrors();
 
-				// personeel - volledig vervangen
-				_calendar.RemoveAllEmployees();
-				foreach (var lRow in _employees)
+				// personeel - volledig vervangen, tenzij het bij het openen niet gelezen kon worden
+				if (!_employeesUnread)
 				{
-					if (lRow.Included) _calendar.AddEmployee(lRow.EmpId);
+					_calendar.RemoveAllEmployees();
+					foreach (var lRow in _employees)
+					{
+						if (lRow.Included) _calendar.AddEmployee(lRow.EmpId);
+					}
 				}
 			}
 			catch (Exception lException)
