@@ -30,7 +30,8 @@ namespace ClubTablet.ViewModels
          InputType inputType = InputType.Text, List<string> buttonitems = null, bool closeonleave = false)
         {
             // This is modal and blocking; the answer is read from the view model after the window
-            // has closed. If the DataContext is not this view model, an empty string is returned.
+            // has closed. If the DataContext is not this view model, an empty string is returned;
+            // a cancelled or closed dialog gives null, as Prompt reports it.
             MyDialog window = new MyDialog(question, title, defaultValue, inputType, buttonitems, closeonleave);
             window.ShowDialog();
 
@@ -40,7 +41,7 @@ namespace ClubTablet.ViewModels
                 return string.Empty;
             }
 
-            return vm.ResponseText;
+            return ConfirmOK == true || inputType == InputType.OkNok ? vm.ResponseText : null;
         }
         public static void Prompt(string question, string title, string defaultValue = "",
       InputType inputType = InputType.Text, List<string> buttonitems = null, bool closeonleave = false)
@@ -220,6 +221,9 @@ namespace ClubTablet.ViewModels
             }
 
             _inputType = inputType;
+            // Each dialog starts unconfirmed, so closing it without OK never reads an earlier
+            // dialog's OK.
+            ConfirmOK = false;
         }
 
         public void Close()
