@@ -464,9 +464,11 @@ namespace ClubTablet.ViewModels
                 if (CurrentMainViewModel == null) { return; }
                 // RecordConfirmedSubscriptions runs through the dispatcher before navigating, so it must finish building
                 // GlobalValues.Pictures and GlobalValues.Contracts before the checks below read
-                // them. An early return from RecordConfirmedSubscriptions leaves both lists empty, and the Payment page is
-                // then the target.
+                // them. When it asked for the IBAN and returned early, the answer (AskIBAN) has
+                // run btnNext_Click again, which recorded and navigated, so this run stops here.
+                bool askedIban = askiban;
                 Application.Current.Dispatcher.Invoke(RecordConfirmedSubscriptions);
+                if (askedIban && !askiban) { return; }
 
                 if (GlobalValues.Pictures.Where(t => !t.succeeded && !t.refused).Any())
                 {
