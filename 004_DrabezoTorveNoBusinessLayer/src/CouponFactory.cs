@@ -69,9 +69,9 @@ namespace Drabezo.TorveNo.BusinessLayer
 						lId = DLCoupons.InsertNumbered(lConnection, ConnectedUser.Now, aCreatedBy, aAmount, aNote, lValidUntil, aOrderId, aOwnerId, lVoucher, lMemberId).Item1;
 					} else {
 						// The amount is passed twice, as amount and as the starting remainder; 0
-						// is the coupon number for the unnumbered case.
-						lCoupons.Insert(ConnectedUser.Now, aCreatedBy, aAmount, aAmount, aNote, lValidUntil, 0L, aOrderId, aOwnerId, lVoucher, null, lMemberId);
-						lId = DLCoupons.SelectLastCouponId(lConnection).Value;
+						// is the coupon number for the unnumbered case. Insert returns the id of
+						// this coupon's own row.
+						lId = lCoupons.Insert(ConnectedUser.Now, aCreatedBy, aAmount, aAmount, aNote, lValidUntil, 0L, aOrderId, aOwnerId, lVoucher, null, lMemberId);
 					}
 					// the POS article the coupon was sold as
 					if (aPosItemId != null && aPosItemId.Value > 0) {

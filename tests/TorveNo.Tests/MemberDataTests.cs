@@ -8,8 +8,8 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// 004's member jobs that write or read through 006's member adapters: check-in log, access groups,
-    /// the waiting list and class bookings; and 004's saves of new exercises and jobs and its processing of
-    /// stored Ponto batches.
+    /// the waiting list and class bookings; and 004's saves of new exercises, jobs and coupons and its
+    /// processing of stored Ponto batches.
     /// </summary>
     [Collection("Database")]
     public class MemberDataTests
@@ -258,6 +258,27 @@ namespace TorveNo.Tests
 
             Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM General.STJOB WHERE job_name = 'Saved twice tests'")));
             Assert.Equal(true, Sql("SELECT active FROM General.STJOB WHERE job_name = 'Saved twice tests'"));
+        }
+
+        [Fact]
+        public void NewCoupons_SoldAtTwoTillsAtOnce_EachLinkTheirOwnBill()
+        {
+            // Two tills, each in their own session, sell unnumbered coupons on their bills at the same time.
+            var lSold = new System.Collections.Concurrent.ConcurrentBag<(Coupon Coupon, int BillId)>();
+            System.Threading.Tasks.Task[] lTills = Enumerable.Range(0, 2).Select(t => System.Threading.Tasks.Task.Run(() =>
+            {
+                var lTill = new ConnectedUser(mUser.ConnectionString, "Tests");
+                for (int i = 0; i < 25; i++)
+                {
+                    int lBillId = 880000 + t * 100 + i;
+                    lSold.Add((lTill.CouponFactory.Add(20m, "tests", "Gift " + lBillId, aOwnerId: 1, aBillId: lBillId), lBillId));
+                }
+            })).ToArray();
+            System.Threading.Tasks.Task.WaitAll(lTills);
+
+            Assert.Equal(lSold.Count, lSold.Select(s => s.Coupon.Id).Distinct().Count());
+            foreach (var lSale in lSold)
+                Assert.Equal(lSale.BillId, lSale.Coupon.BillId);
         }
 
         [Fact]
