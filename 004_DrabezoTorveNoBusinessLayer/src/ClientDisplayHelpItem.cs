@@ -197,6 +197,10 @@ public class ClientDisplayHelpItem : BaseImageEntity, IImageEntity
         // any cache.
         using (var lTable = TableAdapters.ClientDisplayHelpItemTableAdapter)
         {
+            // A row made by the one-argument constructor is not in its table yet, and the adapter
+            // skips a detached row.
+            if (mRow.RowState == System.Data.DataRowState.Detached)
+                mRow.Table.Rows.Add(mRow);
             lTable.Update(mRow);
 
             return new ReturnModel();

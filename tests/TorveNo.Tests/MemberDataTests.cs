@@ -8,8 +8,8 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// 004's member jobs that write or read through 006's member adapters: check-in log, access groups,
-    /// the waiting list and class bookings; and 004's saves of new exercises, jobs and coupons and its
-    /// processing of stored Ponto batches.
+    /// the waiting list and class bookings; and 004's saves of new exercises, jobs, coupons and help items
+    /// and its processing of stored Ponto batches.
     /// </summary>
     [Collection("Database")]
     public class MemberDataTests
@@ -279,6 +279,16 @@ namespace TorveNo.Tests
             Assert.Equal(lSold.Count, lSold.Select(s => s.Coupon.Id).Distinct().Count());
             foreach (var lSale in lSold)
                 Assert.Equal(lSale.BillId, lSale.Coupon.BillId);
+        }
+
+        [Fact]
+        public void NewHelpItem_SavedForAClientDisplay_IsStored()
+        {
+            int lDisplayId = (int)Sql("INSERT INTO General.STCLIENTDISPLAY (display_name, check_in_member, show_status) VALUES ('Lobby', 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            var lItem = new ClientDisplayHelpItem(mUser) { DisplayId = lDisplayId, Title = "Lockers", Description = "Where the lockers are", LongDescription = "" };
+            lItem.Update();
+
+            Assert.Equal("Lockers", Sql("SELECT title FROM General.STCLIENTDISPLAYHELPITEM WHERE display_id = @d", "@d", lDisplayId));
         }
 
         [Fact]
