@@ -183,7 +183,7 @@ namespace Drabezo.TorveNo.BusinessLayer {
         /// <summary>
         /// Returns the outstanding-balance detail: one row per unpaid APPLICABLE member subscription
         /// (rows whose sub_begin has reached today - not a future prepayment), filtered to the latest
-        /// installment per subscription with remainder > 0.
+        /// installment per subscription, listed only while that installment has a remainder > 0.
         /// Columns: PaySequence, MemberId, MemberName, Email, Mobile, Amount, DebtStart (sub_begin)
         /// </summary>
         public System.Data.DataTable GetOutstandingBalanceDetail() {
@@ -197,7 +197,6 @@ namespace Drabezo.TorveNo.BusinessLayer {
                 FROM Member.STMEMBERPAY mp
                 WHERE (mp.owner_id = @OwnerId OR (@OwnerId = 0 AND mp.owner_id IN (SELECT owner FROM General.STDBPROFILE WHERE active = 1)))
                   AND mp.deleted IS NULL
-                  AND mp.remainder > 0
                   AND mp.sub_begin <= @Today
             )
             SELECT
@@ -211,6 +210,7 @@ namespace Drabezo.TorveNo.BusinessLayer {
             FROM Deduped d
             JOIN Member.STMEMBER m ON m.member_id = d.member_id
             WHERE d.rn = 1
+              AND d.remainder > 0
             ORDER BY d.sub_begin ASC;";
 
                 using (SqlCommand lCmd = new SqlCommand(lQuery, lConn)) {

@@ -8,8 +8,8 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// 004's member jobs that write or read through 006's member adapters: check-in log, access groups,
-    /// the waiting list and class bookings; and 004's saves of new exercises, jobs, coupons and help items
-    /// and its processing of stored Ponto batches.
+    /// the waiting list and class bookings; and 004's saves of new exercises, jobs, coupons and help items,
+    /// its outstanding balance and its processing of stored Ponto batches.
     /// </summary>
     [Collection("Database")]
     public class MemberDataTests
@@ -289,6 +289,22 @@ namespace TorveNo.Tests
             lItem.Update();
 
             Assert.Equal("Lockers", Sql("SELECT title FROM General.STCLIENTDISPLAYHELPITEM WHERE display_id = @d", "@d", lDisplayId));
+        }
+
+        [Fact]
+        public void OutstandingBalance_OfASubscriptionWhoseLatestInstallmentIsPaid_IsNotListed()
+        {
+            Sql("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club', 1)");
+            Member lMember = AddMember("Piet", "Paid");
+            int lSubId = (int)Sql("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat) VALUES ('Month', 1, '3', 40, 1, 21); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            // The month's first installment still shows its remainder; the latest one for the same month is paid off.
+            Sql("INSERT INTO Member.STMEMBERPAY (member_id, sub_id, owner_id, sub_type, sub_begin, sub_end, amount, remainder) VALUES (@m, @s, 1, 1, @b, @e, 40, 40); " +
+                "INSERT INTO Member.STMEMBERPAY (member_id, sub_id, owner_id, sub_type, sub_begin, sub_end, amount, remainder) VALUES (@m, @s, 1, 1, @b, @e, 40, 0)",
+                "@m", lMember.Id, "@s", lSubId, "@b", DateTime.Today.AddDays(-10), "@e", DateTime.Today.AddDays(20));
+
+            System.Data.DataTable lDetail = mUser.Clubs.FindByClubId(1).GetOutstandingBalanceDetail();
+
+            Assert.DoesNotContain(lDetail.Rows.Cast<System.Data.DataRow>(), r => Convert.ToInt32(r["MemberId"]) == lMember.Id);
         }
 
         [Fact]
