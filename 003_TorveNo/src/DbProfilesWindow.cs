@@ -390,8 +390,8 @@ namespace TorveNo
                 // target number up.
                 int lOwnerTo = MaxOwner() + 1;
                 if (!MaintenanceGridParts.TryInt(lRow["owner"], out int lOwnerFrom)) return;
-                // The copy is done by the clubs object directly, then the grid is rebound; any
-                // unsaved edits in the old table are not carried into the new view.
+                // The copy is saved by the clubs object directly and joins the same table, so
+                // unsaved edits stay pending; the grid is then rebound.
                 if (_user.Clubs.CopyClub(lOwnerFrom, lOwnerTo)) { MakePcClubCurrent(); Bind(); }
             }
             catch (System.Exception lEx) { DebugLog.Warn("clubs: kopiëren: " + lEx, "Maintenance"); MessageDialog.Warn(this, lEx.Message); }

@@ -464,7 +464,13 @@ namespace Drabezo.TorveNo.BusinessLayer
         using (var stdbprofileTA = TableAdapters.DBProfileTableAdapter)
         {
           stdbprofileTA.Update(dr2);
-          this.Refresh();
+          // The saved copy joins the loaded clubs instead of a reload, so clubs added, edited or
+          // deleted and not yet saved with Update keep their changes.
+          lock (Lock)
+          {
+            _data.ImportRow(dr2);
+            Items.Add(new Club(ConnectedUser, _data.FindByowner(toClubId)));
+          }
           return true;
         }
       }

@@ -8,8 +8,8 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// 004's member jobs that write or read through 006's member adapters: check-in log, access groups,
-    /// the waiting list and class bookings; and 004's saves of new exercises, jobs, coupons and help items,
-    /// its outstanding balance and its processing of stored Ponto batches.
+    /// the waiting list and class bookings; and 004's saves of new exercises, jobs, coupons, help items and
+    /// copied clubs, its outstanding balance and its processing of stored Ponto batches.
     /// </summary>
     [Collection("Database")]
     public class MemberDataTests
@@ -305,6 +305,19 @@ namespace TorveNo.Tests
             System.Data.DataTable lDetail = mUser.Clubs.FindByClubId(1).GetOutstandingBalanceDetail();
 
             Assert.DoesNotContain(lDetail.Rows.Cast<System.Data.DataRow>(), r => Convert.ToInt32(r["MemberId"]) == lMember.Id);
+        }
+
+        [Fact]
+        public void Club_CopiedBeforeSaving_KeepsTheUnsavedEditOfAnotherClub()
+        {
+            Sql("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club', 1)");
+            int lAnnex = Convert.ToInt32(Sql("DECLARE @o int = (SELECT MAX(owner) + 1 FROM General.STDBPROFILE); INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (@o, 'Annex', 1); SELECT @o"));
+            // DbProfilesWindow: the annex is renamed in the grid, club 1 is copied, then the clubs are saved.
+            mUser.Clubs.FindByClubId(lAnnex).Description = "Annex North";
+            Assert.True(mUser.Clubs.CopyClub(1, lAnnex + 1));
+            mUser.Clubs.Update();
+
+            Assert.Equal("Annex North", Sql("SELECT name FROM General.STDBPROFILE WHERE owner = @o", "@o", lAnnex));
         }
 
         [Fact]
