@@ -694,5 +694,24 @@ namespace TorveNo.Tests
 
             Assert.Equal(new DateTime(2031, 12, 26), Convert.ToDateTime(Scalar("SELECT valid_to FROM General.STDAY WHERE owner_id = 2117")));
         }
+
+        [Fact]
+        public void LeadAppointment_OpenedByItsStepId_IsReplannedOnThatStep()
+        {
+            int lBegin = Convert.ToInt32(Scalar("INSERT INTO Sales.STSTEP (description, is_begin, step_type) VALUES ('Intake', 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)"));
+            mUser.Steps = null;
+            var lSale = mUser.SaleSaleFactory.Add("Nele", "Maes", "", "", "", null, "", "0470000000", "nele@example.org", GenderType.Female, 1,
+                "Eva", "", "", mUser.Steps.FindById(lBegin), false);
+            lSale.InsertStep(mUser.Steps.FindById(lBegin), null, "Eva", new DateTime(2032, 9, 1, 10, 0, 0));
+            int lAppointment = lSale.GetLastSaleStep().Id;
+
+            // LeadViewModel.OpenAgendaRow: the agenda row carries the step id of the appointment.
+            var lStep = new Drabezo.TorveNo.BusinessLayer.Sales.SaleStep(mUser, lAppointment);
+            lStep.PlannedDate = new DateTime(2032, 9, 2, 14, 0, 0);
+            lStep.Update("Eva");
+
+            Assert.Equal(lSale.Id, lStep.SaleId);
+            Assert.Equal(new DateTime(2032, 9, 2, 14, 0, 0), Convert.ToDateTime(Scalar("SELECT planned_date FROM Sales.STSALESTEP WHERE salestep_id = @p0", lAppointment)));
+        }
     }
 }

@@ -40,15 +40,15 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
         }
 
         /// <summary>
-        /// Loads by the id passed in through GetDataBySaleId and requires exactly one row; zero or
-        /// several rows raise SaleStepNotFound.
+        /// Loads the step with this step id (salestep_id) and requires exactly one row; an unknown id
+        /// raises SaleStepNotFound.
         /// </summary>
         public SaleStep(ConnectedUser aConnectedUser, int aId)
         {
             ConnectedUser = aConnectedUser;
             using (var TableAdapter = TableAdapters.SaleStepTableAdapter)
             {
-                var Data = TableAdapter.GetDataBySaleId(aId);
+                var Data = TableAdapter.GetDataBySaleStepId(aId);
                 if (Data.Rows.Count != 1) throw new BLException(ReturnCodes.SaleStepNotFound);
                 mRow = (DLSales.STSALESTEPRow)Data.Rows[0];
             }

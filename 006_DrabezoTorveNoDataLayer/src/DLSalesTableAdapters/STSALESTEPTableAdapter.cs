@@ -345,6 +345,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLSales.STSALESTEPDataTable GetDataBySaleStepId(int salestep_id) {
+            DLSales.STSALESTEPDataTable dataTable = new DLSales.STSALESTEPDataTable();
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([salestep_id] = @salestep_id)", "@salestep_id", salestep_id));
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int step_id, int? result_id, int? planned_for_emp_id, global::System.DateTime? planned_date, string p5, string p6, string employee, string p8, global::System.DateTime? planned_date_end, bool p10, int color_id, string note) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STSALESTEP ([salestep_id], [step_id], [result_id], [planned_for_emp_id], [planned_date], [planned_date_end], [note]) VALUES (@id, @step_id, @result_id, @planned_for_emp_id, @planned_date, @planned_date_end, @note)", "@id", id, "@step_id", step_id, "@result_id", result_id, "@planned_for_emp_id", planned_for_emp_id, "@planned_date", planned_date, "@p5", p5, "@p6", p6, "@employee", employee, "@p8", p8, "@planned_date_end", planned_date_end, "@p10", p10, "@color_id", color_id, "@note", note));
         }
