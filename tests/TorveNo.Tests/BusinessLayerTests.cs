@@ -713,5 +713,26 @@ namespace TorveNo.Tests
             Assert.Equal(lSale.Id, lStep.SaleId);
             Assert.Equal(new DateTime(2032, 9, 2, 14, 0, 0), Convert.ToDateTime(Scalar("SELECT planned_date FROM Sales.STSALESTEP WHERE salestep_id = @p0", lAppointment)));
         }
+
+        [Fact]
+        public void NewSalesCalendars_SavedByTwoUsersAtOnce_EachGetTheirOwnId()
+        {
+            // Two users, each in their own session, save new sales calendars at the same time.
+            var lSaved = new System.Collections.Concurrent.ConcurrentBag<Drabezo.TorveNo.BusinessLayer.Sales.Calendar>();
+            System.Threading.Tasks.Task[] lUsers = Enumerable.Range(0, 2).Select(u => System.Threading.Tasks.Task.Run(() =>
+            {
+                var lUser = new ConnectedUser(mUser.ConnectionString, "Tests");
+                for (int i = 0; i < 25; i++)
+                {
+                    var lCalendar = new Drabezo.TorveNo.BusinessLayer.Sales.Calendar(lUser) { Description = "Team " + u + "." + i, OwnerId = 50, StartHour = 9, StartMinute = 0, StopHour = 22, StopMinute = 0 };
+                    lCalendar.Update();
+                    lSaved.Add(lCalendar);
+                }
+            })).ToArray();
+            System.Threading.Tasks.Task.WaitAll(lUsers);
+
+            foreach (var lCalendar in lSaved)
+                Assert.Equal(lCalendar.Description, Scalar("SELECT description FROM Sales.STCALENDAR WHERE sale_cal_id = @p0", lCalendar.Id));
+        }
     }
 }

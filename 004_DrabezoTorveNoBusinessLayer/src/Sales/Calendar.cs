@@ -110,8 +110,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
       #region Implementation
 
       /// <summary>
-      /// An id of 0 inserts a new row and then reads back the last calendar id; any other id
-      /// updates the existing row.
+      /// An id of 0 inserts a new row and takes the id its insert gave; any other id updates the
+      /// existing row.
       /// </summary>
       public void Update()
       {
@@ -119,13 +119,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
          {
             using (STCALENDARTableAdapter t = TableAdapters.SaleCalendarTableAdapter)
             {
-               t.Insert(Description, View, OwnerId, LinkedCalGroupId, StartHour, StartMinute, StopHour, StopMinute, Timespan);
-               using (SqlConnection conn = ConnectedUser.GetConnection())
-               {
-                  // The id is read on a separate connection after the insert, so another insert in
-                  // between could return a different id.
-                  _row.sale_cal_id = Convert.ToInt32(DLLeadCalendars.SelectLastCalId(conn));
-               }
+               _row.sale_cal_id = t.Insert(Description, View, OwnerId, LinkedCalGroupId, StartHour, StartMinute, StopHour, StopMinute, Timespan);
             }
          }
          else

@@ -34,14 +34,11 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
       public Calendar Add(String aDescription, Int32 aOwnerId)
       {
          using (STCALENDARTableAdapter t = TableAdapters.SaleCalendarTableAdapter)
-         using (SqlConnection conn = ConnectedUser.GetConnection())
          {
             // A new calendar gets view 0, no linked group, a window from 09:00 to 22:00 and
             // timespan 2048.
-            t.Insert(aDescription, 0, aOwnerId, null, 9, 0, 22, 0, 2048);
-            // The new id is read as the last calendar id, so a concurrent insert could return
-            // another calendar's id. A null result throws when .Value is read.
-            Int32? empId = (Int32?)DLLeadCalendars.SelectLastCalId(conn);
+            // The insert returns the new calendar's id.
+            Int32? empId = t.Insert(aDescription, 0, aOwnerId, null, 9, 0, 22, 0, 2048);
             return new Calendar(ConnectedUser, empId.Value);
          }
       }

@@ -295,10 +295,11 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             return dataTable;
         }
 
+        /// <summary>Inserts the calendar and returns the sale_cal_id it was given, read in the same batch.</summary>
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string description, int calendar_view, int owner_id, int? cal_group_id, int start_hour, int start_minute, int stop_hour, int stop_minute, int? timespan) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDAR (description, calendar_view, owner_id, cal_group_id, start_hour, start_minute, stop_hour, stop_minute, timespan) VALUES (@description, @calendar_view, @owner_id, @cal_group_id, @start_hour, @start_minute, @stop_hour, @stop_minute, @timespan)", "@description", description, "@calendar_view", calendar_view, "@owner_id", owner_id, "@cal_group_id", cal_group_id, "@start_hour", start_hour, "@start_minute", start_minute, "@stop_hour", stop_hour, "@stop_minute", stop_minute, "@timespan", timespan));
+            return ((int)(this.RunQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDAR (description, calendar_view, owner_id, cal_group_id, start_hour, start_minute, stop_hour, stop_minute, timespan) VALUES (@description, @calendar_view, @owner_id, @cal_group_id, @start_hour, @start_minute, @stop_hour, @stop_minute, @timespan); SELECT CAST(SCOPE_IDENTITY() AS int)", "@description", description, "@calendar_view", calendar_view, "@owner_id", owner_id, "@cal_group_id", cal_group_id, "@start_hour", start_hour, "@start_minute", start_minute, "@stop_hour", stop_hour, "@stop_minute", stop_minute, "@timespan", timespan), true)));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
