@@ -58,7 +58,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         /// <summary>
         /// New unsaved scheme: mId of -1 makes the first Update insert, and the defaults fill the
-        /// non-null columns the insert reads.
+        /// non-null columns the insert and later updates read.
         /// </summary>
         public Scheme(ConnectedUser aConnectedUser)
         {
@@ -67,6 +67,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             var table = new STSCHEMEDataTable();
             mRow = table.NewSTSCHEMERow();
             mRow.active = true;
+            mRow.archived = false;
             mRow.description = String.Empty;
             mRow.group_id = 0;
             mRow.level = 1;
@@ -253,6 +254,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                         mId = DLSchemes.SelectLastId(aConnection).Value;
                     }
                     mRow.scheme_id = mId;
+                    // The row joins its table unchanged, so a later Update writes its changes.
+                    mRow.Table.Rows.Add(mRow);
+                    mRow.AcceptChanges();
                     if (mSchemeExercises != null)
                     {
                         // Exercises loaded before the insert were bound to the old id and must

@@ -734,5 +734,16 @@ namespace TorveNo.Tests
             foreach (var lCalendar in lSaved)
                 Assert.Equal(lCalendar.Description, Scalar("SELECT description FROM Sales.STCALENDAR WHERE sale_cal_id = @p0", lCalendar.Id));
         }
+
+        [Fact]
+        public void NewWorkout_EditedAfterItsFirstSave_KeepsTheEdit()
+        {
+            var lScheme = new Scheme(mUser) { Description = "Legs 31", OwnerId = 51 };
+            lScheme.Update();
+            lScheme.Description = "Legs and core 31";
+            lScheme.Update();
+
+            Assert.Equal("Legs and core 31", Scalar("SELECT description FROM Fitness.STSCHEME WHERE scheme_id = @p0", lScheme.Id));
+        }
     }
 }
