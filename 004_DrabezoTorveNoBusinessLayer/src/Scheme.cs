@@ -239,9 +239,8 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 using (var ta = TableAdapters.SchemeTableAdapter)
                 {
-                    // The insert does not return the key, so the new id is read back afterwards
-                    // with SelectLastId.
-                    ta.Insert(Description, Active, Note, OwnerId, Level, GroupId, CreatedBy, Now, TemplateId,
+                    // The insert returns the new id, read in the same batch.
+                    mId = ta.Insert(Description, Active, Note, OwnerId, Level, GroupId, CreatedBy, Now, TemplateId,
                               Favorite, DurationMinutes, EmployeeId, 1, false,
                               mRow.IsweeksNull() ? (int?)null : mRow.weeks,
                               mRow.IsprogressionNull() ? null : mRow.progression,
@@ -249,10 +248,6 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // Keeps the in-memory row in step with the Now value just written to
                     // created_on.
                     mRow.created_on = Now;
-                    using (var aConnection = ConnectedUser.GetConnection())
-                    {
-                        mId = DLSchemes.SelectLastId(aConnection).Value;
-                    }
                     mRow.scheme_id = mId;
                     // The row joins its table unchanged, so a later Update writes its changes.
                     mRow.Table.Rows.Add(mRow);
@@ -294,7 +289,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
             using (var ta = TableAdapters.SchemeTableAdapter)
             {
-                ta.Insert(
+                int newSchemeId = ta.Insert(
                     aDescription,
                     Active,
                     Note,
@@ -317,11 +312,6 @@ namespace Drabezo.TorveNo.BusinessLayer
                     employee.FullName
                 );
 
-                int newSchemeId;
-                using (var aConnection = ConnectedUser.GetConnection())
-                {
-                    newSchemeId = DLSchemes.SelectLastId(aConnection).Value;
-                }
                 // Reloading by id gives the copy a row from the database, so its days and
                 // exercises bind to the new id.
                 var newScheme = new Scheme(ConnectedUser, newSchemeId);

@@ -745,5 +745,26 @@ namespace TorveNo.Tests
 
             Assert.Equal("Legs and core 31", Scalar("SELECT description FROM Fitness.STSCHEME WHERE scheme_id = @p0", lScheme.Id));
         }
+
+        [Fact]
+        public void NewWorkouts_SavedByTwoCoachesAtOnce_EachGetTheirOwnId()
+        {
+            // Two coaches, each in their own session, save new workouts at the same time.
+            var lSaved = new System.Collections.Concurrent.ConcurrentBag<Scheme>();
+            System.Threading.Tasks.Task[] lCoaches = Enumerable.Range(0, 2).Select(c => System.Threading.Tasks.Task.Run(() =>
+            {
+                var lCoach = new ConnectedUser(mUser.ConnectionString, "Tests");
+                for (int i = 0; i < 25; i++)
+                {
+                    var lScheme = new Scheme(lCoach) { Description = "Workout " + c + "." + i, OwnerId = 52 };
+                    lScheme.Update();
+                    lSaved.Add(lScheme);
+                }
+            })).ToArray();
+            System.Threading.Tasks.Task.WaitAll(lCoaches);
+
+            foreach (Scheme lScheme in lSaved)
+                Assert.Equal(lScheme.Description, Scalar("SELECT description FROM Fitness.STSCHEME WHERE scheme_id = @p0", lScheme.Id));
+        }
     }
 }

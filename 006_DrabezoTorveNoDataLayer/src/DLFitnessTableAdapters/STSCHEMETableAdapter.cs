@@ -314,10 +314,11 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             return dataTable;
         }
 
+        /// <summary>Inserts the scheme and returns the scheme_id it was given, read in the same batch.</summary>
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string description, bool active, string note, int owner_id, int level, int group_id, string created_by, global::System.DateTime p7, int template_id, bool favorite, int duration_minutes, int? emp_id, int p12, bool p13, int? isweeks_null, string isprogression_null, string p16, string p17, global::System.DateTime p18, string created_by2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STSCHEME ([description], [active], [note], [owner_id], [level], [group_id], [created_by], [template_id], [favorite], [duration_minutes], [emp_id]) VALUES (@description, @active, @note, @owner_id, @level, @group_id, @created_by, @template_id, @favorite, @duration_minutes, @emp_id)", "@description", description, "@active", active, "@note", note, "@owner_id", owner_id, "@level", level, "@group_id", group_id, "@created_by", created_by, "@p7", p7, "@template_id", template_id, "@favorite", favorite, "@duration_minutes", duration_minutes, "@emp_id", emp_id, "@p12", p12, "@p13", p13, "@isweeks_null", isweeks_null, "@isprogression_null", isprogression_null, "@p16", p16, "@p17", p17, "@p18", p18, "@created_by2", created_by2));
+            return ((int)(this.RunQuery(this.NewQueryCommand("INSERT INTO Fitness.STSCHEME ([description], [active], [note], [owner_id], [level], [group_id], [created_by], [template_id], [favorite], [duration_minutes], [emp_id]) VALUES (@description, @active, @note, @owner_id, @level, @group_id, @created_by, @template_id, @favorite, @duration_minutes, @emp_id); SELECT CAST(SCOPE_IDENTITY() AS int)", "@description", description, "@active", active, "@note", note, "@owner_id", owner_id, "@level", level, "@group_id", group_id, "@created_by", created_by, "@p7", p7, "@template_id", template_id, "@favorite", favorite, "@duration_minutes", duration_minutes, "@emp_id", emp_id, "@p12", p12, "@p13", p13, "@isweeks_null", isweeks_null, "@isprogression_null", isprogression_null, "@p16", p16, "@p17", p17, "@p18", p18, "@created_by2", created_by2), true)));
         }
 
     }
