@@ -57,10 +57,10 @@ namespace Drabezo.TorveNo.BusinessLayer
         #endregion
 
         /// <summary>
-        /// Set only by the owner/hours constructor. When it is filled in, Refresh uses FillByParms
-        /// and ignores the date fields.
+        /// Set only by the owner/hours constructor. When it is set, Refresh uses FillByParms and
+        /// ignores the date fields; an empty source takes the owner's orders of every source.
         /// </summary>
-        private readonly string mCreatedBy = "";
+        private readonly string mCreatedBy;
 
         #region Constructors
         public Orders(ConnectedUser aConnectedUser) : base(aConnectedUser)
@@ -103,7 +103,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             mORDERs = new DataLayer.DLPos.STORDERDataTable();
             // The order of the branches matters. A CreatedBy source is checked first, then a date
             // range, then a single date, and only then everything.
-            if (!String.IsNullOrEmpty(mCreatedBy))
+            if (mCreatedBy != null)
             {
                 using (DataLayer.DLPosTableAdapters.STORDERTableAdapter ta = TableAdapters.OrderTableAdapter)
                 {

@@ -766,5 +766,19 @@ namespace TorveNo.Tests
             foreach (Scheme lScheme in lSaved)
                 Assert.Equal(lScheme.Description, Scalar("SELECT description FROM Fitness.STSCHEME WHERE scheme_id = @p0", lScheme.Id));
         }
+
+        [Fact]
+        public void ClubOrders_OfTheLastHours_WithoutASource_AreOnlyThatClubsOrders()
+        {
+            int lMemberId = AddMember("Olga", "Orders", "olga26@example.org");
+            Order lOwn = mUser.OrderFactory.Add(lMemberId, 2601, string.Empty, "Eva", "Tafel 1");
+            Order lOwnBooker = mUser.OrderFactory.Add(lMemberId, 2601, string.Empty, "TABLEBOOKER", "Tafel 2");
+            Order lOther = mUser.OrderFactory.Add(lMemberId, 2602, string.Empty, "Eva", "Tafel 3");
+
+            var lIds = new Orders(mUser, 2601, 24).Items.Select(o => o.Id).ToList();
+            Assert.Contains(lOwn.Id, lIds);
+            Assert.Contains(lOwnBooker.Id, lIds);
+            Assert.DoesNotContain(lOther.Id, lIds);
+        }
     }
 }
