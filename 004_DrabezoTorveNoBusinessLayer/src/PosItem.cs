@@ -357,11 +357,10 @@ namespace Drabezo.TorveNo.BusinessLayer
 				// Sums the ex-VAT part of each of the three cost/VAT pairs.
 				decimal GetCostExVat(decimal cost, decimal? vat)
 				{
-					// A cost whose VAT is null or zero adds nothing to the total, so a Cost1 with
-					// Vat1 = 0 counts as 0 here and not as its full amount.
+					// A cost whose VAT is null or zero holds no VAT, so it counts at its full amount.
 					if (cost == 0 || vat == null || vat.Value == 0)
 					{
-						return 0;
+						return cost;
 					}
 
 					// Takes the VAT out of a VAT-inclusive cost. Example: 121 at 21% gives 121 -

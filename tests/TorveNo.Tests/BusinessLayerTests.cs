@@ -780,5 +780,14 @@ namespace TorveNo.Tests
             Assert.Contains(lOwnBooker.Id, lIds);
             Assert.DoesNotContain(lOther.Id, lIds);
         }
+
+        [Fact]
+        public void TillArticle_WithAPartWithoutVat_CountsThatPartInFullExVat()
+        {
+            // 121 at 21% is 100 ex VAT; the 10 deposit at 0% holds no VAT.
+            var lItem = new PosItem(mUser) { Cost1 = 121m, Vat1 = 21m, Cost2 = 10m, Vat2 = 0m };
+
+            Assert.Equal(110m, lItem.TotalCostExVat);
+        }
     }
 }
