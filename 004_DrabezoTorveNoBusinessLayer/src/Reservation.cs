@@ -2330,8 +2330,9 @@ WHERE member_id = @member", lConnection))
                 lCostOfReservation = Amount.Value;
             }
 
-            // The charged amount never exceeds the reservation cost: overpaying stores the cost,
-            // while a smaller payment is stored as paid.
+            // The charged amount is never below the reservation cost: a payment of a part of it
+            // (a split checkout pays each part through Pay) stores the cost, while overpaying
+            // stores the amount paid.
             if (lCostOfReservation >= aAmount)
             {
                 using (SqlConnection lConnection = ConnectedUser.GetConnection())
