@@ -747,6 +747,18 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void CopiedWorkout_KeepsItsWeeksAndProgression()
+        {
+            int lCoachId = Convert.ToInt32(Scalar("INSERT INTO Employee.STEMP (name, firstname, fullname, active) VALUES ('Coach', 'Cas', 'Cas Coach', 1); SELECT CAST(SCOPE_IDENTITY() AS int)"));
+            var lScheme = new Scheme(mUser) { Description = "Strength 12", OwnerId = 53, Weeks = 12, Progression = "linear" };
+            lScheme.Update();
+
+            Scheme lCopy = lScheme.CopyWorkout("Strength 12 (copy)", new Employee(mUser, lCoachId));
+            Assert.Equal(12, lCopy.Weeks);
+            Assert.Equal("linear", lCopy.Progression);
+        }
+
+        [Fact]
         public void NewWorkouts_SavedByTwoCoachesAtOnce_EachGetTheirOwnId()
         {
             // Two coaches, each in their own session, save new workouts at the same time.
