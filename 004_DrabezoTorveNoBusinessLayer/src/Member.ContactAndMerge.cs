@@ -309,15 +309,6 @@ namespace Drabezo.TorveNo.BusinessLayer
             // default (prefix plus own id); otherwise it is added later as an extra card.
             bool lUseOtherBarcode = lOtherBarcode.Length > 0 && (Barcode.Trim().Length == 0 ||
                                                                 Barcode.Trim() == GetParameterValue("idcard_barcode_prefix", OwnerId) + lTargetId);
-            // The other member's barcode is renamed and saved before the SQL batch and before this
-            // member takes it, so the same barcode never exists on two members at once.
-            if (lOtherBarcode.Length > 0)
-            {
-                // Barcode van het andere lid vrijmaken, zodat die aan dit lid gegeven kan worden.
-                aOther.Barcode = $"MERGED-{lOtherId}";
-                aOther.Update(aUpdatedBy);
-            }
-
             // All updates run in one batch with XACT_ABORT on, so any failing statement rolls back
             // every member_id move before the credit, field merge and delete steps run.
             var lSql = new System.Text.StringBuilder("SET XACT_ABORT ON; BEGIN TRAN;");
@@ -378,6 +369,16 @@ namespace Drabezo.TorveNo.BusinessLayer
             lSql.Append($"IF COL_LENGTH('Member.STMEMBER','parent_member_id') IS NOT NULL EXEC('UPDATE Member.STMEMBER SET parent_member_id={lTargetId} WHERE parent_member_id={lOtherIdText}');");
             lSql.Append("COMMIT;");
             ConnectedUser.ExecuteSQL(lSql.ToString(), true);
+
+            // The other member's barcode is renamed and saved after the SQL batch, so a failed
+            // batch leaves it untouched, and before this member takes it, so the same barcode
+            // never exists on two members at once.
+            if (lOtherBarcode.Length > 0)
+            {
+                // Barcode van het andere lid vrijmaken, zodat die aan dit lid gegeven kan worden.
+                aOther.Barcode = $"MERGED-{lOtherId}";
+                aOther.Update(aUpdatedBy);
+            }
 
             // Credit is moved by raising the target and lowering the other by the same amount, so
             // the total balance over both members stays unchanged; the in-memory values follow the

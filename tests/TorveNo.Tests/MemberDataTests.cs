@@ -338,5 +338,20 @@ namespace TorveNo.Tests
             Assert.Equal("PAID", new BankBatch(mUser, lCurrent.Id).Status);
             Assert.Equal("CREATED", new BankBatch(mUser, lSavings.Id).Status);
         }
+
+        [Fact]
+        public void Merge_ThatFails_LeavesTheOtherMemberHisCard()
+        {
+            Member lKept = AddMember("Mona", "Twice");
+            Member lOther = AddMember("Mona", "Twice");
+            lOther.Barcode = "CARD-" + lOther.Id;
+            lOther.Update("tests");
+            // Both records hold the same extra card, so moving the other's cards to the kept member fails.
+            Sql("INSERT INTO Member.STMEMBERBARCODE (member_id, barcode) VALUES (@k, @c); INSERT INTO Member.STMEMBERBARCODE (member_id, barcode) VALUES (@o, @c)",
+                "@k", lKept.Id, "@o", lOther.Id, "@c", "EXTRA-" + lOther.Id);
+
+            Assert.Equal(ReturnCodes.Error, lKept.Merge(lOther.Id, "tests").ReturnCode);
+            Assert.Equal("CARD-" + lOther.Id, Sql("SELECT barcode FROM Member.STMEMBER WHERE member_id = @m", "@m", lOther.Id));
+        }
     }
 }
