@@ -687,10 +687,10 @@ namespace Drabezo.TorveNo.BusinessLayer
                 string sSubject;
                 string sBody;
                 List<EmailAttachment> aAttachments = null;
-                Club club = (aClub == null) ? this.Owner : aClub;
+                Club club = aClub ?? this.Owner ?? ConnectedUser.Clubs.FindByClubId(0);
                 // A missing, unsaved (Id 0) or inactive club is replaced by the first active club,
                 // and the member is moved to that club. If no club is active, the original club is
-                // kept.
+                // kept, and a missing club counts as the unsaved one (Id 0).
                 if (club == null || club.Id == 0 || !club.Active) //use first active club
                 {
                     if (ConnectedUser.Clubs.GetFirstActiveClub != null)

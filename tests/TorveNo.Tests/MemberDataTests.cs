@@ -353,5 +353,26 @@ namespace TorveNo.Tests
             Assert.Equal(ReturnCodes.Error, lKept.Merge(lOther.Id, "tests").ReturnCode);
             Assert.Equal("CARD-" + lOther.Id, Sql("SELECT barcode FROM Member.STMEMBER WHERE member_id = @m", "@m", lOther.Id));
         }
+
+        [Fact]
+        public void Invite_OfAMemberWithoutClub_WhileNoClubIsActive_IsSent()
+        {
+            Member lMember = AddMember("Ivo", "Invited");
+            // The member's club was removed.
+            Sql("UPDATE Member.STMEMBER SET owner = 9999 WHERE member_id = @m", "@m", lMember.Id);
+            int lMailId = (int)Sql("INSERT INTO General.STEMAIL (description, subject, message) VALUES ('Invite', 'Welcome', 'Join us online'); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            Sql("INSERT INTO General.STPARAMETER (name, owner_id, value) VALUES ('invite_pwd_mail_id', 0, @v)", "@v", lMailId.ToString());
+            try
+            {
+                var lUser = new ConnectedUser(mUser.ConnectionString, "Tests");
+                foreach (Club lClub in lUser.Clubs)
+                    lClub.Active = false;
+
+                new Member(lUser, lMember.Id, false).Invite();
+            }
+            finally { Sql("DELETE FROM General.STPARAMETER WHERE name = 'invite_pwd_mail_id'"); }
+
+            Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE member_id = @m", "@m", lMember.Id)));
+        }
     }
 }
