@@ -424,11 +424,18 @@ namespace Drabezo.TorveNo.BusinessLayer
             using (var adapter = new STPAYJOBTableAdapter(ConnectedUser.ConnectionString))
             {
                 // New rows are inserted from the property values, so the defaults in the getters,
-                // such as process days 2 and empty CC, are the values stored.
+                // such as process days 2 and empty CC, are the values stored. The row then takes
+                // the stored job with its new id, so a later save updates it.
                 if (IsNew)
-                    adapter.Insert(Description, Active, DayOfMonthRun, DayOfWeekRun, RunTimestamp, LastRunTimestamp,
+                {
+                    int id = adapter.Insert(Description, Active, DayOfMonthRun, DayOfWeekRun, RunTimestamp, LastRunTimestamp,
                         OwnerId, BeforeDays, AfterDays, MailRecipients, LastRunFailed, (int)JobType, Folder, PayId,
                         MailCCRecipients, MailBCCRecipients, ProcessDays, null, (int)BeforeType, (int)AfterType);
+                    mRow.ItemArray = adapter.GetDataById(id).Rows[0].ItemArray;
+                    mRow.Table.Rows.Add(mRow);
+                    mRow.AcceptChanges();
+                    IsNew = false;
+                }
                 else
                     adapter.Update(mRow);
                 return new ReturnModel();

@@ -374,5 +374,17 @@ namespace TorveNo.Tests
 
             Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE member_id = @m", "@m", lMember.Id)));
         }
+
+        [Fact]
+        public void NewPaymentJob_EditedAndSavedAgain_IsStoredOnceWithTheEdit()
+        {
+            var lJob = new PayJob(mUser) { Description = "Pay job saved twice", OwnerId = 1, DayOfMonthRun = 1, MailRecipients = "", JobType = PayJobType.SddFileMail };
+            lJob.Update();
+            lJob.Active = false;
+            lJob.Update();
+
+            Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM General.STPAYJOB WHERE job_name = 'Pay job saved twice'")));
+            Assert.Equal(false, Sql("SELECT active FROM General.STPAYJOB WHERE job_name = 'Pay job saved twice'"));
+        }
     }
 }
