@@ -31,6 +31,7 @@ public class WebView : BaseEntity, IEntity
         mRow.page_name = string.Empty;
         mRow.page_type = 0;
         mRow.logon_after = false;
+        mRow.itsme_enabled = false;
         mRow.page_action = (int)WebPageAction.MakeMember;
         // This assignment overrides the page_type set above, so a new page starts as a
         // Registration form.
@@ -463,12 +464,16 @@ public class WebView : BaseEntity, IEntity
     public override ReturnModel Update(string aEmployee = "")
     {
         using var xStWepPage = TableAdapters.Create<DataLayer.DLGeneralTableAdapters.STWEBPAGETableAdapter>();
-        // A new page is inserted from the property values. An existing page is written back from
-        // its row.
+        // A new page is inserted from the property values; its row then takes the stored page
+        // with its new id, so a later save or delete reaches it. An existing page is written back
+        // from its row.
         if (IsNew)
         {
-            xStWepPage.Insert(Description, (int)Type, Settings, HtmlHeader, HtmlFooter, NoEMail ? NoEMailId : EMailId,
+            int xId = xStWepPage.Insert(Description, (int)Type, Settings, HtmlHeader, HtmlFooter, NoEMail ? NoEMailId : EMailId,
                 ShowMenu, PostFunction, (int)Action, HtmlAfterSend, LogonAfter, RedirectUrl, ClubEmail, JsonConfiguration, ItsmeEnabled);
+            mRow.ItemArray = xStWepPage.GetData().FindBypage_id(xId).ItemArray;
+            mRow.Table.Rows.Add(mRow);
+            mRow.AcceptChanges();
             IsNew = false;
         }
         else

@@ -386,5 +386,18 @@ namespace TorveNo.Tests
             Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM General.STPAYJOB WHERE job_name = 'Pay job saved twice'")));
             Assert.Equal(false, Sql("SELECT active FROM General.STPAYJOB WHERE job_name = 'Pay job saved twice'"));
         }
+
+        [Fact]
+        public void NewWebPage_EditedAndSavedAgain_IsStoredWithTheEdit_AndIsDeleted()
+        {
+            var lPage = new WebView(mUser) { Description = "Sign up" };
+            lPage.Update();
+            lPage.Description = "Sign up now";
+            lPage.Update();
+            Assert.Equal("Sign up now", Sql("SELECT page_name FROM General.STWEBPAGE WHERE page_id = @p", "@p", lPage.Id));
+
+            lPage.Delete();
+            Assert.Equal(0, Convert.ToInt32(Sql("SELECT COUNT(*) FROM General.STWEBPAGE WHERE page_name LIKE 'Sign up%'")));
+        }
     }
 }

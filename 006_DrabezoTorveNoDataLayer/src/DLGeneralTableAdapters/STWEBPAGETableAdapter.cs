@@ -289,6 +289,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             }
         }
         
+        /// <summary>Inserts the page and returns the page_id it was given, read back in the same batch.</summary>
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
@@ -389,7 +390,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
                 this.Adapter.InsertCommand.Connection.Open();
             }
             try {
-                int returnValue = this.Adapter.InsertCommand.ExecuteNonQuery();
+                int returnValue = ((int)(this.Adapter.InsertCommand.ExecuteScalar()));
                 return returnValue;
             }
             finally {
