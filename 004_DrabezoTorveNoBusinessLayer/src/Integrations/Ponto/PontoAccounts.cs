@@ -66,7 +66,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto
         /// <summary>
         /// New rows start with status "new", the current time as creation date, and an empty marker
         /// and sync timestamp. The name is cut to 100 characters, and a null name becomes an empty
-        /// string.
+        /// string. A null expiry date stores no expiry.
         /// </summary>
         public void Add(string aName, 
             string organisationId,
@@ -75,7 +75,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto
             string aRecipients,
             int aType,
             int OwnerId, 
-            DateTime expirationDate)
+            DateTime? expirationDate)
         {
             aName = BusinessObject.Truncate(aName == null ? "" : aName, 100);
             

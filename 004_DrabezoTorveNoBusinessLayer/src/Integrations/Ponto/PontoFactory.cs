@@ -208,10 +208,9 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto
                             exits.Status = "renewed";
                             exits.Description = account.Description;
                             exits.Iban = account.Reference;
-                            // Reading .Value throws when the service gives no expected expiry
-                            // date. That error is caught below, the method returns false, and the
-                            // remaining accounts are not processed.
-                            exits.ExpirationDate = account.AuthorizationExpirationExpectedAt.Value.DateTime;
+                            // An account without an expected expiry date keeps the one stored.
+                            if (account.AuthorizationExpirationExpectedAt.HasValue)
+                                exits.ExpirationDate = account.AuthorizationExpirationExpectedAt.Value.DateTime;
 
                             exits.Update();
                             
@@ -223,7 +222,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto
                     if (!found)
                     {
                         pontoOrg.PontoAccounts.Add(account.Description, pontoOrg.OrganisationId,
-                            account.Id.ToString(), account.Reference, "", 1, 0, account.AuthorizationExpirationExpectedAt.Value.DateTime);
+                            account.Id.ToString(), account.Reference, "", 1, 0, account.AuthorizationExpirationExpectedAt?.DateTime);
                         this.ConnectedUser.InsertLoggingInformation("Account added: " + account.Id.ToString(), "CreateSynchronisation");
                     }
 
