@@ -2260,8 +2260,8 @@ IF COL_LENGTH('Fitness.STSCHEME', 'cover_url') IS NOT NULL AND COL_LENGTH('Fitne
             {
                 // The new scheme starts with version 1, not archived, with lock and progression
                 // fields cleared. Its layout is stored as the SchemeLayoutType value, not the raw
-                // template_id.
-                lAdapter.Insert(
+                // template_id. The insert returns the new scheme's id, read in the same batch.
+                int lNewId = lAdapter.Insert(
                     MemberId,
                     Monday,
                     Tuesday,
@@ -2292,14 +2292,6 @@ IF COL_LENGTH('Fitness.STSCHEME', 'cover_url') IS NOT NULL AND COL_LENGTH('Fitne
                     null,
                     Now);
 
-
-                int lNewId;
-                using (SqlConnection lConn = this.ConnectedUser.GetConnection())
-                {
-                    // Takes the most recently inserted id as the new scheme's id. This relies on
-                    // the Insert above being the last insert seen by SelectLastId.
-                    lNewId = DLMemberSchemes.SelectLastId(lConn).Value;
-                }
 
                 MemberScheme lCopiedScheme = new MemberScheme(this.ConnectedUser, lNewId);
                 // Tracks the day numbers already added, so each day is inserted only once into the

@@ -645,5 +645,24 @@ namespace TorveNo.Tests
 
             Assert.Contains(lPrints.mFingerPrints, r => r.member_id == lOther.Id);
         }
+
+        [Fact]
+        public void MemberWorkouts_CopiedByTwoCoachesAtOnce_EachCopyGetsItsOwnId()
+        {
+            int lSource = Insert("INSERT INTO Fitness.STMEMBERSCHEME (member_id, valid_from, description, note, level, duration_minutes, group_id, template_id, created_by) VALUES (0, @f, 'Strength', '', 1, 60, 0, 1, 'tests')",
+                "@f", DateTime.Today);
+            // Two coaches, each in their own session, copy a member's workout at the same time.
+            var lCopies = new System.Collections.Concurrent.ConcurrentBag<(MemberScheme Copy, string Description)>();
+            System.Threading.Tasks.Task[] lCoaches = Enumerable.Range(0, 2).Select(c => System.Threading.Tasks.Task.Run(() =>
+            {
+                var lScheme = new MemberScheme(new ConnectedUser(mConnectionString, "Tests"), lSource);
+                for (int i = 0; i < 25; i++)
+                    lCopies.Add((lScheme.CopyWorkout("Strength " + c + "." + i, "tests"), "Strength " + c + "." + i));
+            })).ToArray();
+            System.Threading.Tasks.Task.WaitAll(lCoaches);
+
+            foreach (var lCopy in lCopies)
+                Assert.Equal(lCopy.Description, Sql("SELECT description FROM Fitness.STMEMBERSCHEME WHERE memberscheme_id = @i", "@i", lCopy.Copy.Id));
+        }
     }
 }
