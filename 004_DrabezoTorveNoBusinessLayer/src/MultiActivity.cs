@@ -1166,13 +1166,10 @@ namespace Drabezo.TorveNo.BusinessLayer
             if (IsNew)
             {
                 ConnectedUser.TableAdapters.MultiSetTableAdapter.Update(_row);
-                int? aId;
-
-                using (var conn = ConnectedUser.GetConnection())
-                {
-                    //Nieuwe Id ophalen en dan alle gegevens opnieuw ophalen
-                    aId = DLMultiActivities.GetlastId(conn);
-                }
+                //Nieuwe Id ophalen en dan alle gegevens opnieuw ophalen
+                // The adapter's insert reads its own row back in the same batch, so the row now
+                // holds the id it was given.
+                int? aId = _row.multi_set_id;
 
                 // A null id means the insert could not be traced back; this throws instead of
                 // continuing with an entity that has no key.

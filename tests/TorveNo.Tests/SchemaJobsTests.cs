@@ -647,6 +647,27 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void NewMultiActivities_SavedByTwoUsersAtOnce_EachGetTheirOwnId()
+        {
+            // Two users, each in their own session, save new arrangements at the same time.
+            var lSaved = new System.Collections.Concurrent.ConcurrentBag<(MultiActivity Activity, string Description)>();
+            System.Threading.Tasks.Task[] lUsers = Enumerable.Range(0, 2).Select(u => System.Threading.Tasks.Task.Run(() =>
+            {
+                var lUser = new ConnectedUser(mConnectionString, "Tests");
+                for (int i = 0; i < 25; i++)
+                {
+                    var lActivity = new MultiActivity(lUser) { Description = "Camp " + u + "." + i };
+                    lActivity.Update("tests");
+                    lSaved.Add((lActivity, "Camp " + u + "." + i));
+                }
+            })).ToArray();
+            System.Threading.Tasks.Task.WaitAll(lUsers);
+
+            foreach (var lSave in lSaved)
+                Assert.Equal(lSave.Description, Sql("SELECT description FROM Planner.STMULTISET WHERE multi_set_id = @i", "@i", lSave.Activity.Id));
+        }
+
+        [Fact]
         public void MemberWorkouts_CopiedByTwoCoachesAtOnce_EachCopyGetsItsOwnId()
         {
             int lSource = Insert("INSERT INTO Fitness.STMEMBERSCHEME (member_id, valid_from, description, note, level, duration_minutes, group_id, template_id, created_by) VALUES (0, @f, 'Strength', '', 1, 60, 0, 1, 'tests')",
