@@ -2888,7 +2888,8 @@ ORDER BY CASE
 
                 if ((GetParameterValue("pre_function_memberpay", 0)).Length > 0)
                 {
-                    using (SqlCommand cmd = new SqlCommand(GetParameterValue("pre_function_memberpay", 0), this.ConnectedUser.GetConnection()))
+                    using (SqlConnection conn = this.ConnectedUser.GetConnection())
+                    using (SqlCommand cmd = new SqlCommand(GetParameterValue("pre_function_memberpay", 0), conn))
                     {
                         cmd.CommandType = CommandType.StoredProcedure;
                         cmd.Parameters.Clear();

@@ -668,6 +668,26 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void CheckBeforeMemberPay_RunForEachPayment_GivesItsConnectionBack()
+        {
+            // The club's own check before a payment is a procedure named in pre_function_memberpay; this one notes
+            // the session it runs in.
+            Sql("CREATE TABLE dbo.PAYCHECKSESSIONS (spid int)");
+            Sql("CREATE PROCEDURE dbo.pay_check @member_id int, @sub_id int, @pay_sequence int, @return int OUTPUT, @message varchar(2048) OUTPUT AS INSERT INTO dbo.PAYCHECKSESSIONS (spid) VALUES (@@SPID)");
+            Sql("INSERT INTO General.STPARAMETER (name, value, owner_id) VALUES ('pre_function_memberpay', 'dbo.pay_check', 0)");
+            int lSubId = Insert("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat) VALUES ('Check month', 1, '3', 30, 1, 21)");
+            Member lMember = AddMember("Paul", "Checked");
+            var lAdd = lMember.Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null);
+            var lLine = new MemberSubscription(new ConnectedUser(mConnectionString, "Tests"), lAdd.IdCreated);
+
+            for (int i = 0; i < 3; i++)
+                Assert.True(lLine.CheckBeforeMemberPayUpdate(lSubId).Item1);
+            Sql("DELETE FROM General.STPARAMETER WHERE name = 'pre_function_memberpay'");
+
+            Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(DISTINCT spid) FROM dbo.PAYCHECKSESSIONS")));
+        }
+
+        [Fact]
         public void MemberWorkouts_CopiedByTwoCoachesAtOnce_EachCopyGetsItsOwnId()
         {
             int lSource = Insert("INSERT INTO Fitness.STMEMBERSCHEME (member_id, valid_from, description, note, level, duration_minutes, group_id, template_id, created_by) VALUES (0, @f, 'Strength', '', 1, 60, 0, 1, 'tests')",
