@@ -2960,14 +2960,13 @@ ORDER BY CASE
         {
             if (deleted)
             {
+                // Without a date, the line is hidden as of now, in the database and in the row.
+                date ??= this.Now;
                 using (var conn = this.ConnectedUser.GetConnection())
                 {
                     DLMemberSubscriptions.UpdateDeleted(conn, date, this.Id);
                 }
 
-                // The database gets the date as passed (possibly null), while the row falls back
-                // to Now.
-                date ??= this.Now;
                 _row.deleted = date.Value;
                 return;
             }

@@ -801,5 +801,15 @@ namespace TorveNo.Tests
 
             Assert.Equal(110m, lItem.TotalCostExVat);
         }
+
+        [Fact]
+        public void SubscriptionLine_HiddenWithoutADate_IsHiddenInTheDatabase()
+        {
+            int lSeq = AddOpenSubscriptionLine(AddMember("Hilde", "Hidden", "hilde65@example.org"));
+
+            new MemberSubscription(mUser, lSeq).MarkForRemoval(true);
+
+            Assert.IsType<DateTime>(Scalar("SELECT deleted FROM Member.STMEMBERPAY WHERE pay_sequence = @p0", lSeq));
+        }
     }
 }
