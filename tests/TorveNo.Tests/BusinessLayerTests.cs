@@ -811,5 +811,16 @@ namespace TorveNo.Tests
 
             Assert.IsType<DateTime>(Scalar("SELECT deleted FROM Member.STMEMBERPAY WHERE pay_sequence = @p0", lSeq));
         }
+
+        [Fact]
+        public void SubSource_WithALongDescription_IsAddedOnce()
+        {
+            var lSources = new Drabezo.TorveNo.BusinessLayer.Sales.SubConfigItems(mUser);
+            string lLong = "Flyer handed out at the spring open day in the city park 66";
+
+            var lFirst = lSources.GetOrAddSubSource(6601, lLong, "tests");
+
+            Assert.Equal(lFirst.Id, lSources.GetOrAddSubSource(6601, lLong, "tests").Id);
+        }
     }
 }

@@ -106,6 +106,9 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
 			string tKey = NormalizeForMatch(aDescription);
 			if (tKey.Length == 0)
 				return null;
+			// Descriptions are stored cut to 50 characters, so the key is cut the same way.
+			if (tKey.Length > 50)
+				tKey = tKey.Substring(0, 50).TrimEnd();
 
 			foreach (var tSubSource in this)
 			{
@@ -142,7 +145,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
 				return null;
 
 			// The limit is applied after normalizing, so a 60-character input keeps its first 50
-			// characters and a later lookup with the full text will not find that row.
+			// characters; FindSubSource cuts its key the same way and finds that row again.
 			if (tDesc.Length > 50)
 				tDesc = tDesc.Substring(0, 50);
 
