@@ -143,7 +143,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     {
                         lEndDate = toDate;
                     }
-                    nbrCkeckins.Add(_data.Where(x => x.created_on.Date >= fromDate.Date && x.created_on <= lEndDate
+                    nbrCkeckins.Add(_data.Where(x => x.created_on.Date >= fromDate.Date && x.created_on.Date <= lEndDate.Date
                                 && x.Isnbr_checkinsNull() != true && ActiveClubIds.Contains(x.owner_id))
                         .Sum(x => x.nbr_checkins));
 
@@ -193,7 +193,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 for (int i = 1; i <= lNumberOfMonths; i++)
                 {
 
-                    nbrCkeckins.Add(_data.Where(x => x.created_on.Date >= startDate.Date && x.created_on <= lEndDate
+                    nbrCkeckins.Add(_data.Where(x => x.created_on.Date >= startDate.Date && x.created_on.Date <= lEndDate.Date
                                 && x.Isnbr_checkinsNull() != true && ActiveClubIds.Contains(x.owner_id))
                         .Sum(x => x.nbr_checkins));
 

@@ -71,8 +71,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                         lEndDate = toDate;
                     }
 
-                    lDataSub.Add(_data.Where(x => x.created_on.Date >= lStartDate.Date && x.created_on <= lEndDate.Date && ActiveClubIds.Contains(x.owner_id)).Sum(x => x.IsjoinersNull() ? 0 : x.joiners)); 
-                    lDataUnSub.Add(_data.Where(x => x.created_on.Date >= lStartDate.Date && x.created_on <= lEndDate.Date && ActiveClubIds.Contains(x.owner_id)).Sum(x => x.IsleaversNull() ? 0 : x.leavers)); 
+                    lDataSub.Add(_data.Where(x => x.created_on.Date >= lStartDate.Date && x.created_on.Date <= lEndDate.Date && ActiveClubIds.Contains(x.owner_id)).Sum(x => x.IsjoinersNull() ? 0 : x.joiners)); 
+                    lDataUnSub.Add(_data.Where(x => x.created_on.Date >= lStartDate.Date && x.created_on.Date <= lEndDate.Date && ActiveClubIds.Contains(x.owner_id)).Sum(x => x.IsleaversNull() ? 0 : x.leavers)); 
                     lDataLabels.Add(lEndDate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture));
                     // The next week starts the day after this end, so a boundary day is never
                     // counted in two buckets.

@@ -59,8 +59,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                     if (lEndDate > toDate)
                         lEndDate = toDate;
 
-                    AllReservationCount.Add(_data.Where(x => (x.created_on.Date >= fromDate.Date) && (x.created_on <= lEndDate) && !x.IsreservationsNull() && ActiveClubIds.Contains(x.owner_id)).Sum(x => x.reservations));
-                    AllNoReservationCount.Add(_data.Where(x => (x.created_on.Date >= fromDate.Date) && (x.created_on <= lEndDate) && !x.Isreservations_no_showsNull() && ActiveClubIds.Contains(x.owner_id)).Sum(x => x.reservations_no_shows));
+                    AllReservationCount.Add(_data.Where(x => (x.created_on.Date >= fromDate.Date) && (x.created_on.Date <= lEndDate.Date) && !x.IsreservationsNull() && ActiveClubIds.Contains(x.owner_id)).Sum(x => x.reservations));
+                    AllNoReservationCount.Add(_data.Where(x => (x.created_on.Date >= fromDate.Date) && (x.created_on.Date <= lEndDate.Date) && !x.Isreservations_no_showsNull() && ActiveClubIds.Contains(x.owner_id)).Sum(x => x.reservations_no_shows));
                     AllMonths.Add(fromDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture));
                     fromDate = lEndDate.AddDays(1);
                 }
@@ -90,8 +90,8 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                 for (int i = 1; i <= totalMonth; i++)
                 {
-                    AllReservationCount.Add(_data.Where(x => (x.created_on.Date >= startDate.Date) && (x.created_on <= lEndDate) && !x.IsreservationsNull() && ActiveClubIds.Contains(x.owner_id)).Sum(x => x.reservations));
-                    AllNoReservationCount.Add(_data.Where(x => (x.created_on.Date >= startDate.Date) && (x.created_on <= lEndDate) && !x.Isreservations_no_showsNull() && ActiveClubIds.Contains(x.owner_id)).Sum(x => x.reservations_no_shows));
+                    AllReservationCount.Add(_data.Where(x => (x.created_on.Date >= startDate.Date) && (x.created_on.Date <= lEndDate.Date) && !x.IsreservationsNull() && ActiveClubIds.Contains(x.owner_id)).Sum(x => x.reservations));
+                    AllNoReservationCount.Add(_data.Where(x => (x.created_on.Date >= startDate.Date) && (x.created_on.Date <= lEndDate.Date) && !x.Isreservations_no_showsNull() && ActiveClubIds.Contains(x.owner_id)).Sum(x => x.reservations_no_shows));
                     AllMonths.Add(startDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture));
                     startDate = startDate.AddMonths(1);
                     // AddMonths(1) then AddDays(-1) gives the last day of the new start month.

@@ -822,5 +822,19 @@ namespace TorveNo.Tests
 
             Assert.Equal(lFirst.Id, lSources.GetOrAddSubSource(6601, lLong, "tests").Id);
         }
+
+        [Fact]
+        public void InactiveMembersChart_CountsJoinersOfAWeeksLastDay_InThatWeek()
+        {
+            Scalar("INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (67, 'Club 67', 1)");
+            // Three joiners counted at 10 o'clock on 8 May, the last day of the month's first week.
+            Scalar("INSERT INTO General.STTRENDS (created_on, owner_id, total_members, active_members, active_members_turncard, nbr_checkins, joiners, leavers) VALUES ('2031-05-08T10:00:00', 67, 0, 0, 0, 0, 3, 0)");
+
+            DateTime lFrom = new DateTime(2031, 5, 1), lTo = new DateTime(2031, 5, 31);
+            object lChart = new Trends(new ConnectedUser(mUser.ConnectionString, "Tests"), lFrom, lTo, 67).GetInActiveMemberAnalyticData(lFrom, lTo, ChartDateFilterEnum.thismonth);
+
+            var lData = Newtonsoft.Json.Linq.JToken.Parse((string)Newtonsoft.Json.Linq.JToken.FromObject(lChart)["Data"]);
+            Assert.Equal(3, (int?)lData["datasub"]?[0]);
+        }
     }
 }
