@@ -280,12 +280,10 @@ namespace Drabezo.TorveNo.BusinessLayer
                     .Where(x => x.created_on.Date >= aFrom.Date && x.created_on.Date <= aTo.Date)
                     .Select(x => new { reservations = x.IsreservationsNull() ? 0 : Convert.ToInt32(x.reservations) }).ToList();
 
-                // This groups all loaded rows by their reservation count and then keeps only the
-                // size of each group. The range filtering a few lines earlier is not applied here.
-                var groupbydata = _data
-                   .Select(x => x.IsreservationsNull() ? 0 : x.reservations)
-                   .GroupBy(x => x, (x) => x)
-                   .Select(x => x.Count()).ToList();
+                // The reservation count of each row in the range; each row counts once, in the
+                // slice its count falls in.
+                var groupbydata = reservations
+                   .Select(x => x.reservations).ToList();
 
                 // The "0" slice is the number of active users minus the summed reservations in the
                 // range. It can be negative when reservations outnumber users.

@@ -836,5 +836,18 @@ namespace TorveNo.Tests
             var lData = Newtonsoft.Json.Linq.JToken.Parse((string)Newtonsoft.Json.Linq.JToken.FromObject(lChart)["Data"]);
             Assert.Equal(3, (int?)lData["datasub"]?[0]);
         }
+
+        [Fact]
+        public void ReservationsPie_CountsEachTrendUnderItsReservationRange()
+        {
+            Scalar("INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (68, 'Club 68', 1)");
+            Scalar("INSERT INTO General.STTRENDS (created_on, owner_id, total_members, active_members, active_members_turncard, nbr_checkins, reservations) VALUES ('2031-06-02', 68, 0, 0, 0, 0, 2), ('2031-06-03', 68, 0, 0, 0, 0, 2), ('2031-06-04', 68, 0, 0, 0, 0, 5)");
+
+            DateTime lFrom = new DateTime(2031, 6, 1), lTo = new DateTime(2031, 6, 30);
+            object lChart = new Trends(new ConnectedUser(mUser.ConnectionString, "Tests"), lFrom, lTo, 68).GetReservationsPieChartData(lFrom, lTo, ChartDateFilterEnum.last30days);
+
+            var lSlices = Newtonsoft.Json.Linq.JToken.Parse((string)Newtonsoft.Json.Linq.JToken.FromObject(lChart)["Data"])["lDoughnutData"];
+            Assert.Equal(new[] { 2, 1 }, new[] { (int)lSlices[1]["text"], (int)lSlices[2]["text"] });
+        }
     }
 }
