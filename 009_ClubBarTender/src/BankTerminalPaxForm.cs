@@ -104,9 +104,8 @@ namespace ClubBarTender
                 if (mTransid == 0)
                 {
                     ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateSetCancelled(My.MyProject.Computer.Name);
-                    ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(mMemberId, (decimal)mBanksysAmount, DateAndTime.Now, CurrentEmployee.FullName, My.MyProject.Computer.Name,
+                    int? id = ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(mMemberId, (decimal)mBanksysAmount, DateAndTime.Now, CurrentEmployee.FullName, My.MyProject.Computer.Name,
                         Club.Id, default, My.MyProject.Computer.Name, "", "", "", 0, "Pax", "");
-                    var id = ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.SelectLastTransactionId();
                     if (id is object)
                     {
                         mTransid = (int)id;

@@ -331,10 +331,8 @@ namespace ClubBarTender
 				// the new one, so only one stays open per computer.
 				ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateSetCancelled(ClubBarTender.My.MyProject.Computer.Name);
 
-				ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(mMemberId, Convert.ToDecimal(mBanksysAmount), DateAndTime.Now, CurrentEmployee.FullName, ClubBarTender.My.MyProject.Computer.Name, Club.Id, null, ClubBarTender.My.MyProject.Computer.Name, "", "", "", 0, ClubBarTender.My.MyProject.Application.BanksysTerminal.model(), ClubBarTender.My.MyProject.Application.BanksysTerminal.identifier());
-				// The new id is read back as the last id. If it comes back null, mTransid stays 0
-				// and the later updates use id 0.
-				var lastTransId = ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.SelectLastTransactionId();
+				// The insert returns the id of this form's own row.
+				int? lastTransId = ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(mMemberId, Convert.ToDecimal(mBanksysAmount), DateAndTime.Now, CurrentEmployee.FullName, ClubBarTender.My.MyProject.Computer.Name, Club.Id, null, ClubBarTender.My.MyProject.Computer.Name, "", "", "", 0, ClubBarTender.My.MyProject.Application.BanksysTerminal.model(), ClubBarTender.My.MyProject.Application.BanksysTerminal.identifier());
 				if (lastTransId != null)
 				{
 					this.mTransid = (int) lastTransId;

@@ -448,11 +448,9 @@ namespace ClubBarTender
             {
                 StartListening();
                 // Earlier transactions for this computer are marked cancelled before the new one
-                // is inserted. The row read back by SelectLastTransactionId is then the one just
-                // added.
+                // is inserted. The insert returns the id of the row just added.
                 ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateSetCancelled(MyProject.Computer.Name);
-                ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(mMember.MemberId, new decimal?(aAmount), DateAndTime.Now, CurrentEmployee.FullName, MyProject.Computer.Name, Club.Id, null, "", "", "", "", 0, "", ClientSettings.BanksysTerminalId);
-                aTransactionId = ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.SelectLastTransactionId();
+                aTransactionId = ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(mMember.MemberId, new decimal?(aAmount), DateAndTime.Now, CurrentEmployee.FullName, MyProject.Computer.Name, Club.Id, null, "", "", "", "", 0, "", ClientSettings.BanksysTerminalId);
                 if (aTransactionId.HasValue)
                 {
                     AddDebugLog("lTransactionId: " + aTransactionId.Value.ToString(), new Color());

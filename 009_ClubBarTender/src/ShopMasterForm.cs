@@ -160,7 +160,9 @@ namespace ClubBarTender
 			// inserted, so this workstation keeps one open sale.
 			ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateSetCancelled(
 				My.MyProject.Computer.Name);
-			ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(
+			// The insert returns the id of the row just inserted; it becomes the
+			// TransactionReference sent to the terminal.
+			mTransactionId = ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(
 				mMember.MemberId,
 				new decimal?(mAmount),
 				DateAndTime.Now,
@@ -175,9 +177,6 @@ namespace ClubBarTender
 				0,
 				"",
 				"ShopMaster");
-			// The id is read back as the last inserted transaction; it becomes the
-			// TransactionReference sent to the terminal, so the insert must come first.
-			mTransactionId = (int)ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.SelectLastTransactionId();
 			var TRANSACTIONDataTable = new Drabezo.TorveNo.DataLayer.DLPos.STTRANSACTIONDataTable();
 			ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.FillById(TRANSACTIONDataTable, mTransactionId);
 			// mTransactionRow stays null unless exactly one row comes back; cancel then skips the

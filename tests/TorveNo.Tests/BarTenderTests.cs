@@ -311,6 +311,21 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void CardPayments_EachRequest_TakesTheIdOfItsOwnRow()
+        {
+            int lMemberId = AddMember("Two", "Requests");
+            // The till cancels its open request and stores the new one; the insert gives the id of its own row, on
+            // which the till then books the terminal's answer.
+            var lTransactions = mUser.TableAdapters.TRANSACTIONTableAdapter;
+            for (int lAmount = 12; lAmount <= 13; lAmount++)
+            {
+                lTransactions.UpdateSetCancelled("TILL-1");
+                int lId = lTransactions.Insert(lMemberId, lAmount, DateTime.Now, "Bar Tapper", "TILL-1", 1, null, "TILL-1", "", "", "", 0, "Yomani", "T-1");
+                Assert.Equal(lAmount, Scalar("SELECT amount FROM Pos.STTRANSACTION WHERE transaction_id = @p0", lId));
+            }
+        }
+
+        [Fact]
         public void ArticleEdited_AtTheBar_KeepsItsNewNameAndPrice()
         {
             int lItemId = AddPosItem("Cola", 2.5m, 0);

@@ -516,6 +516,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             }
         }
         
+        /// <summary>Inserts the transaction and returns the transaction_id it was given, read back in the same batch.</summary>
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
@@ -610,7 +611,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
                 this.Adapter.InsertCommand.Connection.Open();
             }
             try {
-                int returnValue = this.Adapter.InsertCommand.ExecuteNonQuery();
+                int returnValue = ((int)(this.Adapter.InsertCommand.ExecuteScalar()));
                 return returnValue;
             }
             finally {

@@ -378,7 +378,8 @@ public class BanksysDllFormUserControlViewModel : BaseViewModel
                 ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateSetCancelled(
                                 Environment.MachineName
                             );
-                ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(
+                // The insert returns the id of this form's own row.
+                int? lTransactionId = ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(
                                 mMemberId,
                                 Convert.ToDecimal(mBanksysAmount),
                                 DateTime.Now,
@@ -395,9 +396,6 @@ public class BanksysDllFormUserControlViewModel : BaseViewModel
                                 ((App)System.Windows.Application.Current).BanksysTerminal.identifier()
                             );
 
-                // The new id is read back as the last id in the table. If nothing comes back,
-                // mTransid stays 0 and the next send inserts again.
-                int? lTransactionId = ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.SelectLastTransactionId();
                 if (lTransactionId != null)
                 {
                     mTransid = lTransactionId.Value;

@@ -507,13 +507,11 @@ namespace Club_BarTender_Wpf.ViewsModel
 				}
 
 				// Master path: open transactions for this machine are cancelled before the new row
-				// is inserted, so the last-id lookup should return this row.
+				// is inserted, and the insert returns the id of this row.
 				StartListening();
 
 				this.ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateSetCancelled(Environment.MachineName);
-				this.ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(this.mMember.MemberId, amount, DateTime.Now, this.CurrentEmployee.FullName, Environment.MachineName, this.Club.Id, null, "", "", "", "", 0, "", ClubLogon.ClientSettings.BanksysTerminalId);
-
-				result.TransactionId = this.ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.SelectLastTransactionId();
+				result.TransactionId = this.ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(this.mMember.MemberId, amount, DateTime.Now, this.CurrentEmployee.FullName, Environment.MachineName, this.Club.Id, null, "", "", "", "", 0, "", ClubLogon.ClientSettings.BanksysTerminalId);
 
 				// When no transaction id comes back, nothing is sent to the terminal and the
 				// method still reports success below.

@@ -50,10 +50,9 @@ namespace Club_BarTender_Wpf.ViewsModel
             // Marks earlier transactions from this machine as cancelled before inserting the new
             // one, so only one open transaction per till remains.
             ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateSetCancelled(System.Environment.MachineName);
-            ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(mMember.MemberId, new Decimal?(mAmount), System.DateTime.Now, CurrentEmployee.FullName, System.Environment.MachineName, Club.Id, new System.DateTime?(), "", "", "", "", 0, "", "ShopMaster");
-            // Reads back the id of the row just inserted; it becomes the TransactionReference sent
-            // to the terminal.
-            this.mTransactionId = ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.SelectLastTransactionId().Value;
+            // The insert returns the id of the row just inserted; it becomes the TransactionReference
+            // sent to the terminal.
+            this.mTransactionId = ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.Insert(mMember.MemberId, new Decimal?(mAmount), System.DateTime.Now, CurrentEmployee.FullName, System.Environment.MachineName, Club.Id, new System.DateTime?(), "", "", "", "", 0, "", "ShopMaster");
             STTRANSACTIONDataTable sttransactionDataTable = new STTRANSACTIONDataTable();
             ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.FillById(sttransactionDataTable, this.mTransactionId);
             // mTransactionRow stays null unless exactly one row is found; Cancel then skips
