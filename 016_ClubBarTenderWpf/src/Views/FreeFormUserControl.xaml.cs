@@ -58,14 +58,14 @@ namespace Club_BarTender_Wpf.Views
         }
 
         /// <summary>
-        /// The note argument is not passed to the view model, so this form opens the same way as a
-        /// plain description form.
+        /// The note and item are passed to the view model, so the form opens with the note to
+        /// edit in it.
         /// </summary>
         public FreeFormUserControl(String aDescription, String aNote, PosItem aPosItem)
         {
             InitializeComponent();
 
-            dataContext = new FreeFormUserControlViewModel(aDescription, false , false);
+            dataContext = new FreeFormUserControlViewModel(aDescription, aNote, aPosItem);
             VirtualKeyboard.CurrentViewModel = dataContext;
             this.DataContext = dataContext;
             this.dataContext.RequestClose += DataContext_RequestClose;

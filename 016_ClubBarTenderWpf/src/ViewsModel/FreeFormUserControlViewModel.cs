@@ -82,13 +82,14 @@ namespace Club_BarTender_Wpf.ViewsModel
             mTextPopupMode = false;
         }
         /// <summary>
-        /// This overload ignores its arguments and leaves title, note and button text unset.
+        /// This overload shows the passed note to edit; title and button text stay unset.
         /// </summary>
         public FreeFormUserControlViewModel(string aDescription, string aNote, PosItem aPosItem)
         {
             TitleVisibility = Visibility.Collapsed;
             AmountVisibility = Visibility.Visible;
             mTextPopupMode = true;
+            Note = aNote;
         }
         public FreeFormUserControlViewModel(PosTableItem aPosTableButton)
         {
