@@ -367,21 +367,30 @@ public partial class Main : BaseForm, IServiceListener
 
         lRet = ValvozoSCardI2C.SCardEstablishContext(0, 0, 0, ref lpdwAP);
         if (lRet != 0) return;
-        uint activeProtocol = 0;
-        lRet = ValvozoSCardI2C.SCardConnect(lpdwAP, ref reader, 2, 2, ref hCardHandle, ref activeProtocol);
-        if (lRet != 0) return;
-
-        var cchReaderLen = (uint)reader.Length;
-        uint lpdwState = 34;
-        uint cbAtrLen = 33;
-        var pbAtr = new byte[cbAtrLen + 1];
-        string szReader = null;
-        lRet = ValvozoSCardI2C.SCardStatus(hCardHandle, ref szReader, ref cchReaderLen, ref lpdwState, ref activeProtocol,
-            ref pbAtr[Information.LBound(pbAtr, 1)], ref cbAtrLen);
-        if (lRet == 0U)
+        try
         {
-            var mifareSerial = TransmitAPDU(hCardHandle);
-            if (mifareSerial.Length > 0 && mifareSerial.Trim() != "6300") CheckIn(mifareSerial, true, true, true);
+            uint activeProtocol = 0;
+            lRet = ValvozoSCardI2C.SCardConnect(lpdwAP, ref reader, 2, 2, ref hCardHandle, ref activeProtocol);
+            if (lRet != 0) return;
+
+            var cchReaderLen = (uint)reader.Length;
+            uint lpdwState = 34;
+            uint cbAtrLen = 33;
+            var pbAtr = new byte[cbAtrLen + 1];
+            string szReader = null;
+            lRet = ValvozoSCardI2C.SCardStatus(hCardHandle, ref szReader, ref cchReaderLen, ref lpdwState, ref activeProtocol,
+                ref pbAtr[Information.LBound(pbAtr, 1)], ref cbAtrLen);
+            if (lRet == 0U)
+            {
+                var mifareSerial = TransmitAPDU(hCardHandle);
+                if (mifareSerial.Length > 0 && mifareSerial.Trim() != "6300") CheckIn(mifareSerial, true, true, true);
+            }
+        }
+        finally
+        {
+            // The card handle and the context of this read are released again.
+            if (hCardHandle != 0) ValvozoSCardI2C.SCardDisconnect(hCardHandle, 0);
+            ValvozoSCardI2C.SCardReleaseContext(lpdwAP);
         }
     }
 
@@ -445,6 +454,9 @@ public partial class Main : BaseForm, IServiceListener
         lRet = ValvozoSCardI2C.SCardI2CInit(Chip, ref DataLength, 17);
         lRet = ValvozoSCardI2C.SCardI2CReadData(Chip, ref Atr[Information.LBound(Atr, 1)], (uint)pbAtrLenMax,
             2028, (uint)pbAtrLenMax);
+        // The card handle and the context are released once the data is read.
+        ValvozoSCardI2C.SCardDisconnect(Chip, 0);
+        ValvozoSCardI2C.SCardReleaseContext(context);
         var SerialNo = string.Empty;
         if (ClientSettings.ChipSmartcardCheckin == 2)
             SerialNo = Conversions.ToString(BitConverter.ToUInt16(Atr, 10));

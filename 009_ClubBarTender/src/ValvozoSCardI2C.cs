@@ -37,6 +37,12 @@ namespace ClubBarTender
         [DllImport("WINSCARD", EntryPoint = "SCardStatusA", CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
         public static extern uint SCardStatus(uint hCard, [MarshalAs(UnmanagedType.VBByRefStr)] ref string szReaderName, ref uint pcchReaderLen, ref uint pdwState, ref uint pdwProtocol, ref byte pbAtr, ref uint pcbAtrLen);
 
+        [DllImport("WINSCARD", CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
+        public static extern uint SCardDisconnect(uint hCard, uint dwDisposition);
+
+        [DllImport("WINSCARD", CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
+        public static extern uint SCardReleaseContext(uint hContext);
+
         [DllImport("winscard.dll", CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
         public static extern uint SCardTransmit(uint hCard, ref SCARD_IO_REQUEST pioSendRequest, ref byte SendBuff, uint SendBuffLen, ref SCARD_IO_REQUEST pioRecvRequest, ref byte RecvBuff, ref uint RecvBuffLen);
     }
