@@ -541,33 +541,43 @@ namespace ClubCheckIn
                 Debugger.Break();
             }
 
-            activeProtocol = 0;
-            rc = ValvozoSCardI2C.SCardConnect(hContext, ref ReaderList, 2, 2, ref hCard, ref activeProtocol);
-            if (rc != 0)
+            try
             {
-                AddLog("ReadMifareViaApdu.SCardConnect " + Conversions.ToString(ReaderList) + " rc2: " + Conversions.ToString(rc));
-            }
-
-            cbReaderLen = (uint)ReaderList.Length;
-            pdwState = 34;
-            pcbAtrLen = 33;
-            // The status call may fill up to pcbAtrLen bytes, and the buffer has one spare byte.
-            pbAtr = new byte[pcbAtrLen + 1];
-            rc = ValvozoSCardI2C.SCardStatus(hCard, ref readerName, ref cbReaderLen, ref pdwState, ref activeProtocol, ref pbAtr[0], ref pcbAtrLen);
-            if (rc == 0)
-            {
-                lUID = TransmitAPDU(hCard);
-                AddLog("ReadMifareViaApdu " + Conversions.ToString(ReaderList) + " lUID: " + Conversions.ToString(lUID));
-                // An empty UID, or a bare "6300" response, means no usable card, so no check-in
-                // happens.
-                if (lUID.Length > 0 && Operators.CompareString(lUID.Trim(), "6300", false) != 0)
+                activeProtocol = 0;
+                rc = ValvozoSCardI2C.SCardConnect(hContext, ref ReaderList, 2, 2, ref hCard, ref activeProtocol);
+                if (rc != 0)
                 {
-                    CheckIn(lUID, true);
+                    AddLog("ReadMifareViaApdu.SCardConnect " + Conversions.ToString(ReaderList) + " rc2: " + Conversions.ToString(rc));
+                }
+
+                cbReaderLen = (uint)ReaderList.Length;
+                pdwState = 34;
+                pcbAtrLen = 33;
+                // The status call may fill up to pcbAtrLen bytes, and the buffer has one spare byte.
+                pbAtr = new byte[pcbAtrLen + 1];
+                rc = ValvozoSCardI2C.SCardStatus(hCard, ref readerName, ref cbReaderLen, ref pdwState, ref activeProtocol, ref pbAtr[0], ref pcbAtrLen);
+                if (rc == 0)
+                {
+                    lUID = TransmitAPDU(hCard);
+                    AddLog("ReadMifareViaApdu " + Conversions.ToString(ReaderList) + " lUID: " + Conversions.ToString(lUID));
+                    // An empty UID, or a bare "6300" response, means no usable card, so no check-in
+                    // happens.
+                    if (lUID.Length > 0 && Operators.CompareString(lUID.Trim(), "6300", false) != 0)
+                    {
+                        CheckIn(lUID, true);
+                    }
+                }
+                else
+                {
+                    AddLog("ReadMifareViaApdu " + Conversions.ToString(ReaderList) + " rc3: " + Conversions.ToString(rc));
                 }
             }
-            else
+            finally
             {
-                AddLog("ReadMifareViaApdu " + Conversions.ToString(ReaderList) + " rc3: " + Conversions.ToString(rc));
+                // The card handle and the context of this read are released again.
+                if (hCard != 0)
+                    ValvozoSCardI2C.SCardDisconnect(hCard, 0);
+                ValvozoSCardI2C.SCardReleaseContext(hContext);
             }
         }
 
@@ -643,6 +653,9 @@ namespace ClubCheckIn
             rc = ValvozoSCardI2C.SCardI2CInit((uint)hCard, ref authState, 17);
             dwAuthState = authState;
             rc = ValvozoSCardI2C.SCardI2CReadData((uint)hCard, ref pbData[0], (uint)pcbDataLen, 2028, (uint)pcbDataLen);
+            // The card handle and the context are released once the data is read.
+            ValvozoSCardI2C.SCardDisconnect(cardHandle, 0);
+            ValvozoSCardI2C.SCardReleaseContext(contextHandle);
             strValue = string.Empty;
             // Type 2 stores a number as a little-endian UInt16 in bytes 10 and 11. For example,
             // bytes 0x39 and 0x30 give "12345".
