@@ -34,6 +34,12 @@ namespace Club_BarTender_Wpf.Helpers
         [DllImport("WINSCARD", EntryPoint = "SCardStatusA")]
         public static extern uint SCardStatus(uint hCard, System.Text.StringBuilder szReaderName, ref uint pcchReaderLen, ref uint pdwState, ref uint pdwProtocol, ref byte pbAtr, ref uint pcbAtrLen);
 
+        [DllImport("WINSCARD", EntryPoint = "SCardDisconnect")]
+        public static extern uint SCardDisconnect(uint hCard, uint dwDisposition);
+
+        [DllImport("WINSCARD", EntryPoint = "SCardReleaseContext")]
+        public static extern uint SCardReleaseContext(uint hContext);
+
         [DllImport("winscard.dll")]
         public static extern uint SCardTransmit(uint hCard, ref SCARD_IO_REQUEST pioSendRequest, ref byte SendBuff, uint SendBuffLen, ref SCARD_IO_REQUEST pioRecvRequest, ref byte RecvBuff, ref uint RecvBuffLen);
 

@@ -203,10 +203,10 @@ public partial class MainViewModel : BaseViewModel
 
     private void ReadMifareViaApdu(int aSmartcardReader)
     {
+        uint lContext = 0;
+        uint lCard = 0;
         try
         {
-            uint lContext = 0;
-            uint lCard = 0;
             var lReader = aSmartcardReader == 1 ? mSmartCardReader1 : mSmartCardReader2;
             ValvozoSCardI2C.SCardEstablishContext(0, 0, 0, ref lContext);
             long lActiveProtocol = 0;
@@ -236,6 +236,12 @@ public partial class MainViewModel : BaseViewModel
         catch (Exception lEx)
         {
             HandleGeneralError(lEx, "ReadMifareViaApdu");
+        }
+        finally
+        {
+            // The card handle and the context of this read are released again.
+            if (lCard != 0) ValvozoSCardI2C.SCardDisconnect(lCard, 0);
+            if (lContext != 0) ValvozoSCardI2C.SCardReleaseContext(lContext);
         }
     }
 
