@@ -60,6 +60,7 @@ namespace TorveNo
 		private bool _onlyActive = true;
 		private ICollectionView _employeeView;
 		private bool _employeesUnread;
+		private bool _mirrorsUnread;
 
 		// pagina-elementen
 		private readonly Button _save = ConfigCode.Primary("btnSaveAndClose", "Opslaan en sluiten");
@@ -427,6 +428,7 @@ namespace TorveNo
 			catch (Exception lEx)
 			{
 				DebugLog.Warn("saleskalender-instellingen: spiegels: " + lEx.Message, "SalesCalendar");
+				_mirrorsUnread = true;
 			}
 		}
 
@@ -586,8 +588,9 @@ namespace TorveNo
 				_calendar.Update();
 
 				// Mirrors are compared with the list the calendar holds now, not the one loaded at
-				// opening, so only the difference is added or removed.
-				SaveMirrors();
+				// opening, so only the difference is added or removed; when they could not be read
+				// on opening, the stored mirrors stay as they are.
+				if (!_mirrorsUnread) SaveMirrors();
 
 				// personeel - volledig vervangen, tenzij het bij het openen niet gelezen kon worden
 				if (!_employeesUnread)
