@@ -6,14 +6,14 @@ using System.Windows.Navigation;
 namespace ClubTablet.Services
 {
     /// <summary>
-    /// Keeps its own back and forward stacks beside the frame's journal. Back entries are either a
-    /// Uri or a Page.
+    /// Keeps its own back and forward stacks beside the frame's journal. Back and forward entries
+    /// are either a Uri or a Page.
     /// </summary>
     public class NavigationService
     {
         private readonly Frame _frame;
         private readonly Stack<object> _backStack = new Stack<object>();
-        private readonly Stack<Uri> _forwardStack = new Stack<Uri>();
+        private readonly Stack<object> _forwardStack = new Stack<object>();
 
         public NavigationService(Frame frame)
         {
@@ -63,8 +63,9 @@ namespace ClubTablet.Services
             if (CanGoBack)
             {
                 var previous = _backStack.Pop();
-                // The current Source is saved for GoForward before navigating back.
-                _forwardStack.Push(_frame.Source);
+                // The current Source, or the page itself when it has none, is saved for GoForward
+                // before navigating back.
+                _forwardStack.Push(_frame.Source ?? _frame.Content);
                 _frame.Navigate(previous);
             }
         }
@@ -74,7 +75,7 @@ namespace ClubTablet.Services
             if (CanGoForward)
             {
                 var next = _forwardStack.Pop();
-                _backStack.Push(_frame.Source);
+                _backStack.Push(_frame.Source ?? _frame.Content);
                 _frame.Navigate(next);
             }
         }
