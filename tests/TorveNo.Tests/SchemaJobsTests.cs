@@ -688,6 +688,17 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void CopiedMemberWorkout_KeepsItsWeeksAndProgression()
+        {
+            int lSource = Insert("INSERT INTO Fitness.STMEMBERSCHEME (member_id, valid_from, description, note, level, duration_minutes, group_id, template_id, weeks, progression, created_by) VALUES (0, @f, 'Legs', '', 1, 60, 0, 2, 8, 'linear', 'tests')",
+                "@f", DateTime.Today);
+
+            MemberScheme lCopy = new MemberScheme(new ConnectedUser(mConnectionString, "Tests"), lSource).CopyWorkout("Legs (copy)", "tests");
+            Assert.Equal(8, lCopy.Weeks);
+            Assert.Equal("linear", lCopy.Progression);
+        }
+
+        [Fact]
         public void MemberWorkouts_CopiedByTwoCoachesAtOnce_EachCopyGetsItsOwnId()
         {
             int lSource = Insert("INSERT INTO Fitness.STMEMBERSCHEME (member_id, valid_from, description, note, level, duration_minutes, group_id, template_id, created_by) VALUES (0, @f, 'Strength', '', 1, 60, 0, 1, 'tests')",
