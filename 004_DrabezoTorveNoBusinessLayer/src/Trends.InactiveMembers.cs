@@ -43,8 +43,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                 for (int i = 1; i <= lDays; i++)
                 {
                     var dv = _data.Where(x => x.created_on.Date == fromDate.Date && ActiveClubIds.Contains(x.owner_id));
-                    int lJoiner = dv?.Sum(l => l.joiners) ?? 0;
-                    int lLeaver = dv?.Sum(l => l.leavers) ?? 0;
+                    int lJoiner = dv?.Sum(l => l.IsjoinersNull() ? 0 : l.joiners) ?? 0;
+                    int lLeaver = dv?.Sum(l => l.IsleaversNull() ? 0 : l.leavers) ?? 0;
                     lDataSub.Add(lJoiner);
                     lDataUnSub.Add(lLeaver);
                     lDataLabels.Add(fromDate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture));

@@ -838,6 +838,19 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void InactiveMembersChart_OfADay_CountsATrendStoredWithoutJoiners()
+        {
+            Scalar("INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (69, 'Club 69', 1)");
+            Scalar("INSERT INTO General.STTRENDS (created_on, owner_id, total_members, active_members, active_members_turncard, nbr_checkins, leavers) VALUES ('2031-05-20', 69, 0, 0, 0, 0, 2)");
+
+            DateTime lDay = new DateTime(2031, 5, 20);
+            object lChart = new Trends(new ConnectedUser(mUser.ConnectionString, "Tests"), lDay, lDay, 69).GetInActiveMemberAnalyticData(lDay, lDay, ChartDateFilterEnum.today);
+
+            var lData = Newtonsoft.Json.Linq.JToken.Parse((string)Newtonsoft.Json.Linq.JToken.FromObject(lChart)["Data"]);
+            Assert.Equal(2, (int?)lData["dataunsub"]?[0]);
+        }
+
+        [Fact]
         public void ReservationsPie_CountsEachTrendUnderItsReservationRange()
         {
             Scalar("INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (68, 'Club 68', 1)");
