@@ -1568,7 +1568,7 @@ namespace ClubServer
                                                 foreach (EmailFile lEmailFile in mEmailFiles)
                                                 {
                                                     var lResult = new MemoryStream(lEmailFile.Attachment);
-                                                    var lAttachment = new System.Net.Mail.Attachment(lResult, lOutboxEmail.AttachmentName);
+                                                    var lAttachment = new System.Net.Mail.Attachment(lResult, lEmailFile.FileName);
                                                     lMail.Attachments.Add(lAttachment);
                                                 }
                                             }
