@@ -744,7 +744,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
 
         /// <summary>
-        /// Removes the lines of one employee id and logs their total in the employee history.
+        /// Removes this table's lines of one employee id and logs their total in the employee history.
         /// </summary>
         public void DeleteEmpId(int aEmployeeId, Employee aEmployee, string aFunction, bool aAddLogging = true)
         {
@@ -771,14 +771,12 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
             using (var connection = this.ConnectedUser.GetConnection())
             {
-                // The delete is by employee id only, not limited to this table, while the logged
-                // total counts only the lines loaded for this table.
-                DLPosTableItems.DeleteEmp(connection, aEmployeeId);
+                DLPosTableItems.DeleteEmpByTable(connection, aEmployeeId, this.Id);
             }
         }
 
         /// <summary>
-        /// Removes the lines of one member and logs their total in the member history.
+        /// Removes this table's lines of one member and logs their total in the member history.
         /// </summary>
         public void DeleteMemberId(int aMemberId, Employee aEmployee, string aFunction, int aOwnerId)
         {
@@ -796,9 +794,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 histTable.InsertLog(aMemberId, aEmployee.FullName, aFunction, ConnectedUser.RoundMoneyNoRuleCurrency(total), "0", aOwnerId, Now);
                 using (var connection = this.ConnectedUser.GetConnection())
                 {
-                    // The delete is by member id only, not limited to this table, while the logged
-                    // total covers only this table's loaded lines.
-                    DLPosTableItems.DeleteMemberId(connection, aMemberId);
+                    DLPosTableItems.DeleteMemberIdByTable(connection, aMemberId, this.Id);
                 }
             }
             finally

@@ -21,11 +21,15 @@ namespace Drabezo.TorveNo.DataLayer {
         
         private const string DeleteEmpSql = @"DELETE FROM [Pos].[STPOSTABLEITEM] WHERE emp_id = @emp_id";
 
+        private const string DeleteEmpByTableSql = @"DELETE FROM [Pos].[STPOSTABLEITEM] WHERE emp_id = @emp_id and table_id = @table_id";
+
         /// <summary>
         /// Only rows with no emp_id are removed, so items booked by an employee survive a member's
         /// cleanup; DeleteEmp removes those instead.
         /// </summary>
         private const string DeleteMemberIdSql = @"DELETE FROM [Pos].[STPOSTABLEITEM] WHERE member_id = @member_id and emp_id is null";
+
+        private const string DeleteMemberIdByTableSql = @"DELETE FROM [Pos].[STPOSTABLEITEM] WHERE member_id = @member_id and emp_id is null and table_id = @table_id";
 
         /// <summary>
         /// As with the member delete, employee-owned items stay on the table.
@@ -101,8 +105,16 @@ SELECT action_id, amount, bill_id, cal_id, cost1, cost2, cost3, coupon_id, coupo
             return aConnection.Execute(DeleteEmpSql, new AdapterParameters().Add("@emp_id", SqlDbType.Int, 4, emp_id), null, null, CommandType.Text);
         }
 
+        public static int DeleteEmpByTable(SqlConnection aConnection, int emp_id, int table_id) {
+            return aConnection.Execute(DeleteEmpByTableSql, new AdapterParameters().Add("@emp_id", SqlDbType.Int, 4, emp_id).Add("@table_id", SqlDbType.Int, 4, table_id), null, null, CommandType.Text);
+        }
+
         public static int DeleteMemberId(SqlConnection aConnection, int member_id) {
             return aConnection.Execute(DeleteMemberIdSql, new AdapterParameters().Add("@member_id", SqlDbType.Int, 4, member_id), null, null, CommandType.Text);
+        }
+
+        public static int DeleteMemberIdByTable(SqlConnection aConnection, int member_id, int table_id) {
+            return aConnection.Execute(DeleteMemberIdByTableSql, new AdapterParameters().Add("@member_id", SqlDbType.Int, 4, member_id).Add("@table_id", SqlDbType.Int, 4, table_id), null, null, CommandType.Text);
         }
 
         public static int DeleteTable(SqlConnection aConnection, int table_id) {

@@ -303,8 +303,8 @@ namespace ClubBarTender
                         }
                     }
                 }
-                // The club id is passed so that only this member's lines for the current club are
-                // removed.
+                // Only this member's lines on this table are removed; the club id goes with the
+                // line in the member's history.
                 posTable.DeleteMemberId(this.mMembertablebutton.mMember.MemberId, this.CurrentEmployee, this.Translate("lbltables") + " - " + this.btnBill.Text, MyProject.Application.Club.Id);
                 MyProject.Forms.Main.BarLayoutCtrl1.ShowTableMemberIdLayout();
             }

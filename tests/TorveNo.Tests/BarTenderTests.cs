@@ -153,6 +153,32 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void MemberAndEmployeeTab_ClearedOnTheBarTable_KeepTheirLinesOnAnotherTable()
+        {
+            Scalar("IF NOT EXISTS (SELECT 1 FROM Pos.STPOSTABLE WHERE table_id = 1) BEGIN SET IDENTITY_INSERT Pos.STPOSTABLE ON; INSERT INTO Pos.STPOSTABLE (table_name, table_id, active) VALUES ('Bar', 1, 1); SET IDENTITY_INSERT Pos.STPOSTABLE OFF; END; SELECT 0");
+            int lOtherId = Scalar("INSERT INTO Pos.STPOSTABLE (table_name, room_id, active) VALUES ('T7', 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            int lMemberId = AddMember("Joke", "Peeters");
+            int lEmpId = AddEmployee("Tabs", true);
+            var lBar = new ConnectedUser(mDatabase.ConnectionString, "Tests");
+            Employee lEmployee = lBar.Employees.FindById(lEmpId);
+
+            // Main.Handlers: a member line and an employee line on bar table 1 and on another table.
+            foreach (int lTableId in new[] { 1, lOtherId })
+            {
+                var lTable = new PosTable(lBar, lTableId);
+                lTable.AddItem(0, "Cola", 1, 2.5m, lMemberId, lEmployee.FullName, 21m, 1, "", "", 1, null, 0, "");
+                lTable.AddItem(0, "Tripel", 1, 4.5m, 0, lEmployee.FullName, 21m, 1, "", "", 1, lEmpId, 0, "");
+            }
+
+            // ChooseTableOptionsForm, clear on the member tab and on the employee tab: both act on table 1.
+            lBar.PosTables.FindById(1).DeleteMemberId(lMemberId, lEmployee, "Tables - Clear", 1);
+            lBar.PosTables.FindById(1).DeleteEmpId(lEmpId, lEmployee, "Tables - Clear [Bar Tabs]", true);
+
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM Pos.STPOSTABLEITEM WHERE table_id = 1 AND (member_id = @p0 OR emp_id = @p1)", lMemberId, lEmpId));
+            Assert.Equal(new[] { "Cola", "Tripel" }, new PosTable(lBar, lOtherId).Items.Select(i => i.item_name).OrderBy(n => n));
+        }
+
+        [Fact]
         public void DayBalance_StartedAndEnded_WithTheDaysSalesAndMoneyOnTheDayState()
         {
             const int lPosPoint = 41;
