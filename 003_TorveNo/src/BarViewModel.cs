@@ -2406,9 +2406,9 @@ namespace TorveNo
                 if (Ask == null || !Ask(lConfirm))
                     return;
 
-                // The reversal is done once per pay method and credit flag, so each group is
+                // The reversal is done once per pay method, voucher and credit flag, so each group is
                 // refunded to the way it was paid.
-                foreach (IGrouping<(bool PaidWithCredit, int PayId), CounterbookLineModel> lGroup in lOpen.GroupBy(l => (l.PaidWithCredit, l.PayId)))
+                foreach (IGrouping<(bool PaidWithCredit, int PayId, int CouponId), CounterbookLineModel> lGroup in lOpen.GroupBy(l => (l.PaidWithCredit, l.PayId, l.CouponId)))
                 {
                     CounterbookPaymentModel lPayment = lBill.Payments.FirstOrDefault(p => p.PayId == lGroup.Key.PayId);
 
@@ -2416,7 +2416,7 @@ namespace TorveNo
                     {
                         RefundToCredit = lGroup.Key.PaidWithCredit,
                         RefundPayId = lGroup.Key.PayId,
-                        RefundCouponId = lPayment?.CouponId ?? 0,
+                        RefundCouponId = lGroup.Key.CouponId > 0 ? lGroup.Key.CouponId : lPayment?.CouponId ?? 0,
                         Reason = T.Or("lblUndoBar", "Ongedaan (bar)"),
                         EmployeeName = EmpName,
                         OwnerId = ClubId,

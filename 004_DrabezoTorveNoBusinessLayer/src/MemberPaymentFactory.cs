@@ -583,7 +583,7 @@ WHERE web_order_id = @web_order_id AND CHARINDEX(@memo, ISNULL(note, '')) = 0", 
             if (lLine == null || !lLine.CanCounterbook)
                 throw new BLException(ReturnCodes.Error);
 
-            // the refund returns the money over the same pay method the sale used
+            // the refund returns the money over the same pay method the sale used, onto the line's own voucher when it has one
             CounterbookPaymentModel lPayment = lSource.Payments.FirstOrDefault(p => p.PayId == lLine.PayId)
                 ?? lSource.Payments.OrderByDescending(p => Math.Abs(p.Amount)).FirstOrDefault();
 
@@ -591,7 +591,7 @@ WHERE web_order_id = @web_order_id AND CHARINDEX(@memo, ISNULL(note, '')) = 0", 
             {
                 RefundToCredit = lLine.PaidWithCredit,
                 RefundPayId = lLine.PayId,
-                RefundCouponId = lPayment?.CouponId ?? 0,
+                RefundCouponId = lLine.CouponId > 0 ? lLine.CouponId : lPayment?.CouponId ?? 0,
                 Reason = Translate("lblUndoBar"),
                 EmployeeName = aEmployeeName,
                 OwnerId = aOwnerId,
@@ -842,6 +842,7 @@ WHERE web_order_id = @web_order_id AND CHARINDEX(@memo, ISNULL(note, '')) = 0", 
                 Quantity = lQuantity,
                 Amount = lAmount,
                 PayId = aRow.Ispay_idNull() ? 0 : aRow.pay_id,
+                CouponId = aRow.Iscoupon_idNull() ? 0 : aRow.coupon_id,
                 CreditSequenceNo = aRow.Iscredit_sequence_noNull() ? 0 : aRow.credit_sequence_no,
                 PosPointId = aRow.Ispos_point_idNull() ? 0 : aRow.pos_point_id,
                 Vat = aRow.IsvatNull() ? decimal.Zero : aRow.vat,

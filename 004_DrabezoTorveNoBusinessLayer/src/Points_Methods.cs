@@ -295,6 +295,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     public int Quantity { get; set; }
     public decimal Amount { get; set; }
     public int PayId { get; set; }
+    public int CouponId { get; set; }
     public int CreditSequenceNo { get; set; }
     public int PosPointId { get; set; }
     public decimal Vat { get; set; }

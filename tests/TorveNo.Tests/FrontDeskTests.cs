@@ -260,6 +260,35 @@ namespace TorveNo.Tests
             Assert.Equal(2, lAfter.RemainingQuantity);
             Assert.Equal(-3m, new Bill(lUser, lResult.BillId).Amount);
         }
+
+        [Fact]
+        public void UndoTransaction_OfALinePaidByTheSecondOfTwoVouchers_CreditsThatVoucher()
+        {
+            int lVoucherPay = Insert("INSERT INTO General.STPAY (description, pos, open_drawer, is_revenue, is_coupon) VALUES ('Cadeaubon', 1, 0, 0, 1)");
+            int lEmpId = AddEmployee("Lien", "Jacobs", null);
+            int lMemberId = AddMember("Bram", "Willems");
+            ConnectedUser lUser = DeskUser(lEmpId);
+            string lEmp = lUser.CurrentEmployee.FullName;
+            Coupon lFirst = lUser.CouponFactory.Add(20m, lEmp, "Cadeaubon", null, Club, null, lMemberId, null, null);
+            Coupon lSecond = lUser.CouponFactory.Add(20m, lEmp, "Cadeaubon", null, Club, null, lMemberId, null, null);
+
+            // the bar's sale: the shake on the first voucher, the snack bar on the second, one payment and one sale line per voucher
+            Bill lBill = lUser.BillFactory.AddNewBill(10m, lMemberId, PosPoint, Club, lEmp);
+            foreach (var (lCoupon, lName, lAmount) in new[] { (lFirst, "Shake", 6m), (lSecond, "Reep", 4m) })
+            {
+                Assert.True(new Coupon(lUser, lCoupon.Id).SubstractAmount(lAmount));
+                lBill.InsertItem(lAmount, lEmp, lVoucherPay, DateTime.Today, null, string.Empty, Club, lCoupon.Id);
+                lUser.PaymentFactory.SellPosItem(lMemberId, lAmount, null, lVoucherPay, PosPoint, 0, lName, 1, false, 0, 6m, Club, lEmp, lBill.Id,
+                    null, null, "", "", null, null, lCoupon.Id, null, null, null, null);
+            }
+            int lReep = new Bill(lUser, lBill.Id).SaleLineRows.First(r => r.item_name == "Reep").pos_sequence_id;
+
+            lUser.PaymentFactory.UndoTransaction(lReep, lEmp, Club);
+
+            Assert.Equal(14m, new Coupon(lUser, lFirst.Id).Remainder);
+            Assert.Equal(20m, new Coupon(lUser, lSecond.Id).Remainder);
+        }
+
         [Fact]
         public void TerminalPayment_WaitedFor_IsCancelledWhenLeft_AndAManualConfirmationMarksItPaid()
         {
